@@ -1,0 +1,13 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Check state of a single audited item.
+    /// </summary>
+    public enum AuditItemStatus
+    {
+        Open,
+        InProgress,
+        Correct,
+        Incorrect
+    }
+}

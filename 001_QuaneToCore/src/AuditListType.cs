@@ -1,0 +1,11 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Filter for audit lists.
+    /// </summary>
+    public enum AuditListType
+    {
+        Open,
+        Finished
+    }
+}

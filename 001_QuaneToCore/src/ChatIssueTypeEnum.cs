@@ -1,0 +1,12 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Issue filters for chat.
+    /// </summary>
+    public enum ChatIssueTypeEnum
+    {
+        MyIssues,
+        AssignedToMe,
+        AssignedToGroup
+    }
+}

@@ -1,0 +1,8 @@
+namespace QuaneTo.Core {
+    /// <summary>
+    /// Contacts tab reuses ContactsViewModel unchanged.
+    /// </summary>
+    public class ContactsTabViewModel : ContactsViewModel {
+
+    }
+}

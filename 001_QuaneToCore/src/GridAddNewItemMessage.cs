@@ -1,0 +1,12 @@
+using MvvmCross.Plugins.Messenger;
+
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Signal with no payload. Receivers react only to the message type.
+    /// </summary>
+    public class GridAddNewItemMessage : MvxMessage
+    {
+        public GridAddNewItemMessage(object sender) : base(sender) { }
+    }
+}

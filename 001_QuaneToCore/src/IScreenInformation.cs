@@ -1,0 +1,10 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Device screen width.
+    /// </summary>
+    public interface IScreenInformation
+    {
+        int ScreenWidth { get; }
+    }
+}

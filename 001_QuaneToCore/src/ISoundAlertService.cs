@@ -1,0 +1,10 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Plays an alert sound.
+    /// </summary>
+    public interface ISoundAlertService
+    {
+        void Beep();
+    }
+}

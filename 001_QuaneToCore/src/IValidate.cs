@@ -1,0 +1,10 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Validation contract.
+    /// </summary>
+    public interface IValidate
+    {
+        bool IsValid();
+    }
+}

@@ -1,0 +1,12 @@
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Supported UI languages.
+    /// </summary>
+    public enum Languages
+    {
+        EN,
+        NB,
+        PL
+    }
+}

@@ -1,0 +1,14 @@
+using MvvmCross.Plugins.Messenger;
+
+namespace QuaneTo.Core
+{
+    /// <summary>
+    /// Signal with no payload. Receivers react only to the message type.
+    /// </summary>
+    public class UnregisterScannerCodeSearchMessage : MvxMessage
+    {
+        public UnregisterScannerCodeSearchMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

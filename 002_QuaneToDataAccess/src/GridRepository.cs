@@ -1,0 +1,12 @@
+namespace QuaneTo.DataAccess
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class GridRepository
+    {
+        public GridRepository()
+        {
+        }
+    }
+}

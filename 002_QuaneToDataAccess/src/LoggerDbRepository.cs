@@ -1,0 +1,13 @@
+namespace QuaneTo.DataAccess
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class LoggerDbRepository
+    {
+        public LoggerDbRepository()
+        {
+
+        }
+    }
+}

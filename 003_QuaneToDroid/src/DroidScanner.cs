@@ -1,0 +1,92 @@
+using Android.Content;
+using Android.Views;
+using QuaneTo.Core;
+using QuaneTo.Core.ViewModels;
+using QuaneTo.DataAccess;
+using BetterPickers.NumberPicker;
+using Galnolio.MvvmCross.Logger;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Droid.Platform;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using ZXing;
+using ZXing.Mobile;
+using Permissions = Xamarin.Essentials.Permissions;
+
+namespace QuaneTo.Droid
+{
+    public class DroidScanner : IScanner
+    {
+        const string MWB_SDK_KEY = "YOUR_BARCODE_SDK_KEY";
+        const int DECODER_EFFORT = 3;
+        private Android.App.Activity currentActivity;
+        private Android.App.Activity CurrentActivity
+        {
+            get
+            {
+                if (currentActivity == null)
+                {
+                    currentActivity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+                }
+
+                return currentActivity;
+            }
+        }
+
+        public async Task<AdvancedScannerResult> ScanZXing(ScanOption? scanOption = null)
+        {
+            try
+            {
+                // Uses the current top activity's Application, so this must run while an activity
+                // is in the foreground.
+                MobileBarcodeScanner.Initialize(CurrentActivity.Application);
+
+                var scanner = new MobileBarcodeScanner();
+                var options = new MobileBarcodeScanningOptions();
+
+                // The DataMatrix option scans 1D formats only, and no option (or any other value)
+                // scans both QR and 1D.
+                if (scanOption != null && scanOption == ScanOption.QR)
+                {
+                    options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.QR_CODE };
+                }
+                else if (scanOption != null && scanOption == ScanOption.DataMatrix)
+                {
+                    options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.All_1D };
+                }
+                else
+                {
+                    options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.QR_CODE, BarcodeFormat.All_1D };
+                }
+
+                var result = await scanner.Scan(options);
+
+                Logger.Instance.Info("Scanner Result" + result?.Text);
+                // A cancelled scan produces a result with null text; null is returned only when an
+                // exception is thrown.
+                return new AdvancedScannerResult(result?.Text, null);
+            }
+            catch (System.Exception e)
+            {
+                Logger.Instance.Error("ZXing Scanner " + e.Message);
+                Core.Utils.Logger.Instance.SendLog(e, LogType.IncorrectLog);
+                return null;
+            }
+        }
+
+        private GS1ParserResult DeserializeGS1ParserResult(string input)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<GS1ParserResult>(input);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+    }
+}

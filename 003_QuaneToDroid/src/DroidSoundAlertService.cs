@@ -1,0 +1,32 @@
+using Android.Content;
+using Android.Media;
+using Android.OS;
+using QuaneTo.Core;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Droid.Platform;
+
+namespace QuaneTo.Droid
+{
+    /// <summary>
+    /// Plays a short alert as a 200 ms vibration plus a 200 ms alarm-stream tone at full volume.
+    /// </summary>
+    public class DroidSoundAlertService : ISoundAlertService
+    {
+        public void Beep()
+        {
+            // Failures are swallowed so an alert can never break the caller.
+            try
+            {
+                var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+                var vibrator = (Vibrator)activity.Activity.GetSystemService(Context.VibratorService);
+                vibrator.Vibrate(200);
+                var tone = new ToneGenerator(Stream.Alarm, 100);
+                tone.StartTone(Tone.CdmaAlertCallGuard, 200);
+            }
+            catch (System.Exception ex)
+            {
+
+            }
+        }
+    }
+}
