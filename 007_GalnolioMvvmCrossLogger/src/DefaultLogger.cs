@@ -164,12 +164,23 @@ namespace Galnolio.MvvmCross.Logger
             this.formatter = null;
         }
         
+        /// <summary>
+        /// Messages below the session's level are dropped. The message's own level is kept in the
+        /// "LogLevel" parameter, which the formatters read.
+        /// </summary>
         private void SendLog(LogLevel level, string message, Action whenFinish)
         {
+            if (level < this.appLogLevel)
+                return;
+
+            this.AddLogParameter("LogLevel", level.ToString());
+            var formattedMessage = this.formatter.ApplyFormat(message, this.parameters);
+            this.handler.Send(formattedMessage, whenFinish, this.OnError);
         }
 
         private void OnError(Exception ex)
         {
+            System.Diagnostics.Debug.WriteLine(ex);
         }
 
 

@@ -2,7 +2,7 @@ namespace Galnolio.MvvmCross.Logger
 {
     using System;
     using System.IO;
-    using MvvmCross.Plugins.File;
+    using global::MvvmCross.Plugins.File;
 
     /// <summary>
     /// Stores each message in its own new file, named by a fresh GUID, so writes never overwrite
@@ -16,7 +16,7 @@ namespace Galnolio.MvvmCross.Logger
         public FileHandler(string directoryPath)
         {
             this.directoryPath = directoryPath;
-            this.fileStore = MvvmCross.Platform.Mvx.Resolve<IMvxFileStore>();
+            this.fileStore = global::MvvmCross.Platform.Mvx.Resolve<IMvxFileStore>();
         }
         
         /// <summary>

@@ -3,7 +3,7 @@ namespace Galnolio.MvvmCross.Logger
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using MvvmCross.Plugins.File;
+    using global::MvvmCross.Plugins.File;
 
     /// <summary>
     /// Reads the log files left in the directory so they can be resent.
@@ -17,7 +17,7 @@ namespace Galnolio.MvvmCross.Logger
         public LogReader(string directoryPath)
         {
             this.directoryPath = directoryPath;
-            this.fileStore = MvvmCross.Platform.Mvx.Resolve<IMvxFileStore>();
+            this.fileStore = global::MvvmCross.Platform.Mvx.Resolve<IMvxFileStore>();
         }
 
         /// <summary>
