@@ -68,7 +68,7 @@ namespace QuaneToServer
 
         public static string Utc(DateTime time)
         {
-            return time.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            return time.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
         }
 
         public static string Now()
