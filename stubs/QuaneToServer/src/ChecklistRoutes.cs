@@ -185,7 +185,7 @@ namespace QuaneToServer
             var known = uniqueId == null ? null : store.All("transactions").FirstOrDefault(x => (string)x["unique_id"] == uniqueId);
             if (known == null)
             {
-                var organisation = Json.L(transaction["organisation"]);
+                var organisation = Json.L(transaction["organisation"]) ?? Json.L(user["Organisation"]);
                 var place = store.FindQuestion(organisation,
                     Json.L(transaction["control_id"]), Json.L(transaction["location_id"]), Json.L(transaction["object_id"]), Json.L(transaction["questions_id"]));
                 if (place == null)

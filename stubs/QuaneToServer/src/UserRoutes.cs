@@ -20,7 +20,7 @@ namespace QuaneToServer
                 }
             });
 
-            // Registers (or updates) the signed-in identity user on the backend; a demo user joins
+            // Registers the signed-in identity user on the backend if it is new; a demo user joins
             // the demo organisation.
             api.MapPost("userToken", async (HttpContext context) =>
             {
@@ -35,13 +35,14 @@ namespace QuaneToServer
                         {
                             ["Auth0UserID"] = uid,
                             ["UserID"] = Store.NextId(store.List("users"), "UserID"),
+                            ["Email"] = (string)body["email"],
+                            ["Name"] = (string)body["name"],
+                            ["UserName"] = (string)body["name"],
+                            ["Language"] = "en",
                             ["#Organisations"] = new JsonArray()
                         };
                         store.List("users").Add(user);
                     }
-                    user["Email"] = (string)body["email"];
-                    user["Name"] = (string)body["name"];
-                    user["UserName"] = (string)body["name"];
                     if (Json.B(body["isDemo"]))
                     {
                         var demo = Json.L(store.Record("demo")?["Organisation"]);
