@@ -71,7 +71,7 @@ namespace QuaneToServer
                 }
             });
 
-            api.MapGet("masterData/despatchAdvice", (HttpContext context) => KeysetPage(store, context, "despatchAdvices", "ID", "InventoryLocation"));
+            api.MapGet("masterData/despatchAdvice", (HttpContext context) => KeysetPage(store, context, "despatchAdvices", "ID", "InventoryLocation", "PurchaseOrder"));
 
             // Sets the receiving status of despatch advice lines.
             api.MapMethods("DespatchAdviceSetStatus", new[] { "PATCH" }, async (HttpContext context) =>
@@ -92,8 +92,8 @@ namespace QuaneToServer
                 }
             });
 
-            api.MapGet("masterData/purchaseOrder", (HttpContext context) => KeysetPage(store, context, "purchaseOrders", "POID", "Warehouse"));
-            api.MapGet("masterData/purchaseOrders", (HttpContext context) => KeysetPage(store, context, "purchaseOrders", "POID", "Warehouse"));
+            api.MapGet("masterData/purchaseOrder", (HttpContext context) => KeysetPage(store, context, "purchaseOrders", "POID", "Warehouse", "Purchaseorder"));
+            api.MapGet("masterData/purchaseOrders", (HttpContext context) => KeysetPage(store, context, "purchaseOrders", "POID", "Warehouse", "Purchaseorder"));
 
             open.MapGet("barcode/gs1_128", (HttpContext context) => Json.Ok(Gs1(context.Request.Query["barcode"].ToString())));
 
@@ -243,13 +243,14 @@ namespace QuaneToServer
         }
 
         /// <summary>
-        /// Lines of the organisation (of one warehouse when inventoryLocation is sent) after
-        /// lastId, at most per_page.
+        /// Lines of the organisation (of one warehouse when inventoryLocation is sent, of one order
+        /// when purchaseOrder is sent) after lastId, at most per_page.
         /// </summary>
-        private static IResult KeysetPage(Store store, HttpContext context, string name, string idKey, string warehouseKey)
+        private static IResult KeysetPage(Store store, HttpContext context, string name, string idKey, string warehouseKey, string orderKey)
         {
             var organisation = Json.QL(context, "organisation");
             var warehouse = Json.Q(context, "inventoryLocation");
+            var order = Json.Q(context, "purchaseOrder");
             var after = Json.QL(context, "lastId") ?? 0;
             var perPage = (int)(Json.QL(context, "per_page") ?? 5000);
             lock (store.Sync)
@@ -257,6 +258,7 @@ namespace QuaneToServer
                 var lines = store.All(name)
                     .Where(x => Json.L(x["Organisation"] ?? x["OrganisationId"]) == organisation)
                     .Where(x => warehouse == null || (string)x[warehouseKey] == warehouse)
+                    .Where(x => order == null || (string)x[orderKey] == order)
                     .Where(x => Json.L(x[idKey]) > after)
                     .OrderBy(x => Json.L(x[idKey]))
                     .ToList();

@@ -143,22 +143,22 @@ namespace QuaneToServer
                 {
                     foreach (var message in messages.OfType<JsonObject>())
                     {
-                        var user = store.UserById(Json.L(message["userId"] ?? message["ApId"]));
+                        var user = store.UserById(Json.L(message["userId"]));
                         if (user == null)
                         {
                             return Results.BadRequest();
                         }
                         store.List("sensorEvents").Add(new JsonObject { ["#Hub"] = eventHubName, ["#Received"] = Json.Now(), ["#Message"] = message.DeepClone() });
-                        foreach (var reading in (message["sensors"] ?? message["Sensors"]) as JsonArray ?? new JsonArray())
+                        foreach (var reading in message["sensors"] as JsonArray ?? new JsonArray())
                         {
-                            var sensorKey = Json.Text(reading["sensorId"] ?? reading["id"]);
-                            var sensor = Sensor(store, user, sensorKey, Json.Text(message["deviceId"] ?? message["DeviceId"]));
+                            var sensorKey = Json.Text(reading["sensorId"]);
+                            var sensor = Sensor(store, user, sensorKey, Json.Text(message["deviceId"]));
                             store.List("sensorReadings").Add(new JsonObject
                             {
                                 ["SensorDeviceID"] = sensor["SensorDeviceID"].DeepClone(),
-                                ["CreatedDate"] = Json.Utc(Json.Date(reading["measuredAt"] ?? reading["dateTime"]) ?? DateTime.UtcNow),
-                                ["Temperature"] = Json.D(reading["sensorNrRaw"] ?? reading["temp"]),
-                                ["Humidity"] = Json.D(reading["humidity"] ?? reading["humidy"]),
+                                ["CreatedDate"] = Json.Utc(Json.Date(reading["measuredAt"]) ?? DateTime.UtcNow),
+                                ["Temperature"] = Json.D(reading["sensorNrRaw"]),
+                                ["Humidity"] = Json.D(reading["humidity"]),
                                 ["Event"] = 12
                             });
                         }

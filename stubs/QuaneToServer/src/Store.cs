@@ -21,7 +21,14 @@ namespace QuaneToServer
         private static readonly Regex RelativeDate = new Regex(@"^@(today|now)(?:([+-]\d+)([mhd])?)?(?: (\d\d):(\d\d))?$");
 
         private readonly JsonObject data;
-        private readonly Dictionary<string, DateTime> lastChanges = new Dictionary<string, DateTime>();
+        private readonly Dictionary<string, DateTime> lastChanges = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
+
+        // The app's names for a data set may come in their short form.
+        private static readonly Dictionary<string, string> DataSetNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "DespAdv", "despatchAdvice" },
+            { "SettingsMasterData", "requiredProcessSettings" }
+        };
         private readonly DateTime started = DateTime.UtcNow;
 
         private static readonly Regex FileLink = new Regex(@"^@file:(\d+)$");
@@ -210,12 +217,17 @@ namespace QuaneToServer
         /// </summary>
         public void Touch(long? organisation, string type)
         {
-            lastChanges[organisation + ":" + type] = DateTime.UtcNow;
+            lastChanges[organisation + ":" + DataSet(type)] = DateTime.UtcNow;
         }
 
         public DateTime LastChange(long? organisation, string type)
         {
-            return lastChanges.TryGetValue(organisation + ":" + type, out var time) ? time : started;
+            return lastChanges.TryGetValue(organisation + ":" + DataSet(type), out var time) ? time : started;
+        }
+
+        private static string DataSet(string type)
+        {
+            return DataSetNames.TryGetValue(type, out var name) ? name : type;
         }
 
         #endregion
