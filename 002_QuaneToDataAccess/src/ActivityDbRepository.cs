@@ -28,7 +28,7 @@ namespace QuaneTo.DataAccess
             // row in between.
             lock (BaseDatabaseLock.DatabaseLock)
             {
-                var s = Connection.Table<Data.ActivityStatus>().FirstOrDefault(x => x.StatusCodeID == statusCodeID);
+                var s = Connection.Table<ActivityStatus>().FirstOrDefault(x => x.StatusCodeID == statusCodeID);
                 var a = Connection.Table<Activity>().FirstOrDefault(x => x.ActivityID == activityId);
                 // If either the status code or the activity is not cached locally, nothing is
                 // changed.
@@ -38,7 +38,7 @@ namespace QuaneTo.DataAccess
                     a.ActivityStatusCodeID = s.StatusCodeID;
                     // Completing an activity moves its scheduled end to today's date (midnight,
                     // local time).
-                    if(s.StatusCodeType == Data.ActivityStatusCodeTypeEnum.Completed)
+                    if(s.StatusCodeType == (int)ActivityStatusCodeTypeEnum.Completed)
                     {
                         a.ScheduledEndDate = DateTime.Today;
                     }
@@ -56,7 +56,7 @@ namespace QuaneTo.DataAccess
             lock (BaseDatabaseLock.DatabaseLock)
             {
                 var l = Connection.Table<Activity>().Where(x => x.Organisation == organisationId).ToList();
-                var statuses = Connection.Table<Data.ActivityStatus>().Where(x => x.Organisation == organisationId).ToList();
+                var statuses = Connection.Table<ActivityStatus>().Where(x => x.Organisation == organisationId).ToList();
 
                 // With no cached statuses the activities are returned without StatusCodeType being
                 // set.

@@ -8,7 +8,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Base.DataAccess;
 using Newtonsoft.Json;
 
 namespace QuaneTo.DataAccess

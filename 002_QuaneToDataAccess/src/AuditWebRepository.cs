@@ -1,5 +1,4 @@
 using System;
-using Base.DataAccess;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -44,14 +43,14 @@ namespace QuaneTo.DataAccess
             return JsonConvert.DeserializeObject<List<AuditSupplierResponse>>(response);
         }
         /// <summary>
-        /// Creating an audit shows the loading indicator. Categories are sent as ids and suppliers
-        /// as names. A null endDate is serialized as JSON null, not left out.
+        /// Categories are sent as ids and suppliers as names. A null endDate is serialized as JSON
+        /// null, not left out.
         /// </summary>
         public async Task<Audit> CreateAudit(string tokenId, long organisationId,
             string appVersion, string name, List<long> categories, List<string> suppliers, long locationId, DateTime? endDate)
         {
             string uri = CurrentApi.Url + "inventory/audit";
-            ApiRequest request = ApiRequest.CreateSecuredApiRequest(HttpMethod.Post, uri, showLoadingIndicator: true);
+            ApiRequest request = ApiRequest.CreateSecuredApiRequest(HttpMethod.Post, uri);
             SetHeader(request, tokenId, appVersion);
             StringContent stringContent = new StringContent(JsonConvert.SerializeObject(new
             {
@@ -132,7 +131,7 @@ namespace QuaneTo.DataAccess
             string appVersion, long auditId, List<AuditItemRequest> items)
         {
             string uri = CurrentApi.Url + "inventory/report";
-            ApiRequest request = ApiRequest.CreateSecuredApiRequest(HttpMethod.Post, uri, showLoadingIndicator: true);
+            ApiRequest request = ApiRequest.CreateSecuredApiRequest(HttpMethod.Post, uri);
             SetHeader(request, tokenId, appVersion);
             StringContent stringContent = new StringContent(JsonConvert.SerializeObject(new
             {

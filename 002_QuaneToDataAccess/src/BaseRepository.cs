@@ -1,5 +1,4 @@
 using System;
-using Base.DataAccess;
 using Galnolio.DataAccess;
 using Newtonsoft.Json.Linq;
 using SQLite;

@@ -53,7 +53,7 @@ namespace QuaneTo.DataAccess
         {
             try
             {
-                var url = "https://identity.example/delegation";
+                var url = currentApi.IdentityUrl + "delegation";
                 
                 var request = new ApiRequest(HttpMethod.Post, url, false)
                 {
@@ -77,7 +77,7 @@ namespace QuaneTo.DataAccess
             catch (Exception ex)
             {
 
-                throw new RefreshTokenException("Refresh Token Failed",ex);
+                throw new RefreshTokenException("Refresh Token Failed", ex, false);
             }
           
         }

@@ -37,22 +37,26 @@ namespace QuaneTo.DataAccess
         }
 
         /// <summary>
-        /// All three API types map to the same address. Any other ApiType leaves url null, so new
-        /// Uri(url) throws in SendMeasurement.
+        /// Development, PreProduction and Production map to the same address, Local to the local
+        /// stand-in. Any other ApiType leaves url null, so new Uri(url) throws in SendMeasurement.
         /// </summary>
         private void MapApi(ApiType apiType)
         {
             if (apiType == ApiType.Development)
             {
-                url = "https://sensors-dev.example/sensor/sareceiver";
+                url = CurrentApi.SensorReceiverUrl + "sensor/sareceiver";
             }
             else if (apiType == ApiType.PreProduction)
             {
-                url = "https://sensors-dev.example/sensor/sareceiver";
+                url = CurrentApi.SensorReceiverUrl + "sensor/sareceiver";
             }
             else if (apiType == ApiType.Production)
             {
-                url = "https://sensors-dev.example/sensor/sareceiver";
+                url = CurrentApi.SensorReceiverUrl + "sensor/sareceiver";
+            }
+            else if (apiType == ApiType.Local)
+            {
+                url = CurrentApi.SensorReceiverUrl + "sensor/sareceiver";
             }
 
         }

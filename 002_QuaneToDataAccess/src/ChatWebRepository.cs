@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using QuaneTo.DataAccess;
-using QuaneTo.DataAccess.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 

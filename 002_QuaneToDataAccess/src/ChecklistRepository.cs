@@ -1,4 +1,3 @@
-using QuaneTo.DataAccess.Data;
 using Galnolio.DataAccess;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,17 +1,10 @@
-using QuaneTo.DataAccess.Constants;
-using QuaneTo.DataAccess.Web;
-using Base.DataAccess.Repository;
-using Base.Facades;
 using SQLite;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Object = QuaneTo.DataAccess.Web.Object;
 using System.Collections.Generic;
 
-using QuaneTo.DataAccess.Auth;
 using System;
-using QuaneTo.DataAccess.Repository;
 
 namespace QuaneTo.DataAccess
 {

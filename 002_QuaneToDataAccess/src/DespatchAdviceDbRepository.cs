@@ -1,4 +1,3 @@
-using QuaneTo.DataAccess.Extensions;
 
 using Galnolio.DataAccess;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QuaneTo.DataAccess.Entities;
 using System.Threading.Tasks;
 using System.Linq;
 using Newtonsoft.Json;

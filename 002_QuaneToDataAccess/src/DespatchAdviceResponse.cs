@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Base.DataAccess.Collections;
 
 namespace QuaneTo.DataAccess
 {

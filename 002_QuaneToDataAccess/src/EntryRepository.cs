@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Galnolio.DataAccess;
 using SQLite;
-using CorporateTrainingWizard.DataAccess.Entities;
 
 namespace QuaneTo.DataAccess
 {

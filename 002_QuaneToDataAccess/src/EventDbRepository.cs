@@ -1,10 +1,6 @@
-using QuaneTo.DataAccess.Entities;
-using CorporateTrainingWizard.DataAccess.Entities;
 using Galnolio;
 using Galnolio.DataAccess;
-using Galnolio.Types;
 using SQLite;
-using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Base.DataAccess.Collections;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

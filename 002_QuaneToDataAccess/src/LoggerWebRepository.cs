@@ -13,8 +13,9 @@ namespace QuaneTo.DataAccess
 
         public LoggerWebRepository(ApiType apiType) : base(apiType)
         {
-            // Always uses the production logger endpoint, whatever apiType is passed.
-            currentApi = Constants.ApiLoggerList[ApiType.Production];
+            // Uses the production logger endpoint whatever apiType is passed, except for the local
+            // stand-in, which serves the logger too.
+            currentApi = Constants.ApiLoggerList[apiType == ApiType.Local ? ApiType.Local : ApiType.Production];
         }
 
         public async Task SendLogs(List<Log> logs)

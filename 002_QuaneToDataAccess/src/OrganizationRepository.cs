@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using QuaneTo.DataAccess.DataBase;
-using Base.DataAccess;
-using Base.DataAccess.DataBase;
-using Base.DataAccess.Interfaces;
-using Base.DataAccess.Repository;
-using LastUpdateType = Base.DataAccess.LastUpdateType;
 
 namespace QuaneTo.DataAccess
 {
@@ -237,7 +231,7 @@ namespace QuaneTo.DataAccess
             await CheckTokenId();
             tokenId = GetTokenId();
             var lastUpdateDate =
-                await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId, Base.DataAccess.LastUpdateType.controllocationobjectquestion.ToString());
+                await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId, LastUpdateType.controllocationobjectquestion.ToString());
 
             if (lastUpdateDate != null)
             {
@@ -264,7 +258,7 @@ namespace QuaneTo.DataAccess
             tokenId = GetTokenId();
             var lastUpdateDate =
                 await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId,
-                    Base.DataAccess.LastUpdateType.purchaseOrder + ":" + locationId);
+                    LastUpdateType.purchaseOrder + ":" + locationId);
 
             if (lastUpdateDate != null)
             {
@@ -286,7 +280,7 @@ namespace QuaneTo.DataAccess
             tokenId = GetTokenId();
             var lastUpdateDate =
                 await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId,
-                    Base.DataAccess.LastUpdateType.despatchAdvice + ":" + locationId);
+                    LastUpdateType.despatchAdvice + ":" + locationId);
 
             if (lastUpdateDate != null)
             {
@@ -306,7 +300,7 @@ namespace QuaneTo.DataAccess
             await CheckTokenId();
             tokenId = GetTokenId();
             var lastUpdateDate =
-                await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId, Base.DataAccess.LastUpdateType.requiredProcessSettings.ToString());
+                await webRepository.GetLastUpdateTime(tokenId, appVersion, organisationId, LastUpdateType.requiredProcessSettings.ToString());
 
             if (lastUpdateDate != null)
             {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using QuaneTo.DataAccess.Response;
-using Base.DataAccess.Web;
 using Newtonsoft.Json;
 
 namespace QuaneTo.DataAccess

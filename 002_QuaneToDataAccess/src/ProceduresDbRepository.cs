@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Galnolio.DataAccess;
-using Galnolio.DataAccess.DataBase;
 
 namespace QuaneTo.DataAccess
 {

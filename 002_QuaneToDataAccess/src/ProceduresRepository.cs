@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using QuaneTo.DataAccess.DataBase;
-using Base.DataAccess;
-using Base.DataAccess.Interfaces;
-using Base.DataAccess.Repository;
 
 namespace QuaneTo.DataAccess
 {

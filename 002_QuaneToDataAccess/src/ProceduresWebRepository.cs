@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Base.DataAccess;
-using Base.DataAccess.Web;
 using Newtonsoft.Json;
 
 namespace QuaneTo.DataAccess

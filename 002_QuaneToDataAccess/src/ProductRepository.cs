@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using QuaneTo.DataAccess.DataBase;
-using Base.DataAccess;
-using Base.DataAccess.Interfaces;
-using Base.DataAccess.Repository;
 
 namespace QuaneTo.DataAccess
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Base.DataAccess.Web;
 using Newtonsoft.Json;
 
 namespace QuaneTo.DataAccess

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuaneTo.DataModels;
 using Galnolio.DataAccess;
 using SQLite;
 using Galnolio;
-using Galnolio.Configuration;
 using System.Diagnostics;
 
 namespace QuaneTo.DataAccess

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galnolio.DataAccess;
-using Galnolio.DataAccess.DataBase;
 
 namespace QuaneTo.DataAccess
 {

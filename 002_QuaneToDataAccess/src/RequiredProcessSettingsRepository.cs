@@ -1,4 +1,3 @@
-using QuaneTo.Core;
 using SQLite;
 using System.Collections.Generic;
 using System.Linq;

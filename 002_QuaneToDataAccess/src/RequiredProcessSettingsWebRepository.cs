@@ -1,4 +1,3 @@
-using QuaneTo.Core;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Net.Http;

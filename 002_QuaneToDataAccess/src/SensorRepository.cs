@@ -1,4 +1,3 @@
-using QuaneTo.Core;
 using Galnolio.DataAccess;
 using System;
 using System.Collections.Generic;

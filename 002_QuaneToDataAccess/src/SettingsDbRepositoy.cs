@@ -1,4 +1,3 @@
-using QuaneTo.Core;
 using Galnolio.DataAccess;
 using SQLite;
 using System.Collections.Generic;
@@ -72,7 +71,7 @@ namespace QuaneTo.DataAccess
         /// <summary>
         /// Deletes every row whose key is not listed; an empty array clears the table.
         /// </summary>
-        public void CleanExept(string[] notForCleanKey)
+        public void CleanExept(params string[] notForCleanKey)
         {
             try
             {

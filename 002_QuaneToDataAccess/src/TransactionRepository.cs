@@ -1,5 +1,3 @@
-using QuaneTo.DataAccess.KyoS3;
-using QuaneTo.Facade;
 using Newtonsoft.Json;
 using SQLite;
 using System;

@@ -12,7 +12,6 @@ namespace QuaneTo.DataAccess
     /// </summary>
     public class UserRepository : BaseRepository, IUserRepository
     {
-        private const string AuthDomain = "identity.example";
         private const string AuthClientId = "YOUR_CLIENT_ID";
         private const string AuthScope = "openid offline_access";
 
@@ -196,13 +195,13 @@ namespace QuaneTo.DataAccess
             string url;
             if (!string.IsNullOrEmpty(connection))
             {
-                url = string.Format("https://{0}/authorize?client_id={1}&redirect_uri={2}&response_type=token&connection={3}&scope={4}",
-                                                AuthDomain, AuthClientId, Uri.EscapeDataString(endUrl), connection, AuthScope);
+                url = string.Format("{0}authorize?client_id={1}&redirect_uri={2}&response_type=token&connection={3}&scope={4}",
+                                                webRepository.CurrentApi.IdentityUrl, AuthClientId, Uri.EscapeDataString(endUrl), connection, AuthScope);
             }
             else
             {
-                url = string.Format("https://{0}/login?client={1}&redirect_uri={2}&response_type=token&scope={3}",
-                                                AuthDomain, AuthClientId, Uri.EscapeDataString(endUrl), AuthScope);
+                url = string.Format("{0}login?client={1}&redirect_uri={2}&response_type=token&scope={3}",
+                                                webRepository.CurrentApi.IdentityUrl, AuthClientId, Uri.EscapeDataString(endUrl), AuthScope);
             }
             url += $"&device={deviceId}";
             var state = RandomStatus();
@@ -219,7 +218,7 @@ namespace QuaneTo.DataAccess
        
         public async Task CheckAuth0Status()
         {
-            await webRepository.CheckAuth0Status(AuthDomain);
+            await webRepository.CheckAuth0Status(webRepository.CurrentApi.IdentityUrl);
         }
 
         /// <summary>

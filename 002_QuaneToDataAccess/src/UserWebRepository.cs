@@ -46,7 +46,7 @@ namespace QuaneTo.DataAccess
 		{
 			// This call goes to the identity service directly, so it uses a plain request without
 			// certificate pinning.
-			var url = "https://identity.example/oauth/ro";
+			var url = CurrentApi.IdentityUrl + "oauth/ro";
 
 			var apiRequest = new ApiRequest (HttpMethod.Post, url, false) {
 				Parameters = {
@@ -139,7 +139,7 @@ namespace QuaneTo.DataAccess
 
 
 		public async Task<string> GetUserProfile(string accessToken){
-			var url = ("https://identity.example/userinfo");
+			var url = (CurrentApi.IdentityUrl + "userinfo");
 			var request = new ApiRequest(HttpMethod.Get, url, false){
 				Parameters = {
 					{ "access_token", accessToken }
@@ -152,7 +152,7 @@ namespace QuaneTo.DataAccess
 		{
 			// The token sits in the URL itself and the parameters below are not added to it,
 			// because the form content set next is used instead.
-			var url = "https://identity.example/delegation?access_token=" + accessToken;
+			var url = CurrentApi.IdentityUrl + "delegation?access_token=" + accessToken;
 			var request = new ApiRequest (HttpMethod.Get, url, false) {
 				Parameters = {
 					{ "target", "YOUR_TARGET_CLIENT_ID" },
@@ -173,7 +173,7 @@ namespace QuaneTo.DataAccess
 
 		public async Task<string> ResetPassword (string email)
 		{
-			var url = "https://identity.example/dbconnections/change_password";
+			var url = CurrentApi.IdentityUrl + "dbconnections/change_password";
 			var request = new ApiRequest (HttpMethod.Post, url, false) {
 				Parameters = {
 					{ "connection", "Username-Password-Authentication" },
@@ -184,10 +184,10 @@ namespace QuaneTo.DataAccess
 			return await request.GetStringRespone ();
 		}
 
-		public async Task CheckAuth0Status (string appDomain)
+		public async Task CheckAuth0Status (string identityUrl)
 		{
 			// The 30 second timeout overrides the 20 second default set in the constructor.
-			var url = "https://" +appDomain +"/test";
+			var url = identityUrl + "test";
 			var request = new ApiRequest (HttpMethod.Get, url, false) {
 				Timeout = TimeSpan.FromSeconds(30)
 			};

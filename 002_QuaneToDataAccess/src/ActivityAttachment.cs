@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace QuaneTo.DataAccess
 {
-    public class ActivityAttachmentResponse
+    public class ActivityAttachment
     {
 		/// <summary>
 		/// The activity identifier.
