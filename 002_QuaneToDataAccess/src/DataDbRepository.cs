@@ -2831,6 +2831,7 @@ namespace QuaneTo.DataAccess
             lock (BaseDatabaseLock.DatabaseLock)
             {
 
+                this.Connection.CreateTable<Settings>();
                 this.Connection.CreateTable<Organisation>();
                 this.Connection.CreateTable<Control>();
                 this.Connection.CreateTable<Location>();
@@ -2860,6 +2861,8 @@ namespace QuaneTo.DataAccess
                 this.Connection.CreateTable<ReportType>();
                 this.Connection.CreateTable<Report>();
                 this.Connection.CreateTable<ReportCategories>();
+                this.Connection.CreateTable<ContactsFilter>();
+                this.Connection.CreateTable<DespatchAdviceTransaction>();
                 if (dbUpgradeNeeded == true)
                 {
                     this.Connection.CreateTable<AuditReportTransaction>();
