@@ -1,15 +1,21 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
+using QuaneTo.DataAccess;
 using Xunit;
 
 namespace QuaneToServer.Tests
 {
-    /// <summary>The stand-in server on the app's local port, started in this process.</summary>
+    /// <summary>
+    /// The stand-in server started in this process on a free port, with the app's local
+    /// environment pointed at it for the fixture's lifetime.
+    /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        public const string Url = "http://127.0.0.1:5080/";
-
         readonly WebApplication app;
+        readonly Api localApi = Constants.ApiList[ApiType.Local];
+        readonly Api localFunctions = Constants.ApiFunctionsList[ApiType.Local];
 
         public ServerFixture() : this(3600)
         {
@@ -17,17 +23,25 @@ namespace QuaneToServer.Tests
 
         internal ServerFixture(int tokenLifetimeSeconds)
         {
-            app = Program.Start("--urls", Url.TrimEnd('/'), "--TokenLifetime", tokenLifetimeSeconds.ToString());
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            app = Program.Start("--urls", url.TrimEnd('/'), "--TokenLifetime", tokenLifetimeSeconds.ToString());
+            Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
+            Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
         }
 
         public void Dispose()
         {
+            Constants.ApiList[ApiType.Local] = localApi;
+            Constants.ApiFunctionsList[ApiType.Local] = localFunctions;
             app.StopAsync().GetAwaiter().GetResult();
             ((IDisposable)app).Dispose();
         }
     }
 
-    /// <summary>Every server test binds the same port, so they run one class at a time.</summary>
+    /// <summary>Server tests change the shared local environment, so they run one at a time.</summary>
     [CollectionDefinition("Server", DisableParallelization = true)]
     public class ServerCollection
     {
