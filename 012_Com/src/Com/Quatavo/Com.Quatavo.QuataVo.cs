@@ -163,6 +163,14 @@ namespace Com.Quatavo
             JNIEnv.CallStaticVoidMethod(class_ref, id_stop);
         }
 
+        [Register("addSessionStateListener", "(Lcom/quatavo/SessionStateListener;)V", "")]
+        public static void AddSessionStateListener(ISessionStateListener p0)
+        {
+            if (id_addSessionStateListener_Lcom_quatavo_SessionStateListener_ == IntPtr.Zero)
+                id_addSessionStateListener_Lcom_quatavo_SessionStateListener_ = JNIEnv.GetStaticMethodID(class_ref, "addSessionStateListener", "(Lcom/quatavo/SessionStateListener;)V");
+            JNIEnv.CallStaticVoidMethod(class_ref, id_addSessionStateListener_Lcom_quatavo_SessionStateListener_, new JValue(p0));
+        }
+
         /// <summary>
         /// Factory handed to EventHelper, which calls it only when no live implementor is held in
         /// the weak reference.
@@ -246,6 +254,20 @@ namespace Com.Quatavo
                 string p1 = JNIEnv.GetString(native_p1, JniHandleOwnership.DoNotTransfer);
                 string p2 = JNIEnv.GetString(native_p2, JniHandleOwnership.DoNotTransfer);
                 bool __ret = __this.Accept(p0, p1, p2);
+                return __ret;
+            }
+
+            public bool Accept(string p0, string p1, string p2)
+            {
+                if (id_accept_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ == IntPtr.Zero)
+                    id_accept_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "accept", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z");
+                IntPtr native_p0 = JNIEnv.NewString(p0);
+                IntPtr native_p1 = JNIEnv.NewString(p1);
+                IntPtr native_p2 = JNIEnv.NewString(p2);
+                bool __ret = JNIEnv.CallBooleanMethod(Handle, id_accept_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_, new JValue(native_p0), new JValue(native_p1), new JValue(native_p2));
+                JNIEnv.DeleteLocalRef(native_p0);
+                JNIEnv.DeleteLocalRef(native_p1);
+                JNIEnv.DeleteLocalRef(native_p2);
                 return __ret;
             }
 

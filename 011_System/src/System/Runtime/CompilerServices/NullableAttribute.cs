@@ -5,6 +5,8 @@ using System;
 namespace System.Runtime.CompilerServices {
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Event | AttributeTargets.Field | AttributeTargets.GenericParameter | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.ReturnValue, AllowMultiple = false, Inherited = false)]
 	sealed partial class NullableAttribute : System.Attribute {
+		public readonly byte [] NullableFlags;
+
 		public NullableAttribute (byte b)
 		{
 			// A single byte applies one nullability state to the whole type, including any nested
