@@ -5,7 +5,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Views.Accessibility;
 using AndroidX.Core.View;
-using AndroidX.Core.View.Accessibiity;
+using AndroidX.Core.View.Accessibility;
 using Java.Interop;
 using Java.Lang;
 
@@ -13,7 +13,7 @@ namespace BetterPickers {
     [global::Android.Runtime.Register("com/doomonafireball/betterpickers/TouchExplorationHelper", DoNotGenerateAcw=true)]
     [global::Java.Interop.JavaTypeParameters (new string[] {
 	"T"})]
-    public abstract partial class TouchExplorationHelper : global::AndroidX.Core.View.Accessibiity.AccessibilityNodeProviderCompat {
+    public abstract partial class TouchExplorationHelper : global::AndroidX.Core.View.Accessibility.AccessibilityNodeProviderCompat {
         // Equals int.MinValue and must match the Java constant of the same name.
         [Android.Runtime.RegisterAttribute ("INVALID_ID")]
         public const int InvalidId = -2147483648;
@@ -415,14 +415,14 @@ namespace BetterPickers {
         {
             global::BetterPickers.TouchExplorationHelper __this = global::Java.Lang.Object.GetObject<global::BetterPickers.TouchExplorationHelper> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Java.Lang.Object p0 = global::Java.Lang.Object.GetObject<global::Java.Lang.Object> (native_p0, JniHandleOwnership.DoNotTransfer);
-            global::AndroidX.Core.View.Accessibiity.AccessibilityNodeInfoCompat p1 = global::Java.Lang.Object.GetObject<global::AndroidX.Core.View.Accessibiity.AccessibilityNodeInfoCompat> (native_p1, JniHandleOwnership.DoNotTransfer);
+            global::AndroidX.Core.View.Accessibility.AccessibilityNodeInfoCompat p1 = global::Java.Lang.Object.GetObject<global::AndroidX.Core.View.Accessibility.AccessibilityNodeInfoCompat> (native_p1, JniHandleOwnership.DoNotTransfer);
             __this.PopulateNodeForItem (p0, p1);
         }
 #pragma warning restore 0169
 
         // Metadata.xml XPath method reference: path="/api/package[@name='com.doomonafireball.betterpickers']/class[@name='TouchExplorationHelper']/method[@name='populateNodeForItem' and count(parameter)=2 and parameter[1][@type='T'] and parameter[2][@type='android.support.v4.view.accessibility.AccessibilityNodeInfoCompat']]"
         [Register ("populateNodeForItem", "(Ljava/lang/Object;Landroidx/core/view/accessibility/AccessibilityNodeInfoCompat;)V", "GetPopulateNodeForItem_Ljava_lang_Object_Landroid_support_v4_view_accessibility_AccessibilityNodeInfoCompat_Handler")]
-        protected abstract void PopulateNodeForItem (global::Java.Lang.Object p0, global::AndroidX.Core.View.Accessibiity.AccessibilityNodeInfoCompat p1);
+        protected abstract void PopulateNodeForItem (global::Java.Lang.Object p0, global::AndroidX.Core.View.Accessibility.AccessibilityNodeInfoCompat p1);
 
         static Delegate cb_sendEventForItem_Ljava_lang_Object_I;
 #pragma warning disable 0169

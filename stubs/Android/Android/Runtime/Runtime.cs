@@ -60,7 +60,7 @@ namespace Android.Runtime
 
     /// <summary>A java.util.List peer; only lists that exist in Java come through here, so none do.</summary>
     [Register("java/util/ArrayList", DoNotGenerateAcw = true)]
-    public class JavaList : Java.Lang.Object, IList
+    public partial class JavaList : Java.Lang.Object, IList
     {
         readonly ArrayList items = new ArrayList();
 
@@ -129,6 +129,70 @@ namespace Android.Runtime
         public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject
         {
             return instance as TResult;
+        }
+    }
+}
+
+namespace Android.Runtime
+{
+    public static class CharSequence
+    {
+        public static IntPtr ToLocalJniHandle(Java.Lang.ICharSequence value)
+        {
+            return value == null ? IntPtr.Zero : value.Handle;
+        }
+    }
+
+    public partial class JavaList
+    {
+        public static IntPtr ToLocalJniHandle(IList items)
+        {
+            return items is IJavaObject javaObject ? javaObject.Handle : IntPtr.Zero;
+        }
+    }
+}
+
+namespace Android.Runtime
+{
+    /// <summary>A java.util.List peer of T; only lists that exist in Java come through here, so none do.</summary>
+    [Register("java/util/ArrayList", DoNotGenerateAcw = true)]
+    public partial class JavaList<T> : JavaList, System.Collections.Generic.IList<T>
+    {
+        public JavaList(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+
+        public static new System.Collections.Generic.IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer)
+        {
+            return handle == IntPtr.Zero ? null : new JavaList<T>(handle, transfer);
+        }
+
+        public static IntPtr ToLocalJniHandle(System.Collections.Generic.IList<T> items)
+        {
+            return items is IJavaObject javaObject ? javaObject.Handle : IntPtr.Zero;
+        }
+
+        public new T this[int index] { get { return (T)base[index]; } set { base[index] = value; } }
+        public void Add(T item) => base.Add(item);
+        public bool Contains(T item) => base.Contains(item);
+        public void CopyTo(T[] array, int arrayIndex) => base.CopyTo(array, arrayIndex);
+        public int IndexOf(T item) => base.IndexOf(item);
+        public void Insert(int index, T item) => base.Insert(index, item);
+        public bool Remove(T item) { var found = base.Contains(item); base.Remove(item); return found; }
+        public new System.Collections.Generic.IEnumerator<T> GetEnumerator() { foreach (T item in (IList)this) yield return item; }
+    }
+
+    /// <summary>A Java array peer; only arrays that exist in Java come through here, so none do.</summary>
+    public static class JavaArray<T>
+    {
+        public static System.Collections.Generic.IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer)
+        {
+            return handle == IntPtr.Zero ? null : new T[0];
+        }
+
+        public static IntPtr ToLocalJniHandle(System.Collections.Generic.IList<T> value)
+        {
+            return IntPtr.Zero;
         }
     }
 }

@@ -190,3 +190,30 @@ namespace Java.Lang
         }
     }
 }
+
+namespace Java.Lang
+{
+    [Register("java/lang/IllegalStateException", DoNotGenerateAcw = true)]
+    public partial class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException()
+        {
+        }
+
+        public IllegalStateException(string message) : base(message)
+        {
+        }
+    }
+
+    [Register("java/lang/IllegalArgumentException", DoNotGenerateAcw = true)]
+    public partial class IllegalArgumentException : RuntimeException
+    {
+        public IllegalArgumentException()
+        {
+        }
+
+        public IllegalArgumentException(string message) : base(message)
+        {
+        }
+    }
+}
