@@ -93,7 +93,7 @@ namespace Galnolio.MvvmCross.Core.Droid
         {
             get
             {
-                return PlatformType.Android;
+                return PlatformType.Droid;
             }
         }
 
@@ -164,7 +164,7 @@ namespace Galnolio.MvvmCross.Core.Droid
             // resource qualifiers supply that value, not a runtime measurement.
             if (context.Resources.GetBoolean(Resource.Boolean.isTablet))
             {
-                this.idiom = IdiomType.Tablet;
+                this.idiom = IdiomType.Pad;
             }
             else
             {
