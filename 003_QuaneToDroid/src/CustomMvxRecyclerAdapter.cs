@@ -73,7 +73,7 @@ namespace QuaneTo.Droid
             {
                 if (audit.Type == AuditListType.Switch)
                     return Resource.Layout.item_audit_switch;
-                if (audit.Status == AuditStatus.NotStarted)
+                if (audit.Status == AuditStatus.Open)
                     return Resource.Layout.item_audit_not_started;
                 if (audit.Status == AuditStatus.InProgress)
                     return Resource.Layout.item_audit_in_progress;

@@ -94,7 +94,7 @@ namespace QuaneTo.Droid
         {
             get
             {
-                return PlatformType.Android;
+                return PlatformType.Droid;
             }
         }
 
@@ -151,7 +151,7 @@ namespace QuaneTo.Droid
             // resource qualifiers the device matches.
             if (ctx.Resources.GetBoolean(Resource.Boolean.isTablet))
             {
-                idiom = IdiomType.Tablet;
+                idiom = IdiomType.Pad;
             }
             else 
             {

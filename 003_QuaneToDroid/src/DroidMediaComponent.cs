@@ -38,9 +38,9 @@ namespace QuaneTo.Droid
                     var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
                     picker = new Xamarin.Media.MediaPicker(activity);
-                    if (!Directory.Exists(Constants.MediaFolder))
+                    if (!Directory.Exists(DataAccess.Constants.MediaFolder))
                     {
-                        Directory.CreateDirectory(Constants.MediaFolder);
+                        Directory.CreateDirectory(DataAccess.Constants.MediaFolder);
                     }
                 }
                 return picker;
@@ -143,7 +143,7 @@ namespace QuaneTo.Droid
             {
                 if (!(await AndroidPermissionChecker.CheckIfDeviceHasPermissions<Xamarin.Essentials.Permissions.StorageRead, Xamarin.Essentials.Permissions.StorageWrite>()))
                 {
-                    throw new PermissionsException(PermissionType.StorageRead);
+                    throw new PermissionsException(PermissionType.Storage);
                 }
                 // A null result means the user cancelled, and it is passed back as null rather
                 // than as an error.

@@ -316,9 +316,9 @@ namespace QuaneTo.Droid
                 editText.Hint = textHint;
             if (!string.IsNullOrEmpty(text))
                 editText.Text = text;
-            if (keyboardType == KeyboardType.Numpad)
+            if (keyboardType == KeyboardType.Numbers)
                 editText.InputType = ID.ClassNumber;
-            else if (keyboardType == KeyboardType.Numbers)
+            else if (keyboardType == KeyboardType.Decimal)
             {
                 // Sets only the decimal flag, with no number class.
                 editText.InputType = ID.NumberFlagDecimal;

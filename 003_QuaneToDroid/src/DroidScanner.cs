@@ -47,13 +47,13 @@ namespace QuaneTo.Droid
                 var scanner = new MobileBarcodeScanner();
                 var options = new MobileBarcodeScanningOptions();
 
-                // The DataMatrix option scans 1D formats only, and no option (or any other value)
+                // The BARCODE option scans 1D formats only, and no option (or any other value)
                 // scans both QR and 1D.
-                if (scanOption != null && scanOption == ScanOption.QR)
+                if (scanOption != null && scanOption == ScanOption.QRCODE)
                 {
                     options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.QR_CODE };
                 }
-                else if (scanOption != null && scanOption == ScanOption.DataMatrix)
+                else if (scanOption != null && scanOption == ScanOption.BARCODE)
                 {
                     options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.All_1D };
                 }

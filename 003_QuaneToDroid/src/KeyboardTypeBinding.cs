@@ -22,14 +22,14 @@ namespace QuaneTo.Droid
             var editText = target as EditText;
             switch ((Core.KeyboardType)value)
             {
-                case Core.KeyboardType.Normal:
+                case Core.KeyboardType.Default:
                     editText.InputType = InputTypes.ClassText;
                     break;
                 case Core.KeyboardType.Numbers:
-                    // Numbers allow a sign only; Symbols also allow a decimal point.
+                    // Numbers allow a sign only; Decimal also allows a decimal point.
                     editText.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagSigned;
                     break;
-                case Core.KeyboardType.Symbols:
+                case Core.KeyboardType.Decimal:
                     editText.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagSigned | InputTypes.NumberFlagDecimal;
                     break;
             }

@@ -16,8 +16,7 @@ using FragmentManager = Android.Support.V4.App.FragmentManager;
 namespace QuaneTo.Droid.Activities
 {
     /// <summary>
-    /// Portrait-only audit list with a toggled search bar and Open/Finished tabs; the Open tab
-    /// corresponds to AuditListType.Created.
+    /// Portrait-only audit list with a toggled search bar and Open/Finished tabs.
     /// </summary>
     [Activity(Label = "AuditActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class AuditActivity : BasicActivity<AuditViewModel>
@@ -120,9 +119,9 @@ namespace QuaneTo.Droid.Activities
             }
             else if (e.PropertyName == "SelectedFilterType")
             {
-                // Open (Created) tab highlighted in the top-bar colour, the other grey; Invisible
+                // Open tab highlighted in the top-bar colour, the other grey; Invisible
                 // keeps the tab row from resizing.
-                if (CurrentViewModel.SelectedFilterType.FilterType == AuditListType.Created)
+                if (CurrentViewModel.SelectedFilterType.FilterType == AuditListType.Open)
                 {
                     OpenTextView.SetTextColor(CurrentViewModel.Branding.TopbarColor.GetColor());
                     FinishedTextView.SetTextColor(new Color(191, 191, 191));
@@ -145,7 +144,7 @@ namespace QuaneTo.Droid.Activities
         private void OpenContainer_Click(object sender, EventArgs e)
         {
             // The view model owns the selection; the visual update arrives via PropertyChanged.
-            CurrentViewModel.SelectFilterCommand.Execute(AuditListType.Created);
+            CurrentViewModel.SelectFilterCommand.Execute(AuditListType.Open);
         }
 
         private void FinishedContainer_Click(object sender, EventArgs e)

@@ -12,7 +12,7 @@ namespace QuaneTo.Droid.Converters
         /// </summary>
         protected override string Convert(ActivityLogIconEnum value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value == ActivityLogIconEnum.Plus)
+            if (value == ActivityLogIconEnum.PlusCircle)
             {
                 return "activities_module_icon_plus";
             }

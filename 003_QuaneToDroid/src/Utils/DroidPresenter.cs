@@ -26,8 +26,8 @@ namespace QuaneTo.Droid.Utils
                 // the only activity; otherwise an existing instance is reused and the activities
                 // above it are removed.
                 if (request.ParameterValues != null &&
-                    request.ParameterValues.ContainsKey(Constants.MainViewParametersKey) &&
-                    request.ParameterValues[Constants.MainViewParametersKey] == Constants.MainViewParametersValue)
+                    request.ParameterValues.ContainsKey(DataAccess.Constants.MainViewParametersKey) &&
+                    request.ParameterValues[DataAccess.Constants.MainViewParametersKey] == DataAccess.Constants.MainViewParametersValue)
                 {
                     intent.AddFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop | ActivityFlags.ClearTask);
                 }
