@@ -183,13 +183,13 @@ namespace QuaneTo.Core
 
       // userId stays 0 when the setting is missing or cannot be parsed, and that 0 is then sent as
       // the lock owner.
-      var userIdString = Helpers.GetSettingsValue(SettingsKeys.USER_ID.ToString());
+      var userIdString = dhh.GetSettingsValue(SettingsKeys.USER_ID.ToString());
       if (!string.IsNullOrEmpty(userIdString))
       {
         long.TryParse(userIdString, out userId);
       }
 
-      var org = await OrganizationHelpers.GetOrganization();
+      var org = await dhg.GetOrganization();
 
       if (org != null)
       {
@@ -198,7 +198,7 @@ namespace QuaneTo.Core
         organizationId = (int)org.OrganisationId;
       }
 
-      warehouse = WarehouseHelpers.GetWarehouse(organizationId);
+      warehouse = dhf.GetWarehouse(organizationId);
 
       if (auditDetailsType == AuditDetailsTypeEnum.Details)
       {
@@ -645,7 +645,7 @@ namespace QuaneTo.Core
 
       if (auditDetailsType == AuditDetailsTypeEnum.Details)
       {
-        ShowViewModel<AuditListCommentViewModel>(new { hasAddButton = true });
+        ShowViewModel<AuditListCommentViewModel>(new { isEditModeActive = true });
       }
       else
       {

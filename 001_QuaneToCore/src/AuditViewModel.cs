@@ -307,13 +307,13 @@ namespace QuaneTo.Core
         {
             base.OnCreate();
 
-            var userIdString = SettingsHelper.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
+            var userIdString = dhh.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
             if (!String.IsNullOrEmpty(userIdString))
             {
                 long.TryParse(userIdString , out userId);
             }
             
-            var organization = await OrganizationHelper.GetOrganization();
+            var organization = await dhg.GetOrganization();
 
             if (organization != null)
             {

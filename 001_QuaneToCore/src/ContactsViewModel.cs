@@ -236,10 +236,10 @@ namespace QuaneTo.Core
                     // screen.
                     ShowViewModel<ContactDetailsViewModel>(new 
                     {
-                        name = contact.Name
-                        ,group = contact.Group
-                        ,site = contact.Site
-                        ,phoneNumber = contact.PhoneNumber
+                        contactName = contact.Name
+                        ,contactGroup = contact.Group
+                        ,contactLocation = contact.Site
+                        ,contactPhoneNumber = contact.PhoneNumber
                     });
                 }
             }

@@ -57,7 +57,7 @@ namespace QuaneTo.Core
             {
                 try
                 {
-                    var selectedApi = organisationRepository.GetSelectedApi();
+                    var selectedApi = dhg.GetSelectedApi();
                     if (selectedApi != ApiType.API1)
                     {
                         return selectedApi.ToString();
@@ -234,7 +234,7 @@ namespace QuaneTo.Core
                     SetProperty(ref selectedSortType, value);
                     DespatchAdviceList = new ObservableCollection<DespatchAdviceModel>();
                     RunInAsync(LoadData);
-                    settingsRepository.SaveSettings(SettingsKeys.DespatchAdvicesSortType.ToString(), ((int)selectedSortType.SortType).ToString());
+                    dhh.SaveSettings(SettingsKeys.DespatchAdvicesSortType.ToString(), ((int)selectedSortType.SortType).ToString());
                 }
 
                 IsSortSelecting = false;
@@ -295,7 +295,7 @@ namespace QuaneTo.Core
                     SetProperty(ref selectedStatusType, value);
                     DespatchAdviceList = new ObservableCollection<DespatchAdviceModel>();
                     RunInAsync(LoadData);
-                    settingsRepository.SaveSettings(SettingsKeys.DespatchAdvicesStatusFilterType.ToString(), ((int)selectedStatusType.StatusType).ToString());
+                    dhh.SaveSettings(SettingsKeys.DespatchAdvicesStatusFilterType.ToString(), ((int)selectedStatusType.StatusType).ToString());
                 }
 
                 IsStatusTypeSelecting = false;
@@ -328,14 +328,14 @@ namespace QuaneTo.Core
             base.OnCreate();
 
             //get selected organization
-            var organization = await organisationRepository.GetOrganization();
+            var organization = await dhg.GetOrganization();
             if (organization != null)
             {
                 organizationId = (int)organization.OrganisationId;
             }
 
             //get warehouse
-            var selectedWarehouse = configurationRepository.GetWarehouse(organizationId);
+            var selectedWarehouse = dhf.GetWarehouse(organizationId);
             if (selectedWarehouse != null)
             {
                 warehouse = selectedWarehouse.ExternalId;
@@ -424,7 +424,7 @@ namespace QuaneTo.Core
                 new DespatchAdviceSortModel(DespatchAdviceSortType.DeliveryDateAscend, Translate.GetText("SortTypeDeliveryDateAscend")),
                 new DespatchAdviceSortModel(DespatchAdviceSortType.DeliveryDateDescend, Translate.GetText("SortTypeDeliveryDateDescend"))
             };
-            var sortValue = settingsRepository.GetSettingsValue(SettingsKeys.DespatchAdvicesSortType.ToString());
+            var sortValue = dhh.GetSettingsValue(SettingsKeys.DespatchAdvicesSortType.ToString());
             if (!string.IsNullOrEmpty(sortValue))
             {
                 try
@@ -462,7 +462,7 @@ namespace QuaneTo.Core
                 new OrderStatusTypeModel(OrderStatusTypeEnum.Open, Translate.GetText("Open")),
                 new OrderStatusTypeModel(OrderStatusTypeEnum.All, Translate.GetText("All"))
             };
-            var statusFilterValue = settingsRepository.GetSettingsValue(SettingsKeys.DespatchAdvicesStatusFilterType.ToString());
+            var statusFilterValue = dhh.GetSettingsValue(SettingsKeys.DespatchAdvicesStatusFilterType.ToString());
             if (!string.IsNullOrEmpty(statusFilterValue))
             {
                 if(int.TryParse(statusFilterValue, out int despatchAdviceStatusFilterType))
@@ -699,7 +699,7 @@ namespace QuaneTo.Core
                 // newData is dereferenced here without a null check, so GetAll returning null
                 // outside the "Today" branch ends in the catch block.
                 List<string> poNumbers = newData.SelectMany(x => x.Select(y => y.PurchaseOrder)).Distinct().ToList();
-                List<PurchaseOrder> purchaseOrders = purchaseOrderRepository.GetPurchaseOrders(poNumbers, warehouse);
+                List<PurchaseOrder> purchaseOrders = dhi.GetPurchaseOrders(poNumbers, warehouse);
 
                 RunOnMainThread(() =>
                 {
@@ -752,7 +752,7 @@ namespace QuaneTo.Core
                             //first try issue loq
                             if (configValue.IssueLoqId != 0)
                             {
-                                if (await configurationRepository.GetQuestion(configValue.IssueLoqId) != null)
+                                if (await dhf.GetQuestion(configValue.IssueLoqId) != null)
                                 {
                                     return true;
                                 }
@@ -760,7 +760,7 @@ namespace QuaneTo.Core
                             }
 
                             //then try loq
-                            var questions = await configurationRepository.GetQuestions(configValue.LoqId, configValue.QuestionId, configValue.ProcessId);
+                            var questions = await dhf.GetQuestions(configValue.LoqId, configValue.QuestionId, configValue.ProcessId);
                             if (questions != null && questions.Any())
                             {
                                 return true;
@@ -782,13 +782,13 @@ namespace QuaneTo.Core
         {
             try
             {
-                goodsReceiptCreationConfigs = await configurationRepository.GetGoodsReceiptFromDesAdv();
-                confirmDespatchAdviceConfigs = await configurationRepository.GetConfirmFromDesAdv();
-                issueCreationConfigs = await configurationRepository.GetIssueCreationFromDesAdv();
-                headerDataLinesConfig = await configurationRepository.GetDesAdvHeaderDataLines();
-                detailDataLinesConfig = await configurationRepository.GetDesAdvDetailDataLines();
-                defaultScannerType = await configurationRepository.GetDefaultScanType();
-                filterOutConfigs = await configurationRepository.GetFilterOutPO();
+                goodsReceiptCreationConfigs = await dhf.GetGoodsReceiptFromDesAdv();
+                confirmDespatchAdviceConfigs = await dhf.GetConfirmFromDesAdv();
+                issueCreationConfigs = await dhf.GetIssueCreationFromDesAdv();
+                headerDataLinesConfig = await dhf.GetDesAdvHeaderDataLines();
+                detailDataLinesConfig = await dhf.GetDesAdvDetailDataLines();
+                defaultScannerType = await dhf.GetDefaultScanType();
+                filterOutConfigs = await dhf.GetFilterOutPO();
             }
             catch (Exception exception)
             {
@@ -825,7 +825,7 @@ namespace QuaneTo.Core
                     logIdEditable = config.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await configurationRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                         if (relatedQuestion != null)
                         {
@@ -917,7 +917,7 @@ namespace QuaneTo.Core
                                                         logIdEditable = config.GetValue<LoqIdEditableModel>();
                                                         if (logIdEditable != null)
                                                         {
-                                                            var questions = await configurationRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                                                            var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                                                             if (questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId) != null)
                                                             {
                                                                 break;
@@ -1018,7 +1018,7 @@ namespace QuaneTo.Core
                     logIdEditable = config.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await configurationRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                         if (relatedQuestion != null)
                         {
@@ -1179,7 +1179,7 @@ namespace QuaneTo.Core
 
                         if (loqid != 0)
                         {
-                            var question = await configurationRepository.GetQuestion(loqid);
+                            var question = await dhf.GetQuestion(loqid);
                             if (question != null)
                             {
                                 questions.Add(question);
@@ -1188,7 +1188,7 @@ namespace QuaneTo.Core
                         if (!questions.Any())
                         {
                             var loqIdConfigs = issueCreation.GetValue<LoqIdEditableModel>();
-                            var loqQuestions = await configurationRepository.GetQuestions(loqIdConfigs.LoqId, loqIdConfigs.QuestionId, loqIdConfigs.ProcessId);
+                            var loqQuestions = await dhf.GetQuestions(loqIdConfigs.LoqId, loqIdConfigs.QuestionId, loqIdConfigs.ProcessId);
                             if (loqQuestions != null && loqQuestions.Any())
                             {
                                 questions.AddRange(loqQuestions);
@@ -1203,7 +1203,7 @@ namespace QuaneTo.Core
                                 // name is taken from the matching control, or from the sub-control
                                 // under a parent, or from the parent itself, and falls back to an
                                 // empty string.
-                                var location = await configurationRepository.GetLocation(question.LocalizationId, new List<string>() { question.QuestionType });
+                                var location = await dhf.GetLocation(question.LocalizationId, new List<string>() { question.QuestionType });
 
                                 relatedQuestions.Add(question);
                                 relatedLocationsName.Add(location.LocationName);
@@ -1295,7 +1295,7 @@ namespace QuaneTo.Core
 
                     if (logIdEditable.Editable || !transactionSuccess)
                     {
-                        var detailsQuestion = await configurationRepository.GetQuestion(logIdEditable.LoqId);
+                        var detailsQuestion = await dhf.GetQuestion(logIdEditable.LoqId);
 
                         var dims = despatchAdvice.Item.GetDims();
                         if (despatchAdvice is DespatchAdviceDetailsModel despatchAdviceDetailsModel && despatchAdviceDetailsModel.PurchaseOrder != null)
@@ -1367,7 +1367,7 @@ namespace QuaneTo.Core
                     }
                 }
 
-                var questions = await configurationRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                 var relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                 if (relatedQuestion == null)
                 {
@@ -1376,8 +1376,8 @@ namespace QuaneTo.Core
                     throw new Exception($"Automatic Transaction Error: Missing config - Contact Ellevo Support");
                 }
 
-                var relatedControl = await configurationRepository.GetControl(new List<string>() { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
-                var details = await configurationRepository.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
+                var relatedControl = await dhf.GetControl(new List<string>() { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
+                var details = await dhf.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
                 details.CalculateRequired();
 
                 var temporary = new Temporary();
@@ -1429,7 +1429,7 @@ namespace QuaneTo.Core
                         {
                             Logger.Instance.SendLog(loggerMessage, "DespatchAdviceViewModel.SendTransaction()", LogType.Warning);
                         });
-                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) =>
+                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) =>
                         {
                             Logger.Instance.SendLog(loggerMessage, "DespatchAdviceViewModel.SendTransaction()", LogType.Warning);
                         });
@@ -1437,7 +1437,7 @@ namespace QuaneTo.Core
                     else
                     {
                         temporaryRepository.SaveTemporary(temporary);
-                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", null);
+                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", null);
                     }
                     UpdateTransactionsToSync();
                     if (purchaseOrder != null)
@@ -1503,7 +1503,7 @@ namespace QuaneTo.Core
                             }
                         }
 
-                        purchaseOrderRepository.UpdatePurchaseOrder(purchaseOrder);
+                        dhi.UpdatePurchaseOrder(purchaseOrder);
                     }
 
                     desadvRepository.MarkDespatchAdviceAsReceived(despatchAdvice.Item.ID, organizationId.ToString(), answer ? DespatchAdviceStatus.Completed : DespatchAdviceStatus.Uncompleted);
@@ -1750,7 +1750,7 @@ namespace QuaneTo.Core
 
         private async void OnBarCode(bool isASNScan = false)
         {
-            bool customScanning = (await organisationRepository.GetOrganization()).PremiumScanner;
+            bool customScanning = (await dhg.GetOrganization()).PremiumScanner;
             if (customScanning)
             {
                 State.PremiumScannerCategories = null;

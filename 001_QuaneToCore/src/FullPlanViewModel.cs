@@ -115,7 +115,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                Organisation organization = await organizationRepository.GetOrganization();
+                Organisation organization = await dhg.GetOrganization();
                 organizationId = organization.OrganisationId.ToString();
             }
             catch (Exception e)

@@ -204,7 +204,7 @@ namespace QuaneTo.Core
         /// </summary>
         async void OnBarCode()
         {
-            if ((await organizationRepository.GetOrganization()).PremiumScanner)
+            if ((await dhg.GetOrganization()).PremiumScanner)
             {
                 State.PremiumScannerCategories = null;
                 ShowViewModel<PremiumScannerViewModel>();
@@ -275,11 +275,11 @@ namespace QuaneTo.Core
             IOrganizationRepository organizationRepository,
             IChecklistRepository checklistRepository) : base(true)
         {
-            this.settingsRepository = settingsRepository;
-            this.dataRepository = dataRepository;
+            this.dhh = settingsRepository;
+            this.dhf = dataRepository;
             this.scanner = scanner;
             this.barcodeRepository = barcodeRepository;
-            this.organizationRepository = organizationRepository;
+            this.dhg = organizationRepository;
             this.checklistRepository = checklistRepository;
 
             ProgressModel = new ProgressPopupModel(false);
@@ -472,7 +472,7 @@ namespace QuaneTo.Core
                         }
                     }
                 }
-                string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                 // A missing setting means display mode 0. A non-numeric value throws and is
                 // handled by the catch below.
                 displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
@@ -554,7 +554,7 @@ namespace QuaneTo.Core
                     List<EventItem> localEvents = State.SelectedGroupedEventItems.Where(x => !x.IsNotSubmited).ToList();
                     List<long> objectsIDs = State.SelectedGroupedEventItems.Select(x => x.objectID).Distinct().ToList();
 
-                    string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                    string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                     DisplayMode displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
 
                     if (displayMode == DisplayMode.Processes)
@@ -639,7 +639,7 @@ namespace QuaneTo.Core
                     // This assumes every cell is a CellLocation, which holds because LoadByProcess
                     // built them that way.
                     List<CellLocation> locations = allControls.Cast<CellLocation>().ToList();
-                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> requiredProcessSettingsValues = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, null, parentControlId);
                     requiredProcessSettingsValues = requiredProcessSettingsValues.Where(x => x.FullChecklistDoneRequired).ToList();
 
@@ -718,7 +718,7 @@ namespace QuaneTo.Core
             {
                 if (id != 0)
                 {
-                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> required = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, parentId, id);
                     if (required != null && required.Any())
                     {
@@ -771,7 +771,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dataRepository.GetLocations(id, typesList, dimList);
+            var controls = await dhf.GetLocations(id, typesList, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -835,7 +835,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -933,7 +933,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dataRepository.GetControls(typesList, id, parentId, dimList);
+            var controls = await dhf.GetControls(typesList, id, parentId, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -991,7 +991,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -1082,7 +1082,7 @@ namespace QuaneTo.Core
         {
             ValidateTypesList();
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var control = await dataRepository.GetControl(typesList, id, parentId, dimList);
+            var control = await dhf.GetControl(typesList, id, parentId, dimList);
 
             if (dimList != null && control == null)
             {
@@ -1126,7 +1126,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(response.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, response.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {

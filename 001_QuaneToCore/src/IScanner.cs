@@ -9,7 +9,10 @@ namespace QuaneTo.Core
 	/// </summary>
 	public interface IScanner
 	{
-		Task<AdvancedScannerResult> ScanZXing(ScanOption? option);
+		/// <summary>
+		/// Camera barcode scanning. A null option leaves the scan type to the implementation.
+		/// </summary>
+		Task<AdvancedScannerResult> ScanZXing(ScanOption? scanOption = null);
 		Task<AdvancedScannerResult> ScanZXing(ScanOption? option, string typedBarcode, bool autoSubmit);
 		Task<AdvancedScannerResult> ScanZebra(ScanOption? option);
 		Task<AdvancedScannerResult> ScanZebra(ScanOption? option, string typedBarcode, bool autoSubmit);

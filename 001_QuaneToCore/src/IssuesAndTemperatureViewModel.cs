@@ -24,7 +24,7 @@ namespace QuaneTo.Core
         /// The command is created on first access and cached, so bindings always receive the same
         /// instance; it opens the orders screen passing Full as its operation type.
         /// </summary>
-        public MvxCommand GoToOrdersCommand => _goToOrdersCommand ?? (_goToOrdersCommand = new MvxCommand(() => ShowViewModel<PurchaseOrdersViewModel>(new q<PurchaseOrderOperationType>(PurchaseOrderOperationType.Full))));
+        public MvxCommand GoToOrdersCommand => _goToOrdersCommand ?? (_goToOrdersCommand = new MvxCommand(() => ShowViewModel<PurchaseOrdersViewModel>(new PurchaseOrdersViewModelParameter(PurchaseOrderOperationType.Full))));
         public PurchaseOrderLandingViewModel() : base(false) { }
     }
 

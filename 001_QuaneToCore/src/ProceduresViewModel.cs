@@ -132,7 +132,7 @@ namespace QuaneTo.Core
 			{
 				if (this.organisation == null)
 				{
-					this.organisation = await this.organisationService.GetOrganization();
+					this.organisation = await this.dhg.GetOrganization();
 				}
 
 				// True lets an empty local store start one server fetch; that fetch reloads with
@@ -211,7 +211,7 @@ namespace QuaneTo.Core
 
 					if (this.organisation == null)
 					{
-						this.organisation = await this.organisationService.GetOrganization();
+						this.organisation = await this.dhg.GetOrganization();
 					}
 					var file = await this.proceduresRepository.GetPdfFile(this.organisation?.OrganisationId.ToString(), report.ReportTypeId, report.ReportDocumentId, GetAppVersion());
 					// An older copy is removed before saving, so the file on disk is the one just
@@ -223,7 +223,7 @@ namespace QuaneTo.Core
 					await this.storeFile.SaveFile(file, fileName, true);
 
 					var path = this.storeFile.GetFilePath(fileName, true);
-					this.fileOpener.OpenFile(path);
+					this.dhe.OpenFile(path);
 				}
 				catch (Exception ex)
 				{
@@ -346,7 +346,7 @@ namespace QuaneTo.Core
 				this.navigationInProgress = true;
 				ShowViewModel<ProcedureDetailViewModel>(new
 				{
-					reportId = item.Report.ReportDocumentId,
+					reportDocumentId = item.Report.ReportDocumentId,
 					searchText = this.SearchText
 				});
 			});

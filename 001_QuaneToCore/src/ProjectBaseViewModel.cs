@@ -655,7 +655,7 @@ namespace QuaneTo.Core
 				dhh.SaveSettings(SettingsKeys.IsDbUpgradeNeeded.ToString(), appVersion.IsDbUpgradeNeeded.ToString());
 				State.ClearAll();
 				dhc.Logout();
-				ShowViewModel<LoginViewModel>(new { forcedUpdate = true });
+				ShowViewModel<LoginViewModel>(new { blocked = true });
 			}
 			else if ((ex as RefreshTokenException) != null)
 			{

@@ -1,0 +1,291 @@
+// Stand-in for Plugin.BLE's entry point and its platform implementation (Plugin.BLE): an adapter that
+// finds the sensors the person at the host brings in range, and devices whose services and
+// characteristics answer reads with the values the host feeds them and keep what is written to them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Plugin.BLE.Abstractions;
+using Plugin.BLE.Abstractions.Contracts;
+using Plugin.BLE.Abstractions.EventArgs;
+using Plugin.BLE.Abstractions.Exceptions;
+
+namespace Plugin.BLE
+{
+    public static class CrossBluetoothLE
+    {
+        static readonly Lazy<IBluetoothLE> implementation = new Lazy<IBluetoothLE>(() => new BluetoothLE());
+
+        public static IBluetoothLE Current
+        {
+            get { return implementation.Value; }
+        }
+    }
+
+    public class BluetoothLE : IBluetoothLE
+    {
+        public BluetoothLE()
+        {
+            Adapter = new Adapter();
+        }
+
+        public IAdapter Adapter { get; private set; }
+    }
+
+    public class Adapter : IAdapter
+    {
+        readonly object sync = new object();
+        readonly List<Device> inRange = new List<Device>();
+        CancellationTokenSource scanCancellation;
+
+        public event EventHandler<DeviceEventArgs> DeviceDiscovered;
+
+        public event EventHandler<DeviceEventArgs> DeviceAdvertised;
+
+        public int ScanTimeout { get; set; } = 10000;
+
+        public bool IsScanning { get; private set; }
+
+        /// <summary>The sensors the host has brought in range.</summary>
+        public IReadOnlyList<Device> DevicesInRange
+        {
+            get { lock (sync) { return inRange.ToList(); } }
+        }
+
+        /// <summary>The host brings a sensor in range; a running scan discovers it at once.</summary>
+        public void BringInRange(Device device)
+        {
+            lock (sync)
+            {
+                if (!inRange.Contains(device))
+                {
+                    inRange.Add(device);
+                }
+            }
+            if (IsScanning)
+            {
+                DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });
+            }
+        }
+
+        public void TakeOutOfRange(Device device)
+        {
+            lock (sync)
+            {
+                inRange.Remove(device);
+            }
+            device.IsConnected = false;
+        }
+
+        /// <summary>The host sends a new advertisement of a sensor in range (e.g. a new reading).</summary>
+        public void Advertise(Device device, IList<AdvertisementRecord> records = null, int? rssi = null)
+        {
+            if (records != null)
+            {
+                device.AdvertisementRecords = records;
+            }
+            if (rssi.HasValue)
+            {
+                device.Rssi = rssi.Value;
+            }
+            if (IsScanning && DevicesInRange.Contains(device))
+            {
+                DeviceAdvertised?.Invoke(this, new DeviceEventArgs { Device = device });
+            }
+        }
+
+        /// <summary>Discovers the sensors in range and then listens until ScanTimeout or a stop.</summary>
+        public async Task StartScanningForDevicesAsync()
+        {
+            var cancellation = new CancellationTokenSource();
+            scanCancellation = cancellation;
+            IsScanning = true;
+            try
+            {
+                foreach (var device in DevicesInRange)
+                {
+                    DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });
+                }
+                await Task.Delay(ScanTimeout, cancellation.Token);
+            }
+            catch (TaskCanceledException)
+            {
+            }
+            finally
+            {
+                if (scanCancellation == cancellation)
+                {
+                    IsScanning = false;
+                }
+            }
+        }
+
+        public Task StopScanningForDevicesAsync()
+        {
+            IsScanning = false;
+            scanCancellation?.Cancel();
+            return Task.CompletedTask;
+        }
+
+        public Task ConnectToDeviceAsync(IDevice device, ConnectParameters connectParameters = default(ConnectParameters),
+            CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            var known = device as Device;
+            if (known == null || !DevicesInRange.Contains(known))
+            {
+                throw new DeviceConnectionException(device?.Id ?? Guid.Empty, device?.Name, "Device is not in range");
+            }
+            known.IsConnected = true;
+            return Task.CompletedTask;
+        }
+
+        public Task DisconnectDeviceAsync(IDevice device)
+        {
+            var known = device as Device;
+            if (known != null)
+            {
+                known.IsConnected = false;
+            }
+            return Task.CompletedTask;
+        }
+    }
+
+    public class Device : IDevice
+    {
+        readonly List<Service> services = new List<Service>();
+
+        public Device(Guid id, string name, int rssi, IList<AdvertisementRecord> advertisementRecords)
+        {
+            Id = id;
+            Name = name;
+            Rssi = rssi;
+            AdvertisementRecords = advertisementRecords ?? new List<AdvertisementRecord>();
+        }
+
+        public Guid Id { get; private set; }
+
+        public string Name { get; set; }
+
+        public int Rssi { get; set; }
+
+        public IList<AdvertisementRecord> AdvertisementRecords { get; set; }
+
+        public bool IsConnected { get; internal set; }
+
+        public Service AddService(Guid id)
+        {
+            var service = new Service(this, id);
+            services.Add(service);
+            return service;
+        }
+
+        public Task<IService> GetServiceAsync(Guid id, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (!IsConnected)
+            {
+                throw new DeviceConnectionException(Id, Name, "Device is not connected");
+            }
+            return Task.FromResult<IService>(services.FirstOrDefault(s => s.Id == id));
+        }
+    }
+
+    public class Service : IService
+    {
+        readonly List<Characteristic> characteristics = new List<Characteristic>();
+
+        public Service(Device device, Guid id)
+        {
+            Device = device;
+            Id = id;
+        }
+
+        public Device Device { get; private set; }
+
+        public Guid Id { get; private set; }
+
+        public Characteristic AddCharacteristic(Guid id)
+        {
+            var characteristic = new Characteristic(this, id);
+            characteristics.Add(characteristic);
+            return characteristic;
+        }
+
+        public Task<ICharacteristic> GetCharacteristicAsync(Guid id)
+        {
+            return Task.FromResult<ICharacteristic>(characteristics.FirstOrDefault(c => c.Id == id));
+        }
+    }
+
+    public class Characteristic : ICharacteristic
+    {
+        readonly object sync = new object();
+        readonly Queue<byte[]> pending = new Queue<byte[]>();
+        readonly List<byte[]> written = new List<byte[]>();
+
+        public Characteristic(Service service, Guid id)
+        {
+            Service = service;
+            Id = id;
+        }
+
+        public Service Service { get; private set; }
+
+        public Guid Id { get; private set; }
+
+        /// <summary>What the characteristic holds now: the last value read, fed or written.</summary>
+        public byte[] Value { get; private set; }
+
+        /// <summary>Every value written to the characteristic, in order.</summary>
+        public IReadOnlyList<byte[]> Written
+        {
+            get { lock (sync) { return written.ToList(); } }
+        }
+
+        /// <summary>The host feeds values; each read hands out the next one, then the last value again.</summary>
+        public void Feed(params byte[][] values)
+        {
+            lock (sync)
+            {
+                foreach (var value in values)
+                {
+                    pending.Enqueue(value);
+                }
+            }
+        }
+
+        public Task<byte[]> ReadAsync(CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (!Service.Device.IsConnected)
+            {
+                throw new CharacteristicReadException("Device is not connected");
+            }
+            lock (sync)
+            {
+                if (pending.Count > 0)
+                {
+                    Value = pending.Dequeue();
+                }
+                return Task.FromResult(Value);
+            }
+        }
+
+        public Task<bool> WriteAsync(byte[] data, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (!Service.Device.IsConnected)
+            {
+                return Task.FromResult(false);
+            }
+            lock (sync)
+            {
+                written.Add(data);
+                Value = data;
+            }
+            return Task.FromResult(true);
+        }
+    }
+}
