@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using QuaneTo.Core.Resources;
 using System.Collections.ObjectModel;
 using QuaneTo.DataAccess;
 using QuaneTo.Core.Utils;
 using MvvmCross.Core.ViewModels;
-using IxtaZo.Support;
 using MvvmCross.Plugins.Messenger;
 namespace QuaneTo.Core
 {

@@ -533,8 +533,8 @@ namespace QuaneTo.Core
                     // edited, others are view-only.
                     var auditDetailsType =
                         audit.Type == AuditListType.Open
-                            ? AuditDetailsTypeEnum.Add
-                            : AuditDetailsTypeEnum.View;
+                            ? AuditDetailsTypeEnum.Details
+                            : AuditDetailsTypeEnum.Report;
                     ShowViewModel<AuditDetailsViewModel>(new { auditDetailsType });
                 }
             }

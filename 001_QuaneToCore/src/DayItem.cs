@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Localization;
@@ -26,6 +27,12 @@ namespace QuaneTo.Core
                 RaisePropertyChanged(nameof(MonthName));
             }
         }
+
+        /// <summary>
+        /// The abbreviated name of Month in the current culture, e.g. "Mar"; empty while Month is
+        /// not a month number.
+        /// </summary>
+        public string MonthName => month >= 1 && month <= 12 ? CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month) : string.Empty;
 
         private int year;
         public int Year

@@ -8,7 +8,6 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 using QuaneTo.DataAccess;
 using QuaneTo.Core.Utils;
-using Galnolio.MvvmCross.LoggerPlugin;
 using Plugin.BLE.Abstractions.Contracts;
 using MvvmCross.Localization;
 using MvvmCross.Plugins.Messenger;
@@ -476,7 +475,7 @@ namespace QuaneTo.Core
                 // A missing setting means display mode 0. A non-numeric value throws and is
                 // handled by the catch below.
                 displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
-                if (displayMode == DisplayMode.Processes)
+                if (displayMode == DisplayMode.Process)
                 {
                     await LoadByProcess();
                 }
@@ -557,7 +556,7 @@ namespace QuaneTo.Core
                     string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                     DisplayMode displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
 
-                    if (displayMode == DisplayMode.Processes)
+                    if (displayMode == DisplayMode.Process)
                     {
                         List<long> locationsIDs = State.SelectedGroupedEventItems.Select(x => x.locationID).Distinct().ToList();
                         allControls.RemoveAll(x => x is CellLocation cellLocation && !locationsIDs.Contains(cellLocation.LocationItem.LocationID.Value));

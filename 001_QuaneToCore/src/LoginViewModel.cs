@@ -138,7 +138,7 @@ namespace QuaneTo.Core
             {
                 return updateCommand ?? (updateCommand = new MvxCommand(() =>
                 {
-                    if (deviceInfo.Platform == PlatformType.Android)
+                    if (deviceInfo.Platform == PlatformType.Droid)
                     {
                         WebBrowser.ShowWebPage("https://play.google.com/store/apps/details?id=com.example.hmsapp");
                     }
@@ -201,7 +201,7 @@ namespace QuaneTo.Core
             InitFingerprintLogin();
             // On Android, authentication starts by itself on resume. On other platforms it waits
             // for LoginViaFingerprintCommand.
-            if (deviceInfo.Platform == PlatformType.Android && IsBiometric)
+            if (deviceInfo.Platform == PlatformType.Droid && IsBiometric)
             {
                 fingerprintService.Authenticate(OnFingerprintLogin);
             }

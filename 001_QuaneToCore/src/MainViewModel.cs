@@ -435,7 +435,7 @@ namespace QuaneTo.Core
 						var message = string.Empty;
 						if (result.Result == BiometryType.Fingerprint)
 						{
-							if (deviceInfo.Platform == Galnolio.MvvmCross.Core.PlatformType.iOS)
+							if (deviceInfo.Platform == Galnolio.MvvmCross.Core.PlatformType.IOS)
 							{
 								message = Translate.GetText("EnableTouchIdToLogin");
 							}

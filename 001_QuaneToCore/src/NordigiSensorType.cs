@@ -6,6 +6,9 @@ namespace QuaneTo.Core
     public enum NordigiSensorType
     {
         Standard,
-        External
+        External,
+        // The reading format names the download uses for the same two kinds of sensor.
+        Old = Standard,
+        New = External
     }
 }

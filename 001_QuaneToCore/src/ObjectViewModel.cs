@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuaneTo.DataAccess;
 using Galnolio.MvvmCross.Core;
-using Galnolio.MvvmCross.Core.ViewModels;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.File;
 using MvvmCross.Plugins.Messenger;

@@ -1778,7 +1778,7 @@ namespace QuaneTo.Core
 
                     if (gs1Details.Count > 0)
                     {
-                        packageIndicatorRemarks = QuaneTo.Core.Utils.GS1128Generator.Generate(ScannerInfoList.FirstOrDefault().ScannerInfoDetails.ToList());
+                        packageIndicatorRemarks = GS1128Generator.Generate(ScannerInfoList.FirstOrDefault().ScannerInfoDetails.ToList());
                         State.AdvancedScannerResult = new AdvancedScannerResult(packageIndicatorRemarks, gs1Details);
                     }
                     else

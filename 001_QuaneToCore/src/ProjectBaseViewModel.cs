@@ -333,8 +333,8 @@ namespace QuaneTo.Core
 				// A fixed culture makes "." the decimal separator on every device locale.
 				if (float.TryParse(currentAppVersion, NumberStyles.Float, new CultureInfo("en-GB"), out helperValue))
 				{
-					if ((deviceInfo.Platform == PlatformType.Android && helperValue < appVersion.AndroidVersion) ||
-						(deviceInfo.Platform == PlatformType.iPhone && helperValue < appVersion.IOSVersion))
+					if ((deviceInfo.Platform == PlatformType.Droid && helperValue < appVersion.AndroidVersion) ||
+						(deviceInfo.Platform == PlatformType.IOS && helperValue < appVersion.IOSVersion))
 					{
 						throw new ForcedUpdateException(appVersion);
 					}
@@ -642,7 +642,7 @@ namespace QuaneTo.Core
 
 				AppVersionResponse appVersion = (ex as ForcedUpdateException).AppVersion;
 				string version;
-				if (deviceInfo.Platform == PlatformType.Android)
+				if (deviceInfo.Platform == PlatformType.Droid)
 				{
 					version = appVersion.AndroidVersion.ToString();
 				}
@@ -692,7 +692,7 @@ namespace QuaneTo.Core
 		/// </summary>
 		protected string GetAppVersion()
 		{
-			if (deviceInfo.Platform == PlatformType.iPhone)
+			if (deviceInfo.Platform == PlatformType.IOS)
 			{
 				return "iOS_" + deviceInfo.ReleaseVersion;
 			}
@@ -716,7 +716,7 @@ namespace QuaneTo.Core
 				presentationValues.Add(QuaneTo.DataAccess.IntentKeys.Tab.ToString(), tab.ToString());
 
 			presentationValues.Add(QuaneTo.DataAccess.IntentKeys.ShowInTab.ToString(), bool.TrueString);
-			presentationValues.Add(Galnolio.MvvmCross.Core.IntentKeys.CanRestore.ToString(), Convert.ToString(canRestor));
+			presentationValues.Add(((int)Galnolio.MvvmCross.Core.NavigationFlag.CanRestore).ToString(), Convert.ToString(canRestor));
 
 			var tabPresentationBundle = new MvxBundle(presentationValues);
 			base.ShowViewModel(viewModelType, parameterBundle, tabPresentationBundle, requestedBy);
@@ -790,7 +790,7 @@ namespace QuaneTo.Core
 					{
 						// Table questions have their own screen on Android only; iOS uses the
 						// per-type screen.
-						if (question.IsTable.Value && deviceInfo.Platform == PlatformType.Android)
+						if (question.IsTable.Value && deviceInfo.Platform == PlatformType.Droid)
 						{
 							GalnolioShowViewModel(typeof(TableQuestionViewModel), new { questionId = id, controlId = controlId, locationId = locationId, objectId = objectId, parentControlId = parentControlId, isSaveButtonVisible = isSaveButtonVisible, fullChecklistDoneRequired = fullChecklistDoneRequired, type = type });
 							return;

@@ -857,9 +857,9 @@ namespace QuaneTo.Core
 
                 bool hasGoodsReceiptCreationConfigs;
                 bool hasGoodsReceiptLineCreationConfigs;
-                // Action buttons exist only in QuickIssue mode. In every other mode all of these
+                // Action buttons exist only in Full mode. In every other mode all of these
                 // flags stay false.
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasGoodsReceiptCreationConfigs = await CheckIfQuestionForConfigsExists(goodsReceiptCreationConfigs);
                     // Line-level goods receipt also needs header-level goods receipt to have a
@@ -873,7 +873,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasIssueCreationConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasIssueCreationConfigs = await CheckIfQuestionForConfigsExists(issueCreationConfigs);
                 }
@@ -883,7 +883,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasConfirmDespatchAdviceConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasConfirmDespatchAdviceConfigs = await CheckIfQuestionForConfigsExists(confirmDespatchAdviceConfigs);
                 }
@@ -893,7 +893,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasConfirmConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasConfirmConfigs = await CheckIfQuestionForConfigsExists(confirmConfigs);
                 }
@@ -907,7 +907,7 @@ namespace QuaneTo.Core
                 bool hasConfirmAllConfigs = hasConfirmConfigs && confirmConfigs.Any(x => !x.GetValue<LoqIdEditableModel>().Editable);
 
                 bool hasFilterOutConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasFilterOutConfigs = filterOutConfigs.Any(x => x.GetValue<BooleanAnswerModel>().Answer.Value);
                 }
@@ -917,7 +917,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasOrderCloseConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasOrderCloseConfigs = await CheckIfQuestionForConfigsExists(orderCloseConfigs);
                 }
@@ -934,7 +934,7 @@ namespace QuaneTo.Core
                     this.IsFilter = true;
                 }
 
-                if (purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     IsASN = true;
                 }

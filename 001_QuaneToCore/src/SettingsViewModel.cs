@@ -1,5 +1,4 @@
 using Galnolio.MvvmCross.Core;
-using Galnolio.MvvmCross.LoggerPlugin;
 using QuaneTo.DataAccess;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Localization;
@@ -523,7 +522,7 @@ namespace QuaneTo.Core
                     {
                         // A fingerprint sensor on iOS is labelled Touch ID; on other platforms it
                         // gets the generic fingerprint texts.
-                        if (deviceInfo.Platform == PlatformType.Ios)
+                        if (deviceInfo.Platform == PlatformType.IOS)
                         {
                             var fingerprintContent = new System.Collections.Generic.List<object>()
                             {

@@ -28,7 +28,7 @@ namespace QuaneTo.Core.Utils
 
                 // Runs before the queued transactions are read.
                 transactionRepository.CancelTransactions();
-                if (deviceInformation.Platform == PlatformType.iOS)
+                if (deviceInformation.Platform == PlatformType.IOS)
                 {
                     appVersion = "iOS_" + deviceInformation.ReleaseVersion;
                 }
