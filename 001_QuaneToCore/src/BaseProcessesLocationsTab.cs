@@ -136,12 +136,12 @@ namespace QuaneTo.Core
                     GalnolioShowViewModel<FurtherViewModel>(
                         new
                         {
-                            controlId = controlCell.Item.ControlId,
-                            controlParentId = controlCell.ParentId,
-                            hasSubProcesses = controlCell.Item.SubProcessCount > 0,
+                            id = controlCell.Item.ControlId,
+                            parentId = controlCell.ParentId,
+                            isMainProcess = controlCell.Item.SubProcessCount > 0,
                             title = controlCell.Item.ControlId,
                             parentControlId = parentControlId,
-                            qrCode = qrBarcode
+                            qrBarcode = qrBarcode
                         });
                 }
                 else if (controlCell.Item.ObjectsCount == 1)

@@ -230,20 +230,20 @@ namespace QuaneTo.Core
                             }
                             GalnolioShowViewModel<FurtherViewModel>(new
                             {
-                                ObjectID = item.Item.SubControlID != null && item.Item.SubControlID.HasValue ? item.Item.SubControlID.Value: item.Item.ControlID.Value,
-                                LocationID = locationOrControlId,
-                                ShowLocationAsQuestionLevel = item.Item.SubControlID != null && item.Item.SubControlID.HasValue,
-                                ControlID = item.Item.ControlID.Value
+                                id = item.Item.SubControlID != null && item.Item.SubControlID.HasValue ? item.Item.SubControlID.Value: item.Item.ControlID.Value,
+                                parentId = locationOrControlId,
+                                isMainProcess = item.Item.SubControlID != null && item.Item.SubControlID.HasValue,
+                                parentControlId = item.Item.ControlID.Value
                             });
                         }
                         else
                         {
                             GalnolioShowViewModel<ObjectViewModel>(new
                             {
-                                ObjectID = item.objectID,
-                                LocationID = item.locationID,
-                                ObjectType = item.Item.SubControlID != null && item.Item.SubControlID.HasValue ? item.Item.SubControlID.Value : item.Item.ControlID.Value,
-                                ControlID = item.Item.ControlID.Value
+                                objectId = item.objectID,
+                                locationId = item.locationID,
+                                controlId = item.Item.SubControlID != null && item.Item.SubControlID.HasValue ? item.Item.SubControlID.Value : item.Item.ControlID.Value,
+                                parentControlId = item.Item.ControlID.Value
                             });
                         }
                     }

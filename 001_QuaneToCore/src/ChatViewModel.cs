@@ -441,7 +441,7 @@ namespace QuaneTo.Core {
             // Passes the current page and page size so the details screen can relate to the same
             // page of issues.
             this.GalnolioShowViewModel<ChatDetailsViewModel>(new {
-                page = this.currentPage,
+                currentPage = this.currentPage,
                 pageSize = pageSize
             });
         }

@@ -865,9 +865,9 @@ namespace QuaneTo.Core
                         controlId = relatedQuestion.ControlId,
                         locationId = relatedQuestion.LocalizationId,
                         objectId = relatedQuestion.ObjectId,
-                        detailControlId = relatedQuestion.ControlId,
-                        isSummary = false,
-                        isFromDespatchAdvice = true
+                        parentControlId = relatedQuestion.ControlId,
+                        isSaveButtonVisible = false,
+                        fullChecklistDoneRequired = true
                     });
 
                 }
@@ -1083,9 +1083,9 @@ namespace QuaneTo.Core
                             controlId = relatedQuestion.ControlId,
                             locationId = relatedQuestion.LocalizationId,
                             objectId = relatedQuestion.ObjectId,
-                            detailControlId = relatedQuestion.ControlId,
-                            isSummary = false,
-                            isFromDespatchAdvice = true
+                            parentControlId = relatedQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true
                         });
                     }
                 }
@@ -1323,10 +1323,10 @@ namespace QuaneTo.Core
                             controlId = detailsQuestion.ControlId,
                             locationId = detailsQuestion.LocalizationId,
                             objectId = detailsQuestion.ObjectId,
-                            detailControlId = detailsQuestion.ControlId,
-                            isSummary = false,
-                            isFromDespatchAdvice = true,
-                            showIssueLoqId = showIssueLoq
+                            parentControlId = detailsQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true,
+                            issueLoqId = showIssueLoq
                         });
                     }
                 }

@@ -250,10 +250,10 @@ namespace QuaneTo.Core
                     GalnolioShowViewModel<ObjectViewModel>(
                             new
                             {
-                                id = cellObject.Item.ObjectID.Value,
+                                objectId = cellObject.Item.ObjectID.Value,
                                 locationId = cellObject.Item.LocationId,
                                 controlId = cellObject.Item.ControlId,
-                                parentId = parentControlId
+                                parentControlId = parentControlId
                             }
                         );
                 }
@@ -889,10 +889,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = controls[0].Objects[0].ObjectID.Value,
+                                        objectId = controls[0].Objects[0].ObjectID.Value,
                                         locationId = controls[0].Objects[0].LocationId,
                                         controlId = controls[0].Objects[0].ControlId,
-                                        parentId = ctrlId
+                                        parentControlId = ctrlId
                                     }
                                 );
                         }
@@ -906,10 +906,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = controls[0].Objects[0].ObjectID.Value,
+                                    objectId = controls[0].Objects[0].ObjectID.Value,
                                     locationId = controls[0].Objects[0].LocationId,
                                     controlId = controls[0].Objects[0].ControlId,
-                                    parentId = parentId
+                                    parentControlId = parentId
                                 }
                             );
                     }
@@ -1040,10 +1040,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = controls[0].Objects[0].ObjectID.Value,
+                                        objectId = controls[0].Objects[0].ObjectID.Value,
                                         locationId = controls[0].Objects[0].LocationId,
                                         controlId = controls[0].Objects[0].ControlId,
-                                        parentId = ctrlId
+                                        parentControlId = ctrlId
                                     }
                                 );
                         }
@@ -1057,10 +1057,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = controls[0].Objects[0].ObjectID.Value,
+                                    objectId = controls[0].Objects[0].ObjectID.Value,
                                     locationId = controls[0].Objects[0].LocationId,
                                     controlId = controls[0].Objects[0].ControlId,
-                                    parentId = parentId
+                                    parentControlId = parentId
                                 }
                             );
                     }
@@ -1174,10 +1174,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = control.Objects[0].ObjectID.Value,
+                                        objectId = control.Objects[0].ObjectID.Value,
                                         locationId = control.Objects[0].LocationId,
                                         controlId = control.Objects[0].ControlId,
-                                        parentId = parentId
+                                        parentControlId = parentId
                                     }
                                 );
                         }
@@ -1191,10 +1191,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = control.Objects[0].ObjectID.Value,
+                                    objectId = control.Objects[0].ObjectID.Value,
                                     locationId = control.Objects[0].LocationId,
                                     controlId = control.Objects[0].ControlId,
-                                    parentId = ctrlId
+                                    parentControlId = ctrlId
                                 }
                             );
                     }
@@ -1381,9 +1381,9 @@ namespace QuaneTo.Core
 
                         ShowViewModel<IssueHistoryViewModel>(new
                         {
-                            LocationId = locationId.HasValue ? locationId.Value : 0,
-                            ControlId = controlId.HasValue ? controlId.Value : 0,
-                            ObjectId = objectId.HasValue ? objectId.Value : 0
+                            locationId = locationId.HasValue ? locationId.Value : 0,
+                            controlId = controlId.HasValue ? controlId.Value : 0,
+                            objectId = objectId.HasValue ? objectId.Value : 0
                         });
                     }
                 }

@@ -396,11 +396,11 @@ namespace QuaneTo.Core
 			}
 		}
 
-		public void Init(long objectID, long location, long control, long parentControlId, string type)
+		public void Init(long objectId, long locationId, long controlId, long parentControlId, string type)
 		{
-			objectId = objectID;
-			locationId = location;
-			controlId = control;
+			this.objectId = objectId;
+			this.locationId = locationId;
+			this.controlId = controlId;
 			this.parentControlId = parentControlId;
 		}
 
@@ -603,7 +603,7 @@ namespace QuaneTo.Core
 						questionId = (int)cell.Item.QuestionsID;
 						ShowViewModel<IssueHistoryViewModel>(new
 						{
-							localizationId = localizationId.HasValue ? localizationId.Value : 0,
+							locationId = localizationId.HasValue ? localizationId.Value : 0,
 							controlId = controlId.HasValue ? controlId.Value : 0,
 							objectId = objectId.HasValue ? objectId.Value : 0,
 							questionId = questionId.HasValue ? questionId.Value : 0

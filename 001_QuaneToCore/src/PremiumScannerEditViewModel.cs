@@ -286,18 +286,16 @@ namespace QuaneTo.Core
                             var question = await dataRepository.GetQuestion(relatedIssueValue.To.LoqId);
                             if (question != null)
                             {
-                                // goBackToEdit is true so the deviation question screen returns
-                                // here instead of going home.
                                 ShowViewModel<DeviationEventQuestionViewModel>(
                                     new
                                     {
                                         questionId = question.QuestionsID,
                                         controlId = question.ControlId,
-                                        localizationId = question.LocalizationId,
+                                        locationId = question.LocalizationId,
                                         objectId = question.ObjectId,
-                                        incidentNumber = question.ControlId,
-                                        goBackToHome = false,
-                                        goBackToEdit = true
+                                        parentControlId = question.ControlId,
+                                        isSaveButtonVisible = false,
+                                        fullChecklistDoneRequired = true
                                     });
                             }
                             else

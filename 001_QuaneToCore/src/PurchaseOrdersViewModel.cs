@@ -1380,13 +1380,13 @@ namespace QuaneTo.Core
                     this.needsPurchaseOrderListUpdate = true;
                     ShowViewModel<DeviationEventQuestionViewModel>(new
                     {
-                        loqId = relatedQuestion.QuestionsID,
+                        questionId = relatedQuestion.QuestionsID,
                         controlId = relatedQuestion.ControlId,
                         locationId = relatedQuestion.LocalizationId,
                         objectId = relatedQuestion.ObjectId,
-                        hasLogo = relatedQuestion.ControlId,
-                        willShowQuestion = false,
-                        ignoreValidateLogic = true
+                        parentControlId = relatedQuestion.ControlId,
+                        isSaveButtonVisible = false,
+                        fullChecklistDoneRequired = true
                     });
                 }
             }
@@ -1503,13 +1503,13 @@ namespace QuaneTo.Core
                     this.needsPurchaseOrderListUpdate = true;
                     ShowViewModel<DeviationEventQuestionViewModel>(new
                     {
-                        loqId = relatedQuestion.QuestionsID,
+                        questionId = relatedQuestion.QuestionsID,
                         controlId = relatedQuestion.ControlId,
                         locationId = relatedQuestion.LocalizationId,
                         objectId = relatedQuestion.ObjectId,
-                        hasLogo = relatedQuestion.ControlId,
-                        willShowQuestion = false,
-                        ignoreValidateLogic = true
+                        parentControlId = relatedQuestion.ControlId,
+                        isSaveButtonVisible = false,
+                        fullChecklistDoneRequired = true
                     });
                 }
             }
@@ -1776,13 +1776,13 @@ namespace QuaneTo.Core
                         this.needsPurchaseOrderListUpdate = true;
                         ShowViewModel<DeviationEventQuestionViewModel>(new
                         {
-                            loqId = relatedQuestion.QuestionsID,
+                            questionId = relatedQuestion.QuestionsID,
                             controlId = relatedQuestion.ControlId,
                             locationId = relatedQuestion.LocalizationId,
                             objectId = relatedQuestion.ObjectId,
-                            hasLogo = relatedQuestion.ControlId,
-                            willShowQuestion = false,
-                            ignoreValidateLogic = true
+                            parentControlId = relatedQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true
                         });
                     }
                 }
@@ -2047,13 +2047,13 @@ namespace QuaneTo.Core
                         State.PurchaseOrderSeleted = purchaseOrder.Item.Purchaseorder;
                         ShowViewModel<DeviationEventQuestionViewModel>(new
                         {
-                            loqId = issueCreationQuestion.QuestionsID,
+                            questionId = issueCreationQuestion.QuestionsID,
                             controlId = issueCreationQuestion.ControlId,
                             locationId = issueCreationQuestion.LocalizationId,
                             objectId = issueCreationQuestion.ObjectId,
-                            hasLogo = issueCreationQuestion.ControlId,
-                            willShowQuestion = false,
-                            ignoreValidateLogic = true,
+                            parentControlId = issueCreationQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true,
                             issueLoqId = issueLoqId
                         });
                     }
