@@ -10,6 +10,7 @@ using Galnolio.MvvmCross.Core;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Localization;
 using MvvmCross.Plugins.Messenger;
+using ITimer = Galnolio.MvvmCross.Core.ITimer;
 
 namespace QuaneTo.Core
 {
@@ -379,6 +380,23 @@ namespace QuaneTo.Core
         protected override void OnBack()
         {
             base.OnBack();
+        }
+
+        /// <summary>
+        /// Pull-to-refresh: downloads the audits of the working location again, then reloads the
+        /// list.
+        /// </summary>
+        private async Task FetchAudits()
+        {
+            try
+            {
+                await auditRepository.FetchAudits(organizationId, GetAppVersion(), warehouse.LocationId);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler(ex);
+            }
+            await LoadData();
         }
 
         private async Task LoadData()

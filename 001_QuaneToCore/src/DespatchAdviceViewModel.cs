@@ -607,6 +607,31 @@ namespace QuaneTo.Core
                 scannerCodeSearchMessageToken = null;
             }
         }
+        /// <summary>
+        /// Pull-to-refresh after the user confirmed: downloads the despatch advices of the working
+        /// location again and reloads the list from page 0.
+        /// </summary>
+        private async Task FetchMasterData()
+        {
+            try
+            {
+                ProgressView.Show();
+                var organisation = await dhg.GetOrganization();
+                var warehouse = await CheckWarehouseSettings(organisation);
+                DateTime updateDate = DateTime.Now;
+                await desadvRepository.FetchDespatchAdvice(organisation.OrganisationId.ToString(), GetAppVersion(), warehouse?.ExternalId.ToString());
+                dhg.SaveOrganisationLastUpdate(organisation.OrganisationId, updateDate, LastUpdateType.DespAdv);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler(ex);
+            }
+            ProgressView.Hide();
+            currentLoadedPage = 0;
+            DespatchAdviceList = new ObservableCollection<DespatchAdviceModel>();
+            await LoadData();
+        }
+
         private async Task LoadData()
         {
             // LoadData is serialised through a 1-slot Semaphore, so paging, search and filter

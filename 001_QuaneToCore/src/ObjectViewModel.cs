@@ -10,6 +10,7 @@ using MvvmCross.Plugins.File;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Platform;
 using QuaneTo.Core.Utils;
+using Object = QuaneTo.DataAccess.Object;
 
 namespace QuaneTo.Core
 {

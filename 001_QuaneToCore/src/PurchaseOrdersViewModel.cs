@@ -840,6 +840,20 @@ namespace QuaneTo.Core
         /// Appends the next page to the current list. Callers that want a fresh list must first set
         /// currentLoadedPage to 0 and replace PurchaseOrderList.
         /// </summary>
+        /// <summary>
+        /// Pull-to-refresh after the user confirmed: downloads the purchase orders of the working
+        /// location again and reloads the list from page 0.
+        /// </summary>
+        async Task FetchPurchaseOrders()
+        {
+            var organisation = await dhg.GetOrganization();
+            var warehouse = await CheckWarehouseSettings(organisation);
+            await FetchPurchaseOrders(organisation, GetAppVersion(), warehouse?.ExternalId.ToString());
+            this.currentLoadedPage = 0;
+            this.PurchaseOrderList = new ObservableCollection<PurchaseOrderModel>();
+            await LoadData();
+        }
+
         async Task LoadData()
         {
             try

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using QuaneTo.Core.Utils;
-using QuaneTo.Core.ViewModelModels;
 using QuaneTo.DataAccess;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

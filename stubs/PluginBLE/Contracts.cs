@@ -126,4 +126,8 @@ namespace Plugin.BLE.Abstractions.Exceptions
 
 namespace Plugin.BLE.Abstractions.Extensions
 {
+    // Imported by the project without a member used; a namespace needs a type to exist.
+    internal static class NamespaceMarker
+    {
+    }
 }
