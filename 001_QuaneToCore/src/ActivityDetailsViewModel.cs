@@ -780,7 +780,7 @@ namespace QuaneTo.Core
 
                 // iOS listens for a calendar refresh message and other platforms for a general
                 // data refresh, so only one of the two messages is published.
-                if (deviceInfo.Platform == PlatformType.IOS)
+                if (deviceInfo.Platform == Galnolio.MvvmCross.Core.PlatformType.IOS)
                 {
                     Messenger.Publish(new RefreshCalendarDataMessage(this));
                 }

@@ -157,7 +157,7 @@ namespace QuaneTo.Core
             Item.StatusText = activityStatus.StatusText;
             Item.ActivityStatusCodeID = activityStatus.StatusCodeID;
             // A status without a code type is treated as Planned, so IsCompleted becomes false.
-            Item.StatusCodeType = activityStatus.StatusCodeType ?? ActivityStatusCodeTypeEnum.Planned;
+            Item.StatusCodeType = (ActivityStatusCodeTypeEnum?)activityStatus.StatusCodeType ?? ActivityStatusCodeTypeEnum.Planned;
 
             StatusText = activityStatus.StatusText;
             IsCompleted = Item.StatusCodeType == ActivityStatusCodeTypeEnum.Completed;

@@ -87,7 +87,7 @@ namespace QuaneTo.Core
 		/// CreatedDate must have a value whenever UpdatedDate is null, otherwise reading .Value
 		/// throws.
 		/// </summary>
-		public AuditCommentModel(ITranslatePlugin translate, AuditComment auditComment, bool isEditModeActive)
+		public AuditCommentModel(ITranslatePlugin translate, AuditComment auditComment, bool isEditModeActive = false)
 		{
 			Item = auditComment;
 			Translate = translate;

@@ -37,7 +37,7 @@ namespace QuaneTo.Core
             }
         }
 
-        public AuditCreationItemModel(AuditCategoryResponse item, AuditCreationItemTypeEnum auditCreationItemType, bool isChecked)
+        public AuditCreationItemModel(AuditCategoryResponse item, AuditCreationItemTypeEnum auditCreationItemType, bool isChecked = false)
         {
             this.CategoryItem = item;
             this.AuditCreationItemType = auditCreationItemType;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuaneTo.Core.Utils;
 using QuaneTo.DataAccess;
+using QuaneTo.Core.ViewModels;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;

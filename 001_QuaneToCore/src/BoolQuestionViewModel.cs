@@ -1,6 +1,5 @@
 namespace QuaneTo.Core
 {
-  using Base.DataAccess;
   using MvvmCross.Core.ViewModels;
   using DataAccess;
 

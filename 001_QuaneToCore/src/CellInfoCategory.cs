@@ -1,4 +1,5 @@
 using System;
+using HtmlAgilityPack;
 using QuaneTo.DataAccess;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
@@ -149,7 +150,7 @@ namespace QuaneTo.Core
 			if (!string.IsNullOrEmpty(cat.DefaultValue))
 			{
 				var htmlDoc = new HtmlDocument();
-				htmlDoc.Load(cat.DefaultValue);
+				htmlDoc.LoadHtml(cat.DefaultValue);
 
                 // Value is assigned later on the main thread, so right after construction Value
                 // may still be null and Completed false until the posted action runs.

@@ -289,7 +289,7 @@ namespace QuaneTo.Core
 		}
 
 		public ChatInfoViewModel(IChatRepository chatRepository)
-			: base(needMenu: false)
+			: base(syncEnable: false)
 		{
 			this.chatRepository = chatRepository;
 			this.TaskList = new List<GridContent>();
@@ -510,7 +510,7 @@ namespace QuaneTo.Core
 								State.ChatIssues[State.ChatIssues.Count - 1].HasNextPage = chatIssues.HasNextPage;
 							}
 
-							State.OpenIssues = (long)chatIssues.OpenIssues;
+							State.OpenIssues = (int)chatIssues.OpenIssues;
 						}
 					}
 				}

@@ -171,13 +171,13 @@ namespace QuaneTo.Core
                             indexList.Reverse();
                             foreach (var element in indexList)
                             {
-                                groupedBacklogEvents.Insert(element, new BacklogDateEventItem(groupedBacklogEvents[element].DateRun, showDay: true));
+                                groupedBacklogEvents.Insert(element, new BacklogDateEventItem(groupedBacklogEvents[element].DateRun, isFirst: true));
                             }
                         }
 
                         // The first day gets its date header last, at index 0, so it never moved
                         // the recorded indexes.
-                        groupedBacklogEvents.Insert(0, new BacklogDateEventItem(groupedBacklogEvents[0].DateRun, showDay: true));
+                        groupedBacklogEvents.Insert(0, new BacklogDateEventItem(groupedBacklogEvents[0].DateRun, isFirst: true));
                     }
 
                     // Adds to the list built above. Events is not reassigned, so no change

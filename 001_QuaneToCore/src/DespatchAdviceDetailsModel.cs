@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Base.DataAccess;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

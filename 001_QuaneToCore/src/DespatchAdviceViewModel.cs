@@ -1539,7 +1539,7 @@ namespace QuaneTo.Core
                 {
                     var invalidCatIds = temporary.Categories.Where(x => x.WasMandatory && string.IsNullOrEmpty(x.CategoryAnswer)).Select(x => x.CategoryID.Value).ToList();
 
-                    var invalidCats = details.Categories.Where(x => invalidCatIds.Contains(x.CategoryId.Value)).Select(x => x.CategoryName).ToList();
+                    var invalidCats = details.Categories.Where(x => invalidCatIds.Contains((int)x.CategoryId.Value)).Select(x => x.CategoryName).ToList();
                     string allInvalid = string.Empty;
                     foreach (var invalidCat in invalidCats)
                     {

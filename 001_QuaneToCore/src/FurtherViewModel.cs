@@ -565,7 +565,7 @@ namespace QuaneTo.Core
                     {
                         // A sub-control id is used in place of the control id when there is one,
                         // to match process cells.
-                        List<long> processIDs = State.SelectedGroupedEventItems.Select(x => x.Item.SubControlID ?? x.Item.ControlID.Value).Distinct().ToList();
+                        List<long> processIDs = State.SelectedGroupedEventItems.Select(x => (long)(x.Item.SubControlID ?? x.Item.ControlID.Value)).Distinct().ToList();
                         allControls.RemoveAll(x => x is CellProcess cellProcess && !processIDs.Contains(cellProcess.ControlItem.ControlId));
                     }
 

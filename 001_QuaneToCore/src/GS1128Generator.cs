@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QuaneTo.DataAccess;
 using System.Linq;
 
 namespace QuaneTo.Core

@@ -9,7 +9,7 @@ namespace QuaneTo.Core
     public interface IMediaComponent
     {
         Task<bool> IsFileExists(string fileName);
-        Task SaveStream(Stream stream, string fileName, bool isGalleryImage);
+        Task SaveStream(Stream stream, string fileName, bool isGalleryImage = false);
         void OpenFile(string fileName);
 
         /// <summary>

@@ -14,8 +14,8 @@ namespace QuaneTo.Core
         /// </summary>
         void ShowAlert(string message);
         void ShowAlert(string title, string message);
-        void ShowAlert(string title, string message, string btnCancel, Action cancelAction);
-        void ShowAlert(string title, string message, string btnCancel, string btnAccept, Action cancelAction, Action acceptAction);
+        void ShowAlert(string title, string message, string btnCancel, Action cancelAction = null);
+        void ShowAlert(string title, string message, string btnCancel, string btnAccept, Action cancelAction, Action acceptAction = null);
         /// <summary>
         /// buttons holds extra labels with their actions. positive and negative are optional
         /// dedicated buttons.
@@ -23,7 +23,7 @@ namespace QuaneTo.Core
         void ShowAlert(string title, string message, Dictionary<string, Action> buttons, Tuple<string, Action> positive = null, Tuple<string, Action> negative = null);
 
         void ShowAlert(string message, string btnCancel, Action cancelAction);
-        void ShowAlert(string message, string btnCancel, string btnAccept, Action cancelAction, Action acceptAction);
+        void ShowAlert(string message, string btnCancel, string btnAccept, Action cancel, Action ok);
 
 		/// <summary>
 		/// Alerts with a text field. textChanged receives the entered text, and keyboardType picks

@@ -7,6 +7,6 @@ namespace QuaneTo.Core
     /// </summary>
     public interface IPurchaseOrderReport
     {
-        void ShowReport(PurchaseOrderReportModel report, Action acceptAction, Action cancelAction);
+        void ShowReport(PurchaseOrderReportModel report, Action acceptAction, Action cancelAction = null);
     }
 }

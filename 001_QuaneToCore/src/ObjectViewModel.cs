@@ -494,12 +494,12 @@ namespace QuaneTo.Core
 										.Where(x => x.Item.ObjectID == objectId)
 										.ToList();
 					var allGroupedEventForObjectQuestionIDS = allGroupedEventForObject.Select(x => x.Item.QuestionID.Value).ToList();
-					controls.RemoveAll(x => !allGroupedEventForObjectQuestionIDS.Contains(x.QuestionsID));
+					controls.RemoveAll(x => !allGroupedEventForObjectQuestionIDS.Contains((int)x.QuestionsID));
 					if (selectedGroupedEventForObject != null && selectedGroupedEventForObject.Any())
 					{
 						foreach (var item in controls)
 						{
-							if (selectedGroupedEventForObjectQuestionIDS.Contains(item.QuestionsID))
+							if (selectedGroupedEventForObjectQuestionIDS.Contains((int)item.QuestionsID))
 							{
 								item.IsBlocked = true;
 							}

@@ -793,7 +793,7 @@ namespace QuaneTo.Core
                         List<PurchaseOrder> allPurchaseOrders = purchaseOrderRepository.GetPurchaseOrders(purchaseOrderCategory);
 
                         // This branch reads desadvRepository's result without a null check.
-                        List<DespatchAdvice> despatchAdvicesAll = desadvRepository.GetDespatchAdvice(purchaseOrders: purchaseOrderCategory);
+                        List<DespatchAdvice> despatchAdvicesAll = desadvRepository.GetDespatchAdvice(purchaseOrder: purchaseOrderCategory);
                         if (!string.IsNullOrEmpty(despatchAdviceCategory))
                         {
                             despatchAdvicesAll = despatchAdvicesAll.Where(x => x.DespatchAdviceIdentification == despatchAdviceCategory).ToList();
@@ -834,10 +834,10 @@ namespace QuaneTo.Core
                           .SelectMany(x => x.ToList());
                     if (!string.IsNullOrEmpty(externalId))
                     {
-                        allPurchaseOrderLines = purchaseOrderRepository.GetAll(organisation.OrganisationId.ToString(), locationId: externalId).SelectMany(x => x.ToList());
+                        allPurchaseOrderLines = purchaseOrderRepository.GetAll(organisation.OrganisationId.ToString(), warehouse: externalId).SelectMany(x => x.ToList());
                     }
                     var allPurchaseOrders = allPurchaseOrderLines.ToList();
-                    var allDespatchAdviceLines = desadvRepository.GetDespatchAdvice(locationId: externalId);
+                    var allDespatchAdviceLines = desadvRepository.GetDespatchAdvice(warehouse: externalId);
 
                     if (!string.IsNullOrEmpty(despatchAdviceCategory))
                     {
@@ -1064,7 +1064,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                POHeaderDataLinesModel poheaderdataLines = await dhf.GetPOHeaderDataLines();
+                PODataLines poheaderdataLines = await dhf.GetPOHeaderDataLines();
                 purchaseOrderCountType = poheaderdataLines.CountType;
             }
             catch (Exception e)

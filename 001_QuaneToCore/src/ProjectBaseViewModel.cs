@@ -8,7 +8,6 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using QuaneTo.DataAccess;
-using QuaneTo.DataAccess.Utils;
 using QuaneTo.Core.Utils;
 using Cheesebaron.MvxPlugins.Connectivity;
 using Galnolio.MvvmCross.Core;

@@ -1,5 +1,4 @@
 using QuaneTo.DataAccess;
-using Base.DataAccess;
 using MvvmCross.Platform;
 
 namespace QuaneTo.Core

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using QuaneTo.DataAccess;
-using Base.DataAccess;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

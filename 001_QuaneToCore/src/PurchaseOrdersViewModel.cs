@@ -407,7 +407,7 @@ namespace QuaneTo.Core
         }
 
         public PurchaseOrdersViewModel(IPurchaseOrderRepository purchaseOrderRepository, IOrganizationRepository organizationRepository,
-            ITemporaryRepository temporaryRepository, IDeviceInformation deviceInformation, IScanner scanner) : base(isNotification: true)
+            ITemporaryRepository temporaryRepository, IDeviceInformation deviceInformation, IScanner scanner) : base(syncEnable: true)
         {
             this.purchaseOrderRepository = purchaseOrderRepository;
             this.organizationRepository = organizationRepository;
@@ -2370,7 +2370,7 @@ namespace QuaneTo.Core
             }
             else
             {
-                ScannerSearchResult result = await scanner.ScanZXing();
+                AdvancedScannerResult result = await scanner.ScanZXing();
                 string stringScanned = result?.ResultText;
 
                 if (!string.IsNullOrEmpty(stringScanned))

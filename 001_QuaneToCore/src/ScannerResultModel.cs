@@ -101,7 +101,7 @@ namespace QuaneTo.Core
 
         public string Value { get; set; }
 
-        public ScannerCategory(long? categoryId, string dimName, Category item, bool isRequired, string value)
+        public ScannerCategory(long? categoryId, string dimName, Category item, bool isRequired, string value = null)
         {
             CategoryId = categoryId;
             DimName = dimName;

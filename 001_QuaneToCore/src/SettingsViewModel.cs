@@ -412,7 +412,7 @@ namespace QuaneTo.Core
                         }
 
                         cellWarehouse.Selected = true;
-                        organizationRepo.SetWarehouse(cellWarehouse.Item);
+                        dhf.SetWarehouse(cellWarehouse.Item);
 
                         await FetchAllData(false);
 
@@ -459,7 +459,7 @@ namespace QuaneTo.Core
                 // The display-mode section is shown when the tab list is missing entirely, or when
                 // it includes sales, purchase or production orders. It is hidden only when a tab
                 // list exists without any of those, for example when the tab list is empty.
-                var tabs = await organizationRepo.GetTabs();
+                var tabs = await dhf.GetTabs();
                 if (tabs != null)
                 {
                     var tabsvalue = tabs.GetValue<TabsValue>();
@@ -481,7 +481,7 @@ namespace QuaneTo.Core
                 }
 
 
-                var warehouse = await organizationRepo.GetWarehouses();
+                var warehouse = await dhf.GetWarehouses();
                 if (warehouse != null && warehouse.Any())
                 {
                     var cellWarehouses = warehouse.Select(x => new CellWarehouse(x)).ToList();
@@ -489,7 +489,7 @@ namespace QuaneTo.Core
                     // warehouse id. long.Parse throws if that setting is missing or not numeric,
                     // and the outer catch then leaves Content unset.
                     var selectedWarehouseId = long.Parse(settingsRepo.GetSettingsValue(SettingsKeys.SelectedOrganizationId.ToString()));
-                    var selectedWarehouse = organizationRepo.GetWarehouse(selectedWarehouseId);
+                    var selectedWarehouse = dhf.GetWarehouse(selectedWarehouseId);
                     if (selectedWarehouse != null)
                     {
                         var first = cellWarehouses.FirstOrDefault(x => x.Item.ExternalId == selectedWarehouse.ExternalId);

@@ -26,6 +26,15 @@ namespace QuaneTo.Core.Tests
         [Fact]
         public void EveryViewModelIsBuiltByTheIocOnceTheAppIsInitialized()
         {
+            // What a sign-in stores, and the label the premium scanner hands its edit screen.
+            var settings = Mvx.Resolve<ISettingsRepository>();
+            settings.SaveSettings(SettingsKeys.UserId.ToString(), "7");
+            settings.SaveSettings(SettingsKeys.UserName.ToString(), "Alice");
+            settings.SaveSettings(SettingsKeys.OrganizationId.ToString(), "30");
+            settings.SaveSettings(SettingsKeys.OrganizationName.ToString(), "Demo");
+            Mvx.Resolve<ViewState>().ScannerInfoToEdit = new ScannerInfo(null, null,
+                new System.Collections.Generic.List<ScannerInfoDetail> { new ScannerInfoDetail("00", "SSCC", "1234", true) }, false, false);
+
             var viewModels = typeof(App).Assembly.GetTypes()
                 .Where(x => !x.IsAbstract && typeof(MvxViewModel).IsAssignableFrom(x))
                 .ToList();
@@ -47,7 +56,7 @@ namespace QuaneTo.Core.Tests
                 .ToList();
 
             Assert.True(viewModels.Count > 40);
-            Assert.Empty(failures);
+            Assert.True(!failures.Any(), string.Join("\n", failures));
         }
 
         [Fact]
@@ -70,6 +79,8 @@ namespace QuaneTo.Core.Tests
         {
             platform.Dispatcher.Load = true;
             var contacts = Mvx.IocConstruct<ContactsViewModel>();
+            // Shown screens have their branding; the contact cells take their colour from it.
+            Assert.NotNull(contacts.Branding);
             var contact = new Contact { Name = "Ann Lee", Group = "Quality", Site = "Oslo", Phone = "555-12 34" };
 
             contacts.SelectionCommand.Execute(new CellContact(contact, contacts.Translate));

@@ -79,7 +79,14 @@ namespace QuaneTo.Core.Tests
                 connection.Close();
             }
             Mvx.Reset();
-            Directory.Delete(Folder, true);
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+                // A screen's background load may still be writing its log.
+            }
         }
 
         public class Call
@@ -165,6 +172,7 @@ namespace QuaneTo.Core.Tests
             public string CurrentLanguage => "en";
             public string ReleaseVersion => "2.5";
             public string BuildVersion => "1";
+            public bool IsDeviceRooted => false;
         }
     }
 

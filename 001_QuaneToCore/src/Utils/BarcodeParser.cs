@@ -15,7 +15,7 @@ namespace QuaneTo.Core.Utils
         /// <summary>
         /// Removes every "(01)" or "(02)" in the string, not only a leading one. Throws on null.
         /// </summary>
-        public static string WithoutGTINAI(string gtin)
+        public static string WithoutGTINAI(this string gtin)
         {
             return gtin.Replace("(02)", "").Replace("(01)", "");
         }
@@ -23,7 +23,7 @@ namespace QuaneTo.Core.Utils
         /// <summary>
         /// Check if barcode is GTIN
         /// </summary>
-        public static bool IsGTIN(string barcode)
+        public static bool IsGTIN(this string barcode)
         {
             try
             {

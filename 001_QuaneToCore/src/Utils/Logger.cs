@@ -78,7 +78,7 @@ namespace QuaneTo.Core.Utils
         /// they reach the backend ahead of this one. If either send throws, this entry is appended
         /// to the file instead.
         /// </summary>
-        public void SendLog(Exception ex, LogType logType, [CallerMemberName]string memberName = "", [CallerFilePath]string filePath = "", [CallerLineNumber]int lineNumber = 0)
+        public void SendLog(Exception ex, LogType logType = LogType.Error, [CallerMemberName]string memberName = "", [CallerFilePath]string filePath = "", [CallerLineNumber]int lineNumber = 0)
         {
             Task.Run(async () =>
             {
@@ -98,7 +98,7 @@ namespace QuaneTo.Core.Utils
             });
         }
 
-        public void SendLog(string message, string stackTrace, LogType logType, [CallerMemberName]string memberName = "", [CallerFilePath]string filePath = "", [CallerLineNumber]int lineNumber = 0)
+        public void SendLog(string message, string stackTrace = null, LogType logType = LogType.Error, [CallerMemberName]string memberName = "", [CallerFilePath]string filePath = "", [CallerLineNumber]int lineNumber = 0)
         {
             Task.Run(async () =>
             {
