@@ -739,6 +739,10 @@ namespace QuaneTo.Core
 			QuestionType questionType = (QuestionType)Enum.Parse(typeof(QuestionType), type);
 			switch (questionType)
 			{
+				case QuestionType.Issue:
+				case QuestionType.Deviation:
+				case QuestionType.TextReadOnly:
+				case QuestionType.DateTime:
 				case QuestionType.IssueNoAttachment:
 					viewModel = typeof(DeviationEventQuestionViewModel);
 					break;
