@@ -67,6 +67,7 @@ namespace Android.App
         public bool IsDestroyed { get; private set; }
         public string Title { get; set; }
         public View CurrentFocus => null;
+        public IWindowManager WindowManager => Android.Views.WindowManager.Instance;
         public ComponentName CallingActivity => ResultTo?.Item1?.Intent?.Component;
 
         internal bool IsStarted { get; private set; }

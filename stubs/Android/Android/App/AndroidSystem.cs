@@ -10,7 +10,7 @@ using Android.Content.PM;
 
 namespace Android.App
 {
-    public static class AndroidSystem
+    public static partial class AndroidSystem
     {
         static readonly object ui = new object();
         static readonly List<Activity> activities = new List<Activity>();

@@ -15,6 +15,8 @@ namespace Android.Content
         public const string LayoutInflaterService = "layout_inflater";
         public const string InputMethodService = "input_method";
         public const string WindowService = "window";
+        public const string VibratorService = "vibrator";
+        public const string NotificationService = "notification";
 
         protected Context()
         {
@@ -46,7 +48,21 @@ namespace Android.Content
 
         public virtual Java.Lang.Object GetSystemService(string name)
         {
-            return name == LayoutInflaterService ? LayoutInflater.From(this) : null;
+            switch (name)
+            {
+                case LayoutInflaterService:
+                    return LayoutInflater.From(this);
+                case InputMethodService:
+                    return Android.Views.InputMethods.InputMethodManager.Instance;
+                case VibratorService:
+                    return Android.OS.Vibrator.Instance;
+                case NotificationService:
+                    return Android.App.NotificationManager.Instance;
+                case WindowService:
+                    return Android.Views.WindowManager.Instance;
+                default:
+                    return null;
+            }
         }
 
         public string GetString(int resId)

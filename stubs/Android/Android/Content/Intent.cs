@@ -133,6 +133,15 @@ namespace Android.Content
             return this;
         }
 
+        public string Type { get; set; }
+
+        public Intent SetDataAndType(Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
+            return this;
+        }
+
         public Intent SetComponent(ComponentName component)
         {
             Component = component;
@@ -144,6 +153,7 @@ namespace Android.Content
         public Intent PutExtra(string name, long value) { extras.PutLong(name, value); return this; }
         public Intent PutExtra(string name, bool value) { extras.PutBoolean(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { extras.PutBundle(name, value); return this; }
+        public Intent PutExtra(string name, IParcelable value) { extras.PutParcelable(name, value); return this; }
         public Intent PutExtras(Bundle value) { extras.PutAll(value); return this; }
 
         public string GetStringExtra(string name) => extras.GetString(name);

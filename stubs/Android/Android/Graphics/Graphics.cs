@@ -154,6 +154,13 @@ namespace Android.Graphics
         }
 
         public PaintFlags Flags { get; set; }
+        public Xfermode Xfermode { get; private set; }
+
+        public Xfermode SetXfermode(Xfermode xfermode)
+        {
+            Xfermode = xfermode;
+            return xfermode;
+        }
         public Color Color { get; set; }
         public float TextSize { get; set; }
         public bool AntiAlias { get; set; }
@@ -170,7 +177,43 @@ namespace Android.Graphics
         {
         }
 
+        public Canvas(Bitmap bitmap)
+        {
+            Bitmap = bitmap;
+            Width = bitmap.Width;
+            Height = bitmap.Height;
+        }
+
+        public Bitmap Bitmap { get; }
         public int Width { get; set; }
         public int Height { get; set; }
+
+        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
+        {
+        }
+
+        public void DrawRect(float left, float top, float right, float bottom, Paint paint)
+        {
+        }
+
+        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint)
+        {
+        }
+    }
+
+    [Register("android/graphics/Xfermode", DoNotGenerateAcw = true)]
+    public partial class Xfermode : Java.Lang.Object
+    {
+    }
+
+    [Register("android/graphics/PorterDuffXfermode", DoNotGenerateAcw = true)]
+    public partial class PorterDuffXfermode : Xfermode
+    {
+        public PorterDuffXfermode(PorterDuff.Mode mode)
+        {
+            Mode = mode;
+        }
+
+        public PorterDuff.Mode Mode { get; }
     }
 }

@@ -5,7 +5,7 @@ using Android.Runtime;
 namespace Android.Net
 {
     [Register("android/net/Uri", DoNotGenerateAcw = true)]
-    public abstract partial class Uri : Java.Lang.Object
+    public abstract partial class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         public static Uri Parse(string uriString)
         {

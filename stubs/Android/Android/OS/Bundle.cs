@@ -44,6 +44,8 @@ namespace Android.OS
         public void PutDouble(string key, double value) => values[key] = value;
         public void PutBundle(string key, Bundle value) => values[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => values[key] = value;
+        public void PutParcelable(string key, IParcelable value) => values[key] = value;
+        public IParcelable GetParcelable(string key) => Get<IParcelable>(key, null);
 
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);

@@ -34,11 +34,12 @@ namespace Android.OS
         public static string Brand => "stand-in";
         public static string Device => "stand-in";
         public static string Product => "stand-in";
+        public static string Tags => "release-keys";
 
         public partial class VERSION
         {
             public static string Release => "10";
-            public static int SdkInt => (int)BuildVersionCodes.Q;
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
         }
     }
 
@@ -89,7 +90,17 @@ namespace Android.OS
                 return Post(action);
             }
             System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis))
-                .ContinueWith(_ => AndroidSystem.RunOnUiThread(action));
+                .ContinueWith(_ =>
+                {
+                    lock (removed)
+                    {
+                        if (removed.Remove(action))
+                        {
+                            return;
+                        }
+                    }
+                    AndroidSystem.RunOnUiThread(action);
+                });
             return true;
         }
 
@@ -98,9 +109,25 @@ namespace Android.OS
             return PostDelayed(r.Run, delayMillis);
         }
 
+        readonly System.Collections.Generic.List<Action> removed = new System.Collections.Generic.List<Action>();
+
         public void RemoveCallbacksAndMessages(Java.Lang.Object token)
         {
         }
+
+        /// <summary>Drops the action's pending runs (a delayed run checks this before it runs).</summary>
+        public void RemoveCallbacks(Action action)
+        {
+            lock (removed)
+            {
+                removed.Add(action);
+            }
+        }
+    }
+
+    [Register("android/os/Parcelable", "", "Android.OS.IParcelableInvoker")]
+    public partial interface IParcelable : IJavaObject
+    {
     }
 
     [Register("android/os/IBinder", "", "Android.OS.IBinderInvoker")]

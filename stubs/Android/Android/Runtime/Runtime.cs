@@ -196,3 +196,12 @@ namespace Android.Runtime
         }
     }
 }
+
+namespace Android.Runtime
+{
+    /// <summary>Marks an int parameter that the binding generator would have turned into an enum.</summary>
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue, AllowMultiple = false)]
+    public sealed class GeneratedEnumAttribute : Attribute
+    {
+    }
+}

@@ -223,3 +223,68 @@ namespace Android.Text.Util
         }
     }
 }
+
+namespace Android.Text
+{
+    [Register("android/text/InputFilter", "", "Android.Text.IInputFilterInvoker")]
+    public partial interface IInputFilter : IJavaObject
+    {
+    }
+
+    /// <summary>Keeps typed text within a length (a text field's filter).</summary>
+    [Register("android/text/InputFilter$LengthFilter", DoNotGenerateAcw = true)]
+    public partial class InputFilterLengthFilter : Java.Lang.Object, IInputFilter
+    {
+        public InputFilterLengthFilter(int max)
+        {
+            Max = max;
+        }
+
+        public int Max { get; }
+    }
+
+    [Register("android/text/TextPaint", DoNotGenerateAcw = true)]
+    public partial class TextPaint : Android.Graphics.Paint
+    {
+        /// <summary>The text's box at an average glyph width of half the text size (no fonts are measured here).</summary>
+        public void GetTextBounds(string text, int start, int end, Android.Graphics.Rect bounds)
+        {
+            var size = TextSize <= 0 ? 14f : TextSize;
+            bounds.Set(0, (int)-size, (int)Math.Ceiling((end - start) * size / 2f), 0);
+        }
+    }
+}
+
+namespace Android.Text
+{
+    /// <summary>A text view's laid-out text: as wide as its text measures (see TextPaint).</summary>
+    [Register("android/text/Layout", DoNotGenerateAcw = true)]
+    public abstract partial class Layout : Java.Lang.Object
+    {
+        public abstract int Width { get; }
+    }
+}
+
+namespace Android.Widget
+{
+    public partial class TextView
+    {
+        /// <summary>The text as laid out; null until the view has been given a width.</summary>
+        public Android.Text.Layout Layout => Width > 0 ? new TextLayout(this) : null;
+
+        sealed class TextLayout : Android.Text.Layout
+        {
+            readonly int width;
+
+            public TextLayout(TextView view)
+            {
+                var bounds = new Android.Graphics.Rect();
+                view.Paint.TextSize = view.TextSize * view.Resources.DisplayMetrics.ScaledDensity;
+                view.Paint.GetTextBounds(view.Text, 0, view.Text.Length, bounds);
+                width = System.Math.Min(bounds.Width(), System.Math.Min(view.Width, view.MaxWidth));
+            }
+
+            public override int Width => width;
+        }
+    }
+}

@@ -68,6 +68,8 @@ namespace Android.Views
         public Resources Resources => Context?.Resources ?? Resources.System;
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public Drawable Background { get; set; }
+        public string ContentDescription { get; set; }
+        public bool WillNotDraw { get; private set; }
         public float Alpha { get; set; } = 1f;
         public float ScaleX { get; set; } = 1f;
         public float ScaleY { get; set; } = 1f;
@@ -123,22 +125,60 @@ namespace Android.Views
 
         public bool RequestFocus()
         {
-            SetFocused(true);
+            return RequestFocus(FocusSearchDirection.Down, null);
+        }
+
+        public virtual bool RequestFocus(FocusSearchDirection direction, Rect previouslyFocusedRect)
+        {
+            SetFocused(true, direction, previouslyFocusedRect);
             return true;
         }
 
         public void ClearFocus()
         {
-            SetFocused(false);
+            SetFocused(false, FocusSearchDirection.Down, null);
         }
 
-        void SetFocused(bool focused)
+        void SetFocused(bool focused, FocusSearchDirection direction, Rect previouslyFocusedRect)
         {
             if (IsFocused != focused)
             {
                 IsFocused = focused;
+                OnFocusChanged(focused, direction, previouslyFocusedRect);
                 FocusChange?.Invoke(this, new FocusChangeEventArgs(focused));
             }
+        }
+
+        protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect)
+        {
+        }
+
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
+        {
+            return false;
+        }
+
+        public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
+        {
+            return false;
+        }
+
+        public virtual void Draw(Canvas canvas)
+        {
+            OnDraw(canvas);
+        }
+
+        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+
+        /// <summary>Gives the view its place (the host's layout pass); listeners hear of it.</summary>
+        public void Layout(int l, int t, int r, int b)
+        {
+            var oldWidth = Width;
+            var oldHeight = Height;
+            Width = r - l;
+            Height = b - t;
+            OnLayout(true, l, t, r, b);
+            LayoutChange?.Invoke(this, new LayoutChangeEventArgs(l, t, r, b, 0, 0, oldWidth, oldHeight));
         }
 
         public void SetPadding(int left, int top, int right, int bottom)
@@ -152,6 +192,16 @@ namespace Android.Views
         public virtual void SetBackgroundColor(Color color)
         {
             Background = new ColorDrawable(color);
+        }
+
+        public void SetBackgroundDrawable(Drawable background)
+        {
+            Background = background;
+        }
+
+        public void SetWillNotDraw(bool willNotDraw)
+        {
+            WillNotDraw = willNotDraw;
         }
 
         public virtual void SetBackgroundResource(int resid)
@@ -263,6 +313,30 @@ namespace Android.Views
             public bool Handled { get; set; }
         }
 
+        public partial class LayoutChangeEventArgs : EventArgs
+        {
+            public LayoutChangeEventArgs(int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom)
+            {
+                Left = left;
+                Top = top;
+                Right = right;
+                Bottom = bottom;
+                OldLeft = oldLeft;
+                OldTop = oldTop;
+                OldRight = oldRight;
+                OldBottom = oldBottom;
+            }
+
+            public int Left { get; }
+            public int Top { get; }
+            public int Right { get; }
+            public int Bottom { get; }
+            public int OldLeft { get; }
+            public int OldTop { get; }
+            public int OldRight { get; }
+            public int OldBottom { get; }
+        }
+
         public partial class FocusChangeEventArgs : EventArgs
         {
             public FocusChangeEventArgs(bool hasFocus)
@@ -294,6 +368,8 @@ namespace Android.Views
         public float GetY() => Y;
         public float X { get; set; }
         public float Y { get; set; }
+        public float RawX { get; set; }
+        public float RawY { get; set; }
     }
 
     public enum MotionEventActions

@@ -125,13 +125,25 @@ namespace Android.Widget
         protected override Java.Lang.Object RawAdapter
         {
             get { return adapter as Java.Lang.Object; }
-            set { adapter = value as IListAdapter; }
+            set { Adapter = value as IListAdapter; }
         }
 
         public override IListAdapter Adapter
         {
             get { return adapter; }
-            set { adapter = value; }
+            set
+            {
+                if (adapter is BaseAdapter oldAdapter && observer != null)
+                {
+                    oldAdapter.UnregisterDataSetObserver(observer);
+                }
+                adapter = value;
+                observer = observer ?? new AdapterItemsObserver(this, () => adapter);
+                (adapter as BaseAdapter)?.RegisterDataSetObserver(observer);
+                AdapterItemsObserver.Relayout(this, adapter);
+            }
         }
+
+        AdapterItemsObserver observer;
     }
 }

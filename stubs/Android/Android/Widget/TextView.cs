@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Text;
 using Android.Text.Method;
@@ -51,6 +52,28 @@ namespace Android.Widget
         public int MaxLines { get; set; } = int.MaxValue;
         public InputTypes InputType { get; set; }
         public int Length() => Text.Length;
+        public int MaxWidth { get; private set; } = int.MaxValue;
+        public Android.Text.TextPaint Paint { get; } = new Android.Text.TextPaint();
+        Drawable[] compoundDrawables = new Drawable[4];
+
+        public void SetMaxWidth(int maxPixels)
+        {
+            MaxWidth = maxPixels;
+        }
+
+        public Drawable[] GetCompoundDrawables() => (Drawable[])compoundDrawables.Clone();
+
+        public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom)
+        {
+            compoundDrawables = new[] { left, top, right, bottom };
+        }
+
+        public void SetFilters(Android.Text.IInputFilter[] filters)
+        {
+            Filters = filters;
+        }
+
+        public Android.Text.IInputFilter[] Filters { get; private set; } = new Android.Text.IInputFilter[0];
 
         public virtual void SetText(Java.Lang.ICharSequence value, BufferType type)
         {
@@ -115,6 +138,48 @@ namespace Android.Widget
         public void SetTypeface(Typeface tf)
         {
             Typeface = tf;
+        }
+
+        public Android.Views.InputMethods.ImeAction ImeOptions { get; set; }
+
+        public event EventHandler<EditorActionEventArgs> EditorAction;
+
+        IOnEditorActionListener editorActionListener;
+
+        public void SetOnEditorActionListener(IOnEditorActionListener l)
+        {
+            editorActionListener = l;
+        }
+
+        /// <summary>The keyboard's action key (the host pressing enter/search/done in this field).</summary>
+        public virtual void OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
+        {
+            var args = new EditorActionEventArgs(false, actionCode, null);
+            EditorAction?.Invoke(this, args);
+            if (!args.Handled)
+            {
+                editorActionListener?.OnEditorAction(this, actionCode, null);
+            }
+        }
+
+        [Register("android/widget/TextView$OnEditorActionListener", "", "Android.Widget.TextView/IOnEditorActionListenerInvoker")]
+        public partial interface IOnEditorActionListener : IJavaObject
+        {
+            bool OnEditorAction(TextView v, Android.Views.InputMethods.ImeAction actionId, KeyEvent e);
+        }
+
+        public partial class EditorActionEventArgs : EventArgs
+        {
+            public EditorActionEventArgs(bool handled, Android.Views.InputMethods.ImeAction actionId, KeyEvent e)
+            {
+                Handled = handled;
+                ActionId = actionId;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+            public Android.Views.InputMethods.ImeAction ActionId { get; }
+            public KeyEvent Event { get; }
         }
 
         public enum BufferType

@@ -4,6 +4,7 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
+using Android.Views;
 
 namespace Android.Widget
 {
@@ -40,6 +41,13 @@ namespace Android.Widget
         public static Toast MakeText(Context context, int resId, ToastLength duration)
         {
             return new Toast(context, context.Resources.GetString(resId), duration);
+        }
+
+        public GravityFlags Gravity { get; private set; }
+
+        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset)
+        {
+            Gravity = gravity;
         }
 
         public void SetText(string text)

@@ -54,6 +54,15 @@ namespace Java.IO
             return false;
         }
 
+        public File[] ListFiles()
+        {
+            if (!System.IO.Directory.Exists(Path))
+            {
+                return null;
+            }
+            return Array.ConvertAll(System.IO.Directory.GetFileSystemEntries(Path), entry => new File(entry));
+        }
+
         public override string ToString() => Path;
     }
 }

@@ -217,3 +217,23 @@ namespace Java.Lang
         }
     }
 }
+
+namespace Java.Lang
+{
+    [Register("java/lang/Float", DoNotGenerateAcw = true)]
+    public sealed partial class Float : Object
+    {
+        public Float(float value)
+        {
+            Value = value;
+        }
+
+        public float Value { get; }
+
+        public float FloatValue() => Value;
+
+        public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+        public static explicit operator float(Float value) => value.Value;
+    }
+}

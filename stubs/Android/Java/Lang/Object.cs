@@ -69,5 +69,26 @@ namespace Java.Lang
         {
             return new Boolean(value);
         }
+
+        public static explicit operator int(Object value)
+        {
+            return value is Integer integer ? integer.Value : System.Convert.ToInt32(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public static explicit operator float(Object value)
+        {
+            return value is Float single ? single.Value : value is Integer integer ? integer.Value
+                : float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public static explicit operator bool(Object value)
+        {
+            return value is Boolean boolean ? boolean.Value : bool.Parse(value.ToString());
+        }
+
+        public static explicit operator string(Object value)
+        {
+            return value?.ToString();
+        }
     }
 }

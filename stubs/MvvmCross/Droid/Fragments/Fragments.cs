@@ -3,12 +3,13 @@
 // binding context that follows it.
 using System;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 
 namespace MvvmCross.Droid.FullFragging.Fragments
 {
-    public interface IMvxFragmentView : IMvxBindingContextOwner, IMvxView
+    public interface IMvxFragmentView : IMvxBindingContextOwner, IMvxView, IMvxLayoutInflaterHolder
     {
     }
 
@@ -16,7 +17,7 @@ namespace MvvmCross.Droid.FullFragging.Fragments
     {
         public MvxFragment()
         {
-            BindingContext = new MvxBindingContext();
+            BindingContext = new MvxAndroidBindingContext(null, this);
         }
 
         public IMvxBindingContext BindingContext { get; set; }
@@ -52,7 +53,7 @@ namespace MvvmCross.Droid.FullFragging.Fragments
     {
         public MvxDialogFragment()
         {
-            BindingContext = new MvxBindingContext();
+            BindingContext = new MvxAndroidBindingContext(null, this);
         }
 
         public IMvxBindingContext BindingContext { get; set; }
@@ -91,7 +92,7 @@ namespace MvvmCross.Droid.Support.V4
     {
         public MvxFragment()
         {
-            BindingContext = new MvxBindingContext();
+            BindingContext = new MvxAndroidBindingContext(null, this);
         }
 
         public IMvxBindingContext BindingContext { get; set; }

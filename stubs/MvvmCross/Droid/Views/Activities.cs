@@ -7,6 +7,7 @@ using Android.Content;
 using Android.OS;
 using AndroidX.Fragment.App;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views;
 
@@ -16,7 +17,7 @@ namespace MvvmCross.Droid.Views
     {
         protected MvxActivity()
         {
-            BindingContext = new MvxBindingContext();
+            BindingContext = new MvxAndroidBindingContext(this, this);
         }
 
         public IMvxBindingContext BindingContext { get; set; }
@@ -39,6 +40,13 @@ namespace MvvmCross.Droid.Views
 
         protected virtual void OnViewModelSet()
         {
+        }
+
+        /// <summary>The layout is inflated through the binding context, as MvvmCross does.</summary>
+        public override void SetContentView(int layoutResID)
+        {
+            var view = this.BindingInflate(layoutResID, null);
+            SetContentView(view);
         }
 
         protected override void OnCreate(Bundle bundle)
@@ -99,7 +107,7 @@ namespace MvvmCross.Droid.Support.V4
     {
         protected MvxFragmentActivity()
         {
-            BindingContext = new MvxBindingContext();
+            BindingContext = new MvxAndroidBindingContext(this, this);
         }
 
         public IMvxBindingContext BindingContext { get; set; }
@@ -122,6 +130,13 @@ namespace MvvmCross.Droid.Support.V4
 
         protected virtual void OnViewModelSet()
         {
+        }
+
+        /// <summary>The layout is inflated through the binding context, as MvvmCross does.</summary>
+        public override void SetContentView(int layoutResID)
+        {
+            var view = this.BindingInflate(layoutResID, null);
+            SetContentView(view);
         }
 
         protected override void OnCreate(Bundle bundle)

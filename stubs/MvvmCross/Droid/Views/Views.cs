@@ -18,7 +18,7 @@ using MvvmCross.Platform.Droid.Views;
 
 namespace MvvmCross.Droid.Views
 {
-    public interface IMvxAndroidView : IMvxView, IMvxBindingContextOwner
+    public interface IMvxAndroidView : IMvxView, IMvxBindingContextOwner, MvvmCross.Binding.Droid.BindingContext.IMvxLayoutInflaterHolder
     {
     }
 

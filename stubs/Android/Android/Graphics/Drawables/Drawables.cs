@@ -19,6 +19,13 @@ namespace Android.Graphics.Drawables
         public int Alpha { get; set; } = 255;
         public Color? TintColor { get; private set; }
 
+        public Color? ColorFilter { get; private set; }
+
+        public void SetColorFilter(int color, PorterDuff.Mode mode)
+        {
+            ColorFilter = new Color(color);
+        }
+
         public virtual void SetTint(int tintColor)
         {
             TintColor = new Color(tintColor);

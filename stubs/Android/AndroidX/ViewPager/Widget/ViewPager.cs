@@ -43,6 +43,14 @@ namespace AndroidX.ViewPager.Widget
             }
         }
 
+        public int PageMargin { get; set; }
+
+        public void SetOnPageChangeListener(IOnPageChangeListener listener)
+        {
+            listeners.Clear();
+            listeners.Add(listener);
+        }
+
         public void AddOnPageChangeListener(IOnPageChangeListener listener)
         {
             listeners.Add(listener);
