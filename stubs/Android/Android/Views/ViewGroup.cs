@@ -231,6 +231,10 @@ namespace Android.Views
 
         internal static View Create(Type type, Context context)
         {
+            if (type.IsAbstract)
+            {
+                type = Concrete(type);
+            }
             var withContext = type.GetConstructor(new[] { typeof(Context) });
             if (withContext != null)
             {
@@ -244,6 +248,26 @@ namespace Android.Views
             var view = (View)Activator.CreateInstance(type);
             view.Context = context;
             return view;
+        }
+
+        /// <summary>A plain kind of an abstract view type (a frame for a view group, a list for a list view).</summary>
+        static Type Concrete(Type abstractType)
+        {
+            foreach (var candidate in new[] { typeof(Android.Widget.FrameLayout), typeof(Android.Widget.ListView), typeof(Android.Widget.CheckBox), typeof(Android.Widget.SeekBar) })
+            {
+                if (abstractType.IsAssignableFrom(candidate))
+                {
+                    return candidate;
+                }
+            }
+            foreach (var candidate in abstractType.Assembly.GetTypes())
+            {
+                if (!candidate.IsAbstract && abstractType.IsAssignableFrom(candidate) && candidate.GetConstructor(new[] { typeof(Context) }) != null)
+                {
+                    return candidate;
+                }
+            }
+            throw new InvalidOperationException("No view of type " + abstractType.FullName + " can be made");
         }
 
         static object Invoke(Func<object> construct)

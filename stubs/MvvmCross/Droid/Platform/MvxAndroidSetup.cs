@@ -72,8 +72,26 @@ namespace MvvmCross.Droid.Platform
             return new MvxAndroidLifetimeMonitor();
         }
 
+        /// <summary>Runs the app's bootstrap actions (the plugin bootstraps among them).</summary>
         protected virtual void InitializePluginFramework()
         {
+            PerformBootstrapActions();
+        }
+
+        protected virtual void PerformBootstrapActions()
+        {
+            var actions = GetBootstrapOwningAssemblies().SelectMany(SafeTypes)
+                .Where(t => !t.IsAbstract && !t.IsInterface && typeof(global::MvvmCross.Platform.Platform.IMvxBootstrapAction).IsAssignableFrom(t)
+                    && t.GetConstructor(Type.EmptyTypes) != null);
+            foreach (var type in actions)
+            {
+                ((global::MvvmCross.Platform.Platform.IMvxBootstrapAction)Activator.CreateInstance(type)).Run();
+            }
+        }
+
+        protected virtual IEnumerable<Assembly> GetBootstrapOwningAssemblies()
+        {
+            return GetViewAssemblies();
         }
 
         protected abstract IMvxApplication CreateApp();
