@@ -134,7 +134,7 @@ namespace Android.App
         }
 
         /// <summary>What the person at the host sees of the dialog.</summary>
-        internal virtual string Describe()
+        public virtual string Describe()
         {
             var text = new StringBuilder("[dialog]");
             if (!string.IsNullOrEmpty(Title))
@@ -253,7 +253,7 @@ namespace Android.App
             base.Show();
         }
 
-        internal override string Describe()
+        public override string Describe()
         {
             var text = new StringBuilder(base.Describe());
             if (!string.IsNullOrEmpty(Message))
