@@ -90,12 +90,11 @@ namespace QuaneTo.Core
 		}
 
 		/// <summary>
-		/// Creates the tables that are missing and adds new columns, on every start; stored data
-		/// stays. The settings table comes first: every repository reads its backend from it.
+		/// Creates the tables that are missing (the settings too: every repository reads its
+		/// backend from them) and adds new columns, on every start; stored data stays.
 		/// </summary>
 		private static void CreateTables(SQLiteConnection connection)
 		{
-			connection.CreateTable<Settings>();
 			new DataDbRepository(connection).CreateTable(true);
 		}
 

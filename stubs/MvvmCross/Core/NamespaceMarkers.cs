@@ -7,13 +7,6 @@ namespace MvvmCross.Core.Navigation
     }
 }
 
-namespace MvvmCross.Platform.Platform
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace MvvmCross.Platform.Exceptions
 {
     internal static class NamespaceMarker
