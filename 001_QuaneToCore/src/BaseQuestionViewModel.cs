@@ -22,9 +22,13 @@ namespace QuaneTo.Core
 	/// </summary>
 	public class BaseQuestionViewModel : ProjectBaseViewModel
 	{
-		private MvxSubscriptionToken gridAddNewItemMessageToken;
-		private MvxSubscriptionToken mediaElementEditMessageToken;
-		private MvxSubscriptionToken premiumScannerMessageToken;
+		/// <summary>
+		/// Static, so a new question screen drops the previous one's subscriptions: the cells that
+		/// publish these messages belong to the screen on top.
+		/// </summary>
+		private static MvxSubscriptionToken gridAddNewItemMessageToken;
+		private static MvxSubscriptionToken mediaElementEditMessageToken;
+		private static MvxSubscriptionToken premiumScannerMessageToken;
 		private MvxSubscriptionToken refreshDataMessageToken;
 
 		protected long questionId;
@@ -90,6 +94,9 @@ namespace QuaneTo.Core
 		public override void OnCreate()
 		{
 			base.OnCreate();
+			Messenger.Unsubscribe<GridAddNewItemMessage>(gridAddNewItemMessageToken);
+			Messenger.Unsubscribe<MediaElementEditMessage>(mediaElementEditMessageToken);
+			Messenger.Unsubscribe<PremiumScannerMessage>(premiumScannerMessageToken);
 			gridAddNewItemMessageToken = Messenger.Subscribe<GridAddNewItemMessage>(message => OnGridAddNewItem(message.Sender as CellGridCategory), MvxReference.Strong);
 			mediaElementEditMessageToken = Messenger.Subscribe<MediaElementEditMessage>(OnMediaElementEdit, MvxReference.Strong);
 			premiumScannerMessageToken = Messenger.Subscribe<PremiumScannerMessage>(OnPremiumScanner, MvxReference.Strong);
@@ -116,9 +123,6 @@ namespace QuaneTo.Core
 		public override void OnDestroy()
 		{
 			base.OnDestroy();
-			Messenger.Unsubscribe<GridAddNewItemMessage>(gridAddNewItemMessageToken);
-			Messenger.Unsubscribe<MediaElementEditMessage>(mediaElementEditMessageToken);
-			Messenger.Unsubscribe<PremiumScannerMessage>(premiumScannerMessageToken);
 			Messenger.Unsubscribe<RefreshDataMessage>(refreshDataMessageToken);
 		}
 
