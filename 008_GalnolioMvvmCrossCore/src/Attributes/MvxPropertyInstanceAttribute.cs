@@ -3,8 +3,8 @@ using System;
 namespace Galnolio.MvvmCross.Core.Attributes
 {
   /// <summary>
-  /// Marker put on view model properties (LoginViewModel); it carries no data and nothing reads it
-  /// at run time.
+  /// Marks a view-model property that holds its own instance (a popup model or similar) for the
+  /// views to bind to.
   /// </summary>
   [AttributeUsage(AttributeTargets.Property)]
   public class MvxPropertyInstanceAttribute : Attribute
