@@ -10,6 +10,7 @@ using Galnolio.MvvmCross.Core;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Localization;
 using MvvmCross.Plugins.Messenger;
+using ITimer = Galnolio.MvvmCross.Core.ITimer;
 
 namespace QuaneTo.Core
 {
@@ -307,13 +308,13 @@ namespace QuaneTo.Core
         {
             base.OnCreate();
 
-            var userIdString = SettingsHelper.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
+            var userIdString = dhh.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
             if (!String.IsNullOrEmpty(userIdString))
             {
                 long.TryParse(userIdString , out userId);
             }
             
-            var organization = await OrganizationHelper.GetOrganization();
+            var organization = await dhg.GetOrganization();
 
             if (organization != null)
             {
@@ -379,6 +380,23 @@ namespace QuaneTo.Core
         protected override void OnBack()
         {
             base.OnBack();
+        }
+
+        /// <summary>
+        /// Pull-to-refresh: downloads the audits of the working location again, then reloads the
+        /// list.
+        /// </summary>
+        private async Task FetchAudits()
+        {
+            try
+            {
+                await auditRepository.FetchAudits(organizationId, GetAppVersion(), warehouse.LocationId);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler(ex);
+            }
+            await LoadData();
         }
 
         private async Task LoadData()
@@ -533,8 +551,8 @@ namespace QuaneTo.Core
                     // edited, others are view-only.
                     var auditDetailsType =
                         audit.Type == AuditListType.Open
-                            ? AuditDetailsTypeEnum.Add
-                            : AuditDetailsTypeEnum.View;
+                            ? AuditDetailsTypeEnum.Details
+                            : AuditDetailsTypeEnum.Report;
                     ShowViewModel<AuditDetailsViewModel>(new { auditDetailsType });
                 }
             }
