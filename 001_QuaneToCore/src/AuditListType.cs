@@ -6,6 +6,8 @@ namespace QuaneTo.Core
     public enum AuditListType
     {
         Open,
-        Finished
+        Finished,
+        // The Android list has a row layout for it; no audit is given this type.
+        Switch
     }
 }

@@ -7,6 +7,9 @@ namespace QuaneTo.Core
     {
         Default,
         WorkInProgress,
-        Done
+        Done,
+        // The Android background colours name these two; no event item reports them.
+        Position,
+        Document
     }
 }

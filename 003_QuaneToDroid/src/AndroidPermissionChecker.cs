@@ -13,7 +13,7 @@ namespace QuaneTo.Droid
 {
     public static class AndroidPermissionChecker
     {
-        public static bool CheckIfUserGrantPermission(Activity activity, string[] permissions)
+        public static bool CheckIfUserGrantPermission(Activity activity, params string[] permissions)
         {
             bool allPermissionGranted = false;
 

@@ -15,6 +15,8 @@ using AndroidX.Core.Content;
 using MvvmCross.Plugins.WebBrowser;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Platform;
+using Activity = Android.App.Activity;
+using HtmlAgilityPack;
 
 namespace QuaneTo.Droid
 {
@@ -113,7 +115,7 @@ namespace QuaneTo.Droid
             }
 
             isLoading = true;
-            var doc = new HtmlDocument().Load(url);
+            var doc = HtmlEntity.DeEntitize(url);
             try
             {
                 // Without storage permission the link is still consumed, so nothing happens on

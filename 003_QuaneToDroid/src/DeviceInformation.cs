@@ -159,7 +159,7 @@ namespace QuaneTo.Droid
             }
 
             // Looks up this app's own package, so the versions are those of the installed build.
-            PackageInfo pi = ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0);
+            Android.Content.PM.PackageInfo pi = ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0);
             releaseVersion = pi.VersionName;
             buildVersion = pi.VersionCode.ToString();
             

@@ -16,6 +16,7 @@ using Xamarin.Essentials;
 
 using QuaneTo.DataAccess;
 using DroidStoragePermission = Xamarin.Essentials.Permissions.StorageWrite;
+using Stream = System.IO.Stream;
 
 namespace QuaneTo.Droid
 {

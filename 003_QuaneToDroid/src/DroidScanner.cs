@@ -10,6 +10,7 @@ using MvvmCross.Platform.Droid.Platform;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using ZXing;
@@ -75,6 +76,50 @@ namespace QuaneTo.Droid
                 Core.Utils.Logger.Instance.SendLog(e, LogType.IncorrectLog);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// A barcode the person already typed is taken as it is when autoSubmit is set; otherwise
+        /// the camera scans.
+        /// </summary>
+        public async Task<AdvancedScannerResult> ScanZXing(ScanOption? scanOption, string typedBarcode, bool autoSubmit)
+        {
+            if (autoSubmit && !string.IsNullOrEmpty(typedBarcode))
+            {
+                return new AdvancedScannerResult(typedBarcode, null);
+            }
+
+            return await ScanZXing(scanOption);
+        }
+
+        /// <summary>
+        /// Reads one barcode with the device's built-in laser scanner; the scanner reads every
+        /// format it is set up for, whatever the option.
+        /// </summary>
+        public Task<AdvancedScannerResult> ScanZebra(ScanOption? scanOption)
+        {
+            var result = new TaskCompletionSource<AdvancedScannerResult>();
+            ZebraScanner zebraScanner = null;
+            zebraScanner = new ZebraScanner(CurrentActivity, scanData =>
+            {
+                if (result.TrySetResult(new AdvancedScannerResult(scanData.FirstOrDefault()?.Data, null)))
+                {
+                    zebraScanner.StopLaser();
+                    zebraScanner.OnDestroy();
+                }
+            });
+
+            return result.Task;
+        }
+
+        public async Task<AdvancedScannerResult> ScanZebra(ScanOption? scanOption, string typedBarcode, bool autoSubmit)
+        {
+            if (autoSubmit && !string.IsNullOrEmpty(typedBarcode))
+            {
+                return new AdvancedScannerResult(typedBarcode, null);
+            }
+
+            return await ScanZebra(scanOption);
         }
 
         private GS1ParserResult DeserializeGS1ParserResult(string input)

@@ -26,7 +26,7 @@ namespace QuaneTo.Droid
 
 			if (!isExternal)
 			{
-				return Constants.MediaFolder;
+				return DataAccess.Constants.MediaFolder;
 			}
 			else
 			{

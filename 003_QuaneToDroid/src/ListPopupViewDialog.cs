@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Content;
 using Android.Text;
 using Android.Widget;

@@ -325,7 +325,7 @@ namespace QuaneTo.Droid
         /// </summary>
         private void ContactsFiltrsButtonClick(object sender, EventArgs e)
         {
-            (CurrentTabViewModel as ContactsTabViewModel)?.Contacts?.FilterCommand.Execute();
+            (CurrentTabViewModel as ContactsTabViewModel)?.FilterCommand.Execute();
         }
 
         private void BarcodeButtonClick(object sender, EventArgs e)

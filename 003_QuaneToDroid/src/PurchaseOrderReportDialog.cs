@@ -99,7 +99,7 @@ namespace QuaneTo.Droid
                 DrawableCompat.SetTint(backBackground, (int) (Utils.ColorExtension.GetColor(_viewState.Branding.ButtonColor)));
                 btnBack.SetBackgroundDrawable(backBackground);
                 
-                dialog = new Dialog(context, Android.Resource.Style.ThemeLightNoTitleBarFullScreen);
+                dialog = new Dialog(context, Android.Resource.Style.ThemeLightNoTitleBarFullscreen);
                 // Not cancelable, so the popup only closes through the send or back button.
                 dialog.SetCancelable(false);
                 dialog.SetContentView(contentView);
