@@ -1,0 +1,14 @@
+// Stand-in for the Square Picasso image loader binding (Square.Picasso): 003 imports the namespace
+// (Setup, MediaGalleryActivity) and calls nothing in it, so the loader here has no members.
+using Android.Runtime;
+
+namespace Square.Picasso
+{
+    [Register("com/squareup/picasso/Picasso", DoNotGenerateAcw = true)]
+    public partial class Picasso : Java.Lang.Object
+    {
+        Picasso()
+        {
+        }
+    }
+}
