@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Localization;
@@ -26,6 +27,12 @@ namespace QuaneTo.Core
                 RaisePropertyChanged(nameof(MonthName));
             }
         }
+
+        /// <summary>
+        /// The abbreviated name of Month in the current culture, e.g. "Mar"; empty while Month is
+        /// not a month number.
+        /// </summary>
+        public string MonthName => month >= 1 && month <= 12 ? CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month) : string.Empty;
 
         private int year;
         public int Year
@@ -164,13 +171,13 @@ namespace QuaneTo.Core
                             indexList.Reverse();
                             foreach (var element in indexList)
                             {
-                                groupedBacklogEvents.Insert(element, new BacklogDateEventItem(groupedBacklogEvents[element].DateRun, showDay: true));
+                                groupedBacklogEvents.Insert(element, new BacklogDateEventItem(groupedBacklogEvents[element].DateRun, isFirst: true));
                             }
                         }
 
                         // The first day gets its date header last, at index 0, so it never moved
                         // the recorded indexes.
-                        groupedBacklogEvents.Insert(0, new BacklogDateEventItem(groupedBacklogEvents[0].DateRun, showDay: true));
+                        groupedBacklogEvents.Insert(0, new BacklogDateEventItem(groupedBacklogEvents[0].DateRun, isFirst: true));
                     }
 
                     // Adds to the list built above. Events is not reassigned, so no change

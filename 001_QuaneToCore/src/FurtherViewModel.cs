@@ -8,7 +8,6 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 using QuaneTo.DataAccess;
 using QuaneTo.Core.Utils;
-using Galnolio.MvvmCross.LoggerPlugin;
 using Plugin.BLE.Abstractions.Contracts;
 using MvvmCross.Localization;
 using MvvmCross.Plugins.Messenger;
@@ -204,7 +203,7 @@ namespace QuaneTo.Core
         /// </summary>
         async void OnBarCode()
         {
-            if ((await organizationRepository.GetOrganization()).PremiumScanner)
+            if ((await dhg.GetOrganization()).PremiumScanner)
             {
                 State.PremiumScannerCategories = null;
                 ShowViewModel<PremiumScannerViewModel>();
@@ -251,10 +250,10 @@ namespace QuaneTo.Core
                     GalnolioShowViewModel<ObjectViewModel>(
                             new
                             {
-                                id = cellObject.Item.ObjectID.Value,
+                                objectId = cellObject.Item.ObjectID.Value,
                                 locationId = cellObject.Item.LocationId,
                                 controlId = cellObject.Item.ControlId,
-                                parentId = parentControlId
+                                parentControlId = parentControlId
                             }
                         );
                 }
@@ -275,11 +274,11 @@ namespace QuaneTo.Core
             IOrganizationRepository organizationRepository,
             IChecklistRepository checklistRepository) : base(true)
         {
-            this.settingsRepository = settingsRepository;
-            this.dataRepository = dataRepository;
+            this.dhh = settingsRepository;
+            this.dhf = dataRepository;
             this.scanner = scanner;
             this.barcodeRepository = barcodeRepository;
-            this.organizationRepository = organizationRepository;
+            this.dhg = organizationRepository;
             this.checklistRepository = checklistRepository;
 
             ProgressModel = new ProgressPopupModel(false);
@@ -472,11 +471,11 @@ namespace QuaneTo.Core
                         }
                     }
                 }
-                string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                 // A missing setting means display mode 0. A non-numeric value throws and is
                 // handled by the catch below.
                 displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
-                if (displayMode == DisplayMode.Processes)
+                if (displayMode == DisplayMode.Process)
                 {
                     await LoadByProcess();
                 }
@@ -554,10 +553,10 @@ namespace QuaneTo.Core
                     List<EventItem> localEvents = State.SelectedGroupedEventItems.Where(x => !x.IsNotSubmited).ToList();
                     List<long> objectsIDs = State.SelectedGroupedEventItems.Select(x => x.objectID).Distinct().ToList();
 
-                    string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                    string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                     DisplayMode displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
 
-                    if (displayMode == DisplayMode.Processes)
+                    if (displayMode == DisplayMode.Process)
                     {
                         List<long> locationsIDs = State.SelectedGroupedEventItems.Select(x => x.locationID).Distinct().ToList();
                         allControls.RemoveAll(x => x is CellLocation cellLocation && !locationsIDs.Contains(cellLocation.LocationItem.LocationID.Value));
@@ -566,7 +565,7 @@ namespace QuaneTo.Core
                     {
                         // A sub-control id is used in place of the control id when there is one,
                         // to match process cells.
-                        List<long> processIDs = State.SelectedGroupedEventItems.Select(x => x.Item.SubControlID ?? x.Item.ControlID.Value).Distinct().ToList();
+                        List<long> processIDs = State.SelectedGroupedEventItems.Select(x => (long)(x.Item.SubControlID ?? x.Item.ControlID.Value)).Distinct().ToList();
                         allControls.RemoveAll(x => x is CellProcess cellProcess && !processIDs.Contains(cellProcess.ControlItem.ControlId));
                     }
 
@@ -639,7 +638,7 @@ namespace QuaneTo.Core
                     // This assumes every cell is a CellLocation, which holds because LoadByProcess
                     // built them that way.
                     List<CellLocation> locations = allControls.Cast<CellLocation>().ToList();
-                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> requiredProcessSettingsValues = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, null, parentControlId);
                     requiredProcessSettingsValues = requiredProcessSettingsValues.Where(x => x.FullChecklistDoneRequired).ToList();
 
@@ -718,7 +717,7 @@ namespace QuaneTo.Core
             {
                 if (id != 0)
                 {
-                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> required = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, parentId, id);
                     if (required != null && required.Any())
                     {
@@ -771,7 +770,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dataRepository.GetLocations(id, typesList, dimList);
+            var controls = await dhf.GetLocations(id, typesList, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -835,7 +834,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -890,10 +889,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = controls[0].Objects[0].ObjectID.Value,
+                                        objectId = controls[0].Objects[0].ObjectID.Value,
                                         locationId = controls[0].Objects[0].LocationId,
                                         controlId = controls[0].Objects[0].ControlId,
-                                        parentId = ctrlId
+                                        parentControlId = ctrlId
                                     }
                                 );
                         }
@@ -907,10 +906,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = controls[0].Objects[0].ObjectID.Value,
+                                    objectId = controls[0].Objects[0].ObjectID.Value,
                                     locationId = controls[0].Objects[0].LocationId,
                                     controlId = controls[0].Objects[0].ControlId,
-                                    parentId = parentId
+                                    parentControlId = parentId
                                 }
                             );
                     }
@@ -933,7 +932,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dataRepository.GetControls(typesList, id, parentId, dimList);
+            var controls = await dhf.GetControls(typesList, id, parentId, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -991,7 +990,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -1041,10 +1040,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = controls[0].Objects[0].ObjectID.Value,
+                                        objectId = controls[0].Objects[0].ObjectID.Value,
                                         locationId = controls[0].Objects[0].LocationId,
                                         controlId = controls[0].Objects[0].ControlId,
-                                        parentId = ctrlId
+                                        parentControlId = ctrlId
                                     }
                                 );
                         }
@@ -1058,10 +1057,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = controls[0].Objects[0].ObjectID.Value,
+                                    objectId = controls[0].Objects[0].ObjectID.Value,
                                     locationId = controls[0].Objects[0].LocationId,
                                     controlId = controls[0].Objects[0].ControlId,
-                                    parentId = parentId
+                                    parentControlId = parentId
                                 }
                             );
                     }
@@ -1082,7 +1081,7 @@ namespace QuaneTo.Core
         {
             ValidateTypesList();
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var control = await dataRepository.GetControl(typesList, id, parentId, dimList);
+            var control = await dhf.GetControl(typesList, id, parentId, dimList);
 
             if (dimList != null && control == null)
             {
@@ -1126,7 +1125,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(response.GTIN))
                             {
-                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, response.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -1175,10 +1174,10 @@ namespace QuaneTo.Core
                             GalnolioShowViewModel<ObjectViewModel>(
                                     new
                                     {
-                                        id = control.Objects[0].ObjectID.Value,
+                                        objectId = control.Objects[0].ObjectID.Value,
                                         locationId = control.Objects[0].LocationId,
                                         controlId = control.Objects[0].ControlId,
-                                        parentId = parentId
+                                        parentControlId = parentId
                                     }
                                 );
                         }
@@ -1192,10 +1191,10 @@ namespace QuaneTo.Core
                         GalnolioShowViewModel<ObjectViewModel>(
                                 new
                                 {
-                                    id = control.Objects[0].ObjectID.Value,
+                                    objectId = control.Objects[0].ObjectID.Value,
                                     locationId = control.Objects[0].LocationId,
                                     controlId = control.Objects[0].ControlId,
-                                    parentId = ctrlId
+                                    parentControlId = ctrlId
                                 }
                             );
                     }
@@ -1382,9 +1381,9 @@ namespace QuaneTo.Core
 
                         ShowViewModel<IssueHistoryViewModel>(new
                         {
-                            LocationId = locationId.HasValue ? locationId.Value : 0,
-                            ControlId = controlId.HasValue ? controlId.Value : 0,
-                            ObjectId = objectId.HasValue ? objectId.Value : 0
+                            locationId = locationId.HasValue ? locationId.Value : 0,
+                            controlId = controlId.HasValue ? controlId.Value : 0,
+                            objectId = objectId.HasValue ? objectId.Value : 0
                         });
                     }
                 }

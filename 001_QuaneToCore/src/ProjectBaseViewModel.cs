@@ -8,7 +8,6 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using QuaneTo.DataAccess;
-using QuaneTo.DataAccess.Utils;
 using QuaneTo.Core.Utils;
 using Cheesebaron.MvxPlugins.Connectivity;
 using Galnolio.MvvmCross.Core;
@@ -333,8 +332,8 @@ namespace QuaneTo.Core
 				// A fixed culture makes "." the decimal separator on every device locale.
 				if (float.TryParse(currentAppVersion, NumberStyles.Float, new CultureInfo("en-GB"), out helperValue))
 				{
-					if ((deviceInfo.Platform == PlatformType.Android && helperValue < appVersion.AndroidVersion) ||
-						(deviceInfo.Platform == PlatformType.iPhone && helperValue < appVersion.IOSVersion))
+					if ((deviceInfo.Platform == PlatformType.Droid && helperValue < appVersion.AndroidVersion) ||
+						(deviceInfo.Platform == PlatformType.IOS && helperValue < appVersion.IOSVersion))
 					{
 						throw new ForcedUpdateException(appVersion);
 					}
@@ -642,7 +641,7 @@ namespace QuaneTo.Core
 
 				AppVersionResponse appVersion = (ex as ForcedUpdateException).AppVersion;
 				string version;
-				if (deviceInfo.Platform == PlatformType.Android)
+				if (deviceInfo.Platform == PlatformType.Droid)
 				{
 					version = appVersion.AndroidVersion.ToString();
 				}
@@ -655,7 +654,7 @@ namespace QuaneTo.Core
 				dhh.SaveSettings(SettingsKeys.IsDbUpgradeNeeded.ToString(), appVersion.IsDbUpgradeNeeded.ToString());
 				State.ClearAll();
 				dhc.Logout();
-				ShowViewModel<LoginViewModel>(new { forcedUpdate = true });
+				ShowViewModel<LoginViewModel>(new { blocked = true });
 			}
 			else if ((ex as RefreshTokenException) != null)
 			{
@@ -692,7 +691,7 @@ namespace QuaneTo.Core
 		/// </summary>
 		protected string GetAppVersion()
 		{
-			if (deviceInfo.Platform == PlatformType.iPhone)
+			if (deviceInfo.Platform == PlatformType.IOS)
 			{
 				return "iOS_" + deviceInfo.ReleaseVersion;
 			}
@@ -716,7 +715,7 @@ namespace QuaneTo.Core
 				presentationValues.Add(QuaneTo.DataAccess.IntentKeys.Tab.ToString(), tab.ToString());
 
 			presentationValues.Add(QuaneTo.DataAccess.IntentKeys.ShowInTab.ToString(), bool.TrueString);
-			presentationValues.Add(Galnolio.MvvmCross.Core.IntentKeys.CanRestore.ToString(), Convert.ToString(canRestor));
+			presentationValues.Add(((int)Galnolio.MvvmCross.Core.NavigationFlag.CanRestore).ToString(), Convert.ToString(canRestor));
 
 			var tabPresentationBundle = new MvxBundle(presentationValues);
 			base.ShowViewModel(viewModelType, parameterBundle, tabPresentationBundle, requestedBy);
@@ -740,6 +739,10 @@ namespace QuaneTo.Core
 			QuestionType questionType = (QuestionType)Enum.Parse(typeof(QuestionType), type);
 			switch (questionType)
 			{
+				case QuestionType.Issue:
+				case QuestionType.Deviation:
+				case QuestionType.TextReadOnly:
+				case QuestionType.DateTime:
 				case QuestionType.IssueNoAttachment:
 					viewModel = typeof(DeviationEventQuestionViewModel);
 					break;
@@ -790,7 +793,7 @@ namespace QuaneTo.Core
 					{
 						// Table questions have their own screen on Android only; iOS uses the
 						// per-type screen.
-						if (question.IsTable.Value && deviceInfo.Platform == PlatformType.Android)
+						if (question.IsTable.Value && deviceInfo.Platform == PlatformType.Droid)
 						{
 							GalnolioShowViewModel(typeof(TableQuestionViewModel), new { questionId = id, controlId = controlId, locationId = locationId, objectId = objectId, parentControlId = parentControlId, isSaveButtonVisible = isSaveButtonVisible, fullChecklistDoneRequired = fullChecklistDoneRequired, type = type });
 							return;

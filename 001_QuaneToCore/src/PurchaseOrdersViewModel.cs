@@ -407,7 +407,7 @@ namespace QuaneTo.Core
         }
 
         public PurchaseOrdersViewModel(IPurchaseOrderRepository purchaseOrderRepository, IOrganizationRepository organizationRepository,
-            ITemporaryRepository temporaryRepository, IDeviceInformation deviceInformation, IScanner scanner) : base(isNotification: true)
+            ITemporaryRepository temporaryRepository, IDeviceInformation deviceInformation, IScanner scanner) : base(syncEnable: true)
         {
             this.purchaseOrderRepository = purchaseOrderRepository;
             this.organizationRepository = organizationRepository;
@@ -840,6 +840,20 @@ namespace QuaneTo.Core
         /// Appends the next page to the current list. Callers that want a fresh list must first set
         /// currentLoadedPage to 0 and replace PurchaseOrderList.
         /// </summary>
+        /// <summary>
+        /// Pull-to-refresh after the user confirmed: downloads the purchase orders of the working
+        /// location again and reloads the list from page 0.
+        /// </summary>
+        async Task FetchPurchaseOrders()
+        {
+            var organisation = await dhg.GetOrganization();
+            var warehouse = await CheckWarehouseSettings(organisation);
+            await FetchPurchaseOrders(organisation, GetAppVersion(), warehouse?.ExternalId.ToString());
+            this.currentLoadedPage = 0;
+            this.PurchaseOrderList = new ObservableCollection<PurchaseOrderModel>();
+            await LoadData();
+        }
+
         async Task LoadData()
         {
             try
@@ -857,9 +871,9 @@ namespace QuaneTo.Core
 
                 bool hasGoodsReceiptCreationConfigs;
                 bool hasGoodsReceiptLineCreationConfigs;
-                // Action buttons exist only in QuickIssue mode. In every other mode all of these
+                // Action buttons exist only in Full mode. In every other mode all of these
                 // flags stay false.
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasGoodsReceiptCreationConfigs = await CheckIfQuestionForConfigsExists(goodsReceiptCreationConfigs);
                     // Line-level goods receipt also needs header-level goods receipt to have a
@@ -873,7 +887,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasIssueCreationConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasIssueCreationConfigs = await CheckIfQuestionForConfigsExists(issueCreationConfigs);
                 }
@@ -883,7 +897,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasConfirmDespatchAdviceConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasConfirmDespatchAdviceConfigs = await CheckIfQuestionForConfigsExists(confirmDespatchAdviceConfigs);
                 }
@@ -893,7 +907,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasConfirmConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasConfirmConfigs = await CheckIfQuestionForConfigsExists(confirmConfigs);
                 }
@@ -907,7 +921,7 @@ namespace QuaneTo.Core
                 bool hasConfirmAllConfigs = hasConfirmConfigs && confirmConfigs.Any(x => !x.GetValue<LoqIdEditableModel>().Editable);
 
                 bool hasFilterOutConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasFilterOutConfigs = filterOutConfigs.Any(x => x.GetValue<BooleanAnswerModel>().Answer.Value);
                 }
@@ -917,7 +931,7 @@ namespace QuaneTo.Core
                 }
 
                 bool hasOrderCloseConfigs;
-                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (this.purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     hasOrderCloseConfigs = await CheckIfQuestionForConfigsExists(orderCloseConfigs);
                 }
@@ -934,7 +948,7 @@ namespace QuaneTo.Core
                     this.IsFilter = true;
                 }
 
-                if (purchaseOrderOperationType == PurchaseOrderOperationType.QuickIssue)
+                if (purchaseOrderOperationType == PurchaseOrderOperationType.Full)
                 {
                     IsASN = true;
                 }
@@ -1380,13 +1394,13 @@ namespace QuaneTo.Core
                     this.needsPurchaseOrderListUpdate = true;
                     ShowViewModel<DeviationEventQuestionViewModel>(new
                     {
-                        loqId = relatedQuestion.QuestionsID,
+                        questionId = relatedQuestion.QuestionsID,
                         controlId = relatedQuestion.ControlId,
                         locationId = relatedQuestion.LocalizationId,
                         objectId = relatedQuestion.ObjectId,
-                        hasLogo = relatedQuestion.ControlId,
-                        willShowQuestion = false,
-                        ignoreValidateLogic = true
+                        parentControlId = relatedQuestion.ControlId,
+                        isSaveButtonVisible = false,
+                        fullChecklistDoneRequired = true
                     });
                 }
             }
@@ -1503,13 +1517,13 @@ namespace QuaneTo.Core
                     this.needsPurchaseOrderListUpdate = true;
                     ShowViewModel<DeviationEventQuestionViewModel>(new
                     {
-                        loqId = relatedQuestion.QuestionsID,
+                        questionId = relatedQuestion.QuestionsID,
                         controlId = relatedQuestion.ControlId,
                         locationId = relatedQuestion.LocalizationId,
                         objectId = relatedQuestion.ObjectId,
-                        hasLogo = relatedQuestion.ControlId,
-                        willShowQuestion = false,
-                        ignoreValidateLogic = true
+                        parentControlId = relatedQuestion.ControlId,
+                        isSaveButtonVisible = false,
+                        fullChecklistDoneRequired = true
                     });
                 }
             }
@@ -1776,13 +1790,13 @@ namespace QuaneTo.Core
                         this.needsPurchaseOrderListUpdate = true;
                         ShowViewModel<DeviationEventQuestionViewModel>(new
                         {
-                            loqId = relatedQuestion.QuestionsID,
+                            questionId = relatedQuestion.QuestionsID,
                             controlId = relatedQuestion.ControlId,
                             locationId = relatedQuestion.LocalizationId,
                             objectId = relatedQuestion.ObjectId,
-                            hasLogo = relatedQuestion.ControlId,
-                            willShowQuestion = false,
-                            ignoreValidateLogic = true
+                            parentControlId = relatedQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true
                         });
                     }
                 }
@@ -2047,13 +2061,13 @@ namespace QuaneTo.Core
                         State.PurchaseOrderSeleted = purchaseOrder.Item.Purchaseorder;
                         ShowViewModel<DeviationEventQuestionViewModel>(new
                         {
-                            loqId = issueCreationQuestion.QuestionsID,
+                            questionId = issueCreationQuestion.QuestionsID,
                             controlId = issueCreationQuestion.ControlId,
                             locationId = issueCreationQuestion.LocalizationId,
                             objectId = issueCreationQuestion.ObjectId,
-                            hasLogo = issueCreationQuestion.ControlId,
-                            willShowQuestion = false,
-                            ignoreValidateLogic = true,
+                            parentControlId = issueCreationQuestion.ControlId,
+                            isSaveButtonVisible = false,
+                            fullChecklistDoneRequired = true,
                             issueLoqId = issueLoqId
                         });
                     }
@@ -2356,7 +2370,7 @@ namespace QuaneTo.Core
             }
             else
             {
-                ScannerSearchResult result = await scanner.ScanZXing();
+                AdvancedScannerResult result = await scanner.ScanZXing();
                 string stringScanned = result?.ResultText;
 
                 if (!string.IsNullOrEmpty(stringScanned))
