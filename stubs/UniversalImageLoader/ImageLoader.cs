@@ -1,7 +1,6 @@
 // Stand-in for the Universal Image Loader binding (Com.Nostra13.Universalimageloader.*): the loader's
 // configuration (memory cache size, thread pool, an unlimited disk cache in a folder of the app) and
 // the one loader it configures. 003 configures it at start and loads nothing through it.
-using System.IO;
 using Android.Content;
 using Android.Runtime;
 using Com.Nostra13.Universalimageloader.Cache.Disc;
@@ -35,10 +34,10 @@ namespace Com.Nostra13.Universalimageloader.Utils
     [Register("com/nostra13/universalimageloader/utils/StorageUtils", DoNotGenerateAcw = true)]
     public sealed partial class StorageUtils : Java.Lang.Object
     {
-        /// <summary>The folder cacheDir in the app's own storage, made if missing.</summary>
+        /// <summary>The folder cacheDir in the app's own cache, made if missing.</summary>
         public static Java.IO.File GetOwnCacheDirectory(Context context, string cacheDir)
         {
-            var folder = new Java.IO.File(Path.Combine(Path.GetTempPath(), context.PackageName, cacheDir));
+            var folder = new Java.IO.File(context.CacheDir, cacheDir);
             folder.Mkdirs();
             return folder;
         }

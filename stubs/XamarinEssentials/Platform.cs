@@ -11,11 +11,12 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        internal static Application Application { get; private set; }
+        /// <summary>The app Essentials works for.</summary>
+        internal static Application App { get; private set; }
 
         public static void Init(Application application)
         {
-            Application = application;
+            App = application;
         }
 
         /// <summary>Where Essentials keeps its files (photos the camera took).</summary>
@@ -23,7 +24,7 @@ namespace Xamarin.Essentials
         {
             get
             {
-                var path = Path.Combine(Path.GetTempPath(), Application?.PackageName ?? AndroidSystem.PackageName, "cache", "essentials");
+                var path = Path.Combine((App ?? Application.Context).CacheDir.Path, "essentials");
                 Directory.CreateDirectory(path);
                 return path;
             }

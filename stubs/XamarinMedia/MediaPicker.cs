@@ -1,7 +1,7 @@
 // Stand-in for the Xamarin.Mobile media component (Xamarin.Media.MediaPicker, StoreVideoOptions,
 // VideoQuality, MediaFile): the camera app recording a video. What the camera records is asked of the
 // person at the host (Android.App.HostInput): the path of a video file of this machine, copied to a
-// new recording "VID_<date>_<time>" in the picker's folder, as the camera writes one. An empty answer
+// new recording "VID_<date>_<time>" in the app's Movies folder, as the camera writes one. An empty answer
 // is the recording cancelled (TaskCanceledException, as the component reports it).
 using System;
 using System.IO;
@@ -60,11 +60,10 @@ namespace Xamarin.Media
                 {
                     break;
                 }
-                question = $"no file at {recorded}; " + question;
+                question = $"no file at {recorded}; " + prompt + " (empty: cancel)";
             }
 
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), context?.PackageName ?? AndroidSystem.PackageName, "Movies");
-            Directory.CreateDirectory(folder);
+            var folder = (context ?? Application.Context).GetExternalFilesDir("Movies").Path;
             var name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
             var path = System.IO.Path.Combine(folder, name + System.IO.Path.GetExtension(recorded));
             for (var i = 1; File.Exists(path); i++)
