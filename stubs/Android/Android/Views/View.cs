@@ -111,6 +111,19 @@ namespace Android.Views
             return handled;
         }
 
+        /// <summary>Hands the view a touch (the host's finger on it): its touch handlers get the event.</summary>
+        public virtual bool DispatchTouchEvent(MotionEvent e)
+        {
+            var handler = Touch;
+            if (handler == null || !Enabled)
+            {
+                return false;
+            }
+            var args = new TouchEventArgs(true, e);
+            handler(this, args);
+            return args.Handled;
+        }
+
         public virtual bool PerformLongClick()
         {
             var handler = LongClick;
