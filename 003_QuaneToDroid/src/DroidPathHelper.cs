@@ -1,16 +1,15 @@
-using System;
-using System.IO;
+using Android.App;
 
 namespace Galnolio.DataAccess.Droid
 {
     /// <summary>
-    /// Folders of the app: on Android the personal folder is the app's private files folder,
-    /// which holds the databases and logs.
+    /// Folders of the app's private storage: its files folder holds the databases and logs, its
+    /// cache folder the temporary files.
     /// </summary>
     public class DroidPathHelper : IPathHelper
     {
-        public string DatabaseDirectory => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        public string DatabaseDirectory => Application.Context.FilesDir.AbsolutePath;
 
-        public string TemporaryDirectory => Path.GetTempPath();
+        public string TemporaryDirectory => Application.Context.CacheDir.AbsolutePath;
     }
 }
