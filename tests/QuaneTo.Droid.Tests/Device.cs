@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using MvvmCross.Droid.Platform;
+using MvvmCross.Platform;
+using QuaneTo.DataAccess;
+using SQLite;
+using Activity = Android.App.Activity;
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// A fresh stand-in device with its storage in a new temporary folder, on which the app is
+    /// launched as Android launches it: the application, then the launcher activity. The app's
+    /// environment is the local one, so nothing it sends leaves this machine; what the device's
+    /// sensors and the sign-in page ask the person is answered from Answers.
+    /// </summary>
+    public class Device : IDisposable
+    {
+        public Device()
+        {
+            Mvx.Reset();
+            MvxAndroidSetupSingleton.Reset();
+            AndroidSystem.Reset();
+            AndroidSystem.StorageRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "quaneto-droid-" + Guid.NewGuid().ToString("N"))).FullName;
+            HostInput.Ask = prompt => Answers.TryDequeue(out var answer) ? answer : null;
+            App = new QuaneToApp();
+            App.OnCreate();
+
+            using (var connection = new SQLiteConnection(Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                connection.CreateTable<Settings>();
+                new SettingsDbRepositoy(connection).SaveSettings(SettingsKeys.ApiType.ToString(), ((int)ApiType.Local).ToString());
+            }
+        }
+
+        public QuaneToApp App { get; }
+
+        public ConcurrentQueue<string> Answers { get; } = new ConcurrentQueue<string>();
+
+        public Activity Launch()
+        {
+            App.StartActivity(new Intent(App, typeof(SplashScreen)));
+            return AndroidSystem.TopActivity;
+        }
+
+        /// <summary>Waits for the app's background work to reach a state, at most 20 s.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Presses the button with that text on the dialog on top.</summary>
+        public static void Press(string text)
+        {
+            var dialog = (AlertDialog)AndroidSystem.TopDialog;
+            Enum.GetValues(typeof(DialogButtonType)).Cast<int>()
+                .Select(dialog.GetButton)
+                .Single(button => button != null && button.Text == text)
+                .PerformClick();
+        }
+
+        public virtual void Dispose()
+        {
+            AndroidSystem.Reset();
+            Mvx.Reset();
+            MvxAndroidSetupSingleton.Reset();
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using QuaneTo.DataAccess;
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// The stand-in backend started in this process on a free port, with the app's local
+    /// environment pointed at it while it runs.
+    /// </summary>
+    public sealed class Server : IDisposable
+    {
+        readonly WebApplication app;
+        readonly Api localApi = DataAccess.Constants.ApiList[ApiType.Local];
+        readonly Api localFunctions = DataAccess.Constants.ApiFunctionsList[ApiType.Local];
+        readonly Api localLogger = DataAccess.Constants.ApiLoggerList[ApiType.Local];
+
+        public Server()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            app = QuaneToServer.Program.Start("--urls", url.TrimEnd('/'));
+            DataAccess.Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
+            DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
+            DataAccess.Constants.ApiLoggerList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
+        }
+
+        public void Dispose()
+        {
+            DataAccess.Constants.ApiList[ApiType.Local] = localApi;
+            DataAccess.Constants.ApiFunctionsList[ApiType.Local] = localFunctions;
+            DataAccess.Constants.ApiLoggerList[ApiType.Local] = localLogger;
+            app.StopAsync().GetAwaiter().GetResult();
+            ((IDisposable)app).Dispose();
+        }
+    }
+}
