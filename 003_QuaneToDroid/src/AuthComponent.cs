@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Auth0.OidcClient;
 using MvvmCross.Platform;
@@ -19,7 +21,9 @@ namespace QuaneTo.Droid
         private const string Scope = "openid profile email offline_access";
 
         /// <summary>
-        /// Opens the hosted login; closing it or a refused sign-in throws AuthException.
+        /// Opens the hosted login. Closing it throws AuthException, which the login screen only logs;
+        /// a sign-in the provider refuses (a wrong password) throws HttpRequestException, which the
+        /// login screen answers with its "cannot log in" message.
         /// </summary>
         public async Task<IDictionary<string, string>> LoginByAuth(bool isSocialLogin, bool allowSignup, bool demoAccount)
         {
@@ -31,9 +35,13 @@ namespace QuaneTo.Droid
             });
 
             var result = await client.LoginAsync();
-            if (result.IsError)
+            if (result.IsError && result.Error == "UserCancel")
             {
                 throw new AuthException($"{result.Error}: {result.ErrorDescription}");
+            }
+            if (result.IsError)
+            {
+                throw new HttpRequestException($"{result.Error}: {result.ErrorDescription}", null, HttpStatusCode.Unauthorized);
             }
 
             return new Dictionary<string, string>
