@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's web view (Android.Webkit): it keeps the page it was asked to load and asks
-// its client whether to load it; nothing is fetched or rendered.
+// Stand-in for Mono.Android's web view (Android.Webkit): it keeps the page it was asked to load, and asks
+// its client whether to load a link the person taps; nothing is fetched or rendered.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -26,14 +26,21 @@ namespace Android.Webkit
             this.client = client;
         }
 
+        /// <summary>Loads the page the app names; as on Android, the client is not asked.</summary>
         public void LoadUrl(string url)
+        {
+            Url = url;
+            client?.OnPageFinished(this, url);
+        }
+
+        /// <summary>The person taps a link on the page: the client may take it over, else it loads.</summary>
+        public void ClickLink(string url)
         {
             if (client != null && client.ShouldOverrideUrlLoading(this, url))
             {
                 return;
             }
-            Url = url;
-            client?.OnPageFinished(this, url);
+            LoadUrl(url);
         }
 
         public void LoadData(string data, string mimeType, string encoding)
