@@ -50,6 +50,22 @@ namespace QuaneTo.Droid.Tests
             return AndroidSystem.TopActivity;
         }
 
+        /// <summary>
+        /// Signs the seed user in on the login screen through the hosted login and waits for the main
+        /// screen's first sync, which ends by offering fingerprint login.
+        /// </summary>
+        public MainActivity SignIn()
+        {
+            Answers.Enqueue("alice@example.com");
+            Answers.Enqueue("alice-demo");
+            var login = (LoginActivity)Launch();
+
+            ((Core.LoginViewModel)login.ViewModel).DomainLoginCommand.Execute();
+
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
+            return (MainActivity)AndroidSystem.TopActivity;
+        }
+
         /// <summary>Waits for the app's background work to reach a state, at most 20 s.</summary>
         public static void WaitFor(Func<bool> condition)
         {

@@ -17,21 +17,6 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
-        /// <summary>
-        /// Signs in on the login screen through the hosted login and waits for the main screen's
-        /// first sync, which ends by offering fingerprint login.
-        /// </summary>
-        void SignIn()
-        {
-            Answers.Enqueue("alice@example.com");
-            Answers.Enqueue("alice-demo");
-            var login = (LoginActivity)Launch();
-
-            ((LoginViewModel)login.ViewModel).DomainLoginCommand.Execute();
-
-            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
-        }
-
         [Fact]
         public void SigningInOpensTheMainScreenAlone()
         {
