@@ -75,6 +75,13 @@ namespace QuaneTo.Droid.Tests
             AndroidSystem.Reset();
             Mvx.Reset();
             MvxAndroidSetupSingleton.Reset();
+            try
+            {
+                Directory.Delete(AndroidSystem.StorageRoot, true);
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }
