@@ -8,6 +8,13 @@ namespace Android.Util
     [Register("android/util/AttributeSet", "", "Android.Util.IAttributeSetInvoker")]
     public partial interface IAttributeSet : IJavaObject
     {
+        int AttributeCount { get; }
+
+        string GetAttributeName(int index);
+
+        string GetAttributeValue(int index);
+
+        string GetAttributeValue(string namespaceURI, string name);
     }
 
     public enum ComplexUnitType

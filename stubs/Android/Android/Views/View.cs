@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Views.View: a view with no rendering. It keeps its id, state and
 // children; its click and other events are raised when the host (or code) performs them; FindViewById
-// hands back one view of the asked type per id, creating it the first time (there are no layout files).
+// hands back the view that has the id (inflated from a layout), or else one view of the asked type per
+// id, creating it the first time.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -271,8 +272,8 @@ namespace Android.Views
 
         /// <summary>
         /// One view of type T per id: the view that has the id, or a new T made here the first time
-        /// (there is no layout file to read it from). A view first made as a plainer type is replaced by
-        /// a T that keeps its id, state and handlers.
+        /// (when no layout file held it). A view first made here as a plainer type is replaced by a T
+        /// that keeps its id, state and handlers; a view from a layout that isn't a T fails the cast.
         /// </summary>
         public T FindViewById<T>(int id) where T : View
         {
@@ -280,6 +281,10 @@ namespace Android.Views
             if (found is T typed)
             {
                 return typed;
+            }
+            if (found != null && found.Inflated)
+            {
+                throw new InvalidCastException(found.GetType().FullName + " (id " + id + ", from a layout) cannot be cast to " + typeof(T).FullName);
             }
             return ViewFactory.Provide<T>(this, found, id);
         }

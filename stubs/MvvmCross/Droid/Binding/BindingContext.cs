@@ -96,13 +96,15 @@ namespace MvvmCross.Binding.BindingContext
         }
     }
 
-    /// <summary>What one fluent binding says: target, target name, source path and mode.</summary>
+    /// <summary>What one binding says: target name, source path, mode, fallback and converter.</summary>
     public class MvxBindingDescription
     {
         public string TargetName { get; set; }
         public string SourcePath { get; set; }
         public MvxBindingMode Mode { get; set; }
         public object FallbackValue { get; set; }
+        public MvvmCross.Platform.Converters.IMvxValueConverter Converter { get; set; }
+        public object ConverterParameter { get; set; }
     }
 
     public class MvxFluentBindingDescriptionSet<TOwner, TSource> where TOwner : class, IMvxBindingContextOwner

@@ -1,9 +1,11 @@
 // Stand-in for MvvmCross 5's binding (MvvmCross.Binding.Bindings.MvxFullBinding): watches the source path
-// on the data context (each object along it that raises PropertyChanged) and sets the target; in the
+// on the data context (each object along it that raises PropertyChanged) and sets the target, through
+// the binding's converter when it names one ("." or no path is the data context itself); in the
 // two-way modes the target's own changes are written back to the source.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Reflection;
 using Android.Util;
 using MvvmCross.Binding.BindingContext;
@@ -26,7 +28,7 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFullBinding(object target, MvxBindingDescription description, IMvxTargetBindingFactory factory)
         {
             this.description = description;
-            path = string.IsNullOrEmpty(description.SourcePath) ? new string[0] : description.SourcePath.Split('.');
+            path = string.IsNullOrEmpty(description.SourcePath) || description.SourcePath == "." ? new string[0] : description.SourcePath.Split('.');
             targetBinding = factory.CreateBinding(target, description.TargetName);
             if (targetBinding == null)
             {
@@ -97,7 +99,14 @@ namespace MvvmCross.Binding.BindingContext
         static object Read(object source, string name)
         {
             var property = source.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            return property?.GetValue(source);
+            try
+            {
+                return property?.GetValue(source);
+            }
+            catch (TargetInvocationException)
+            {
+                return null;
+            }
         }
 
         bool TryReadSource(out object value)
@@ -114,19 +123,39 @@ namespace MvvmCross.Binding.BindingContext
                 {
                     return false;
                 }
-                value = property.GetValue(value);
+                try
+                {
+                    value = property.GetValue(value);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Log.Warn("MvxBind", "Problem reading " + description.SourcePath + ": " + e.InnerException?.Message);
+                    return false;
+                }
             }
             return dataContext != null;
         }
 
         void UpdateTarget()
         {
-            if (targetBinding == null || mode == MvxBindingMode.OneWayToSource)
+            if (targetBinding == null || mode == MvxBindingMode.OneWayToSource || dataContext == null)
             {
                 return;
             }
             object value;
             var found = TryReadSource(out value);
+            if (found && description.Converter != null)
+            {
+                try
+                {
+                    value = description.Converter.Convert(value, targetBinding.TargetType, description.ConverterParameter, CultureInfo.CurrentUICulture);
+                }
+                catch (Exception e)
+                {
+                    Log.Warn("MvxBind", "Converter failed for " + description.SourcePath + ": " + e.Message);
+                    found = false;
+                }
+            }
             Action set = () => targetBinding.SetValue(found ? value : description.FallbackValue);
             IMvxMainThreadDispatcher dispatcher;
             if (Mvx.TryResolve(out dispatcher))
@@ -153,7 +182,20 @@ namespace MvvmCross.Binding.BindingContext
             var property = owner?.GetType().GetProperty(path[path.Length - 1], BindingFlags.Public | BindingFlags.Instance);
             if (property != null && property.CanWrite)
             {
-                property.SetValue(owner, MvxValueConversion.MakeSafeValue(e.Value, property.PropertyType));
+                var value = e.Value;
+                if (description.Converter != null)
+                {
+                    try
+                    {
+                        value = description.Converter.ConvertBack(value, property.PropertyType, description.ConverterParameter, CultureInfo.CurrentUICulture);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Warn("MvxBind", "Converter can't convert back for " + description.SourcePath + ": " + ex.Message);
+                        return;
+                    }
+                }
+                property.SetValue(owner, MvxValueConversion.MakeSafeValue(value, property.PropertyType));
             }
         }
 

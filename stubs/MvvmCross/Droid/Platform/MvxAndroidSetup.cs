@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross 5's Android setup (MvvmCross.Droid.Platform): the steps that bring MvvmCross up
 // in the order MvvmCross runs them (first chance, platform services, the app, view model loading, the
-// views container, the view dispatcher with the presenter, the view lookup, the binding registry), and
+// views container, the view dispatcher with the presenter, the view lookup, the binding and converter
+// registries), and
 // the singleton that finds the app's "Setup" class and runs it once.
 using System;
 using System.Collections.Generic;
@@ -203,10 +204,27 @@ namespace MvvmCross.Droid.Platform
             var registry = new MvxTargetBindingFactoryRegistry();
             Mvx.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(registry);
             FillTargetFactories(registry);
+            var converters = new MvvmCross.Platform.Converters.MvxValueConverterRegistry();
+            Mvx.RegisterSingleton<MvvmCross.Platform.Converters.IMvxValueConverterLookup>(converters);
+            Mvx.RegisterSingleton<MvvmCross.Platform.Converters.IMvxValueConverterRegistry>(converters);
+            FillValueConverters(converters);
         }
 
+        /// <summary>The bindings MvvmCross gives Android views beyond their plain properties.</summary>
         protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
         {
+            registry.RegisterFactory(new MvxCustomBindingFactory<Android.Widget.CompoundButton>("Checked", view => new MvvmCross.Binding.Droid.Target.MvxCompoundButtonCheckedTargetBinding(view)));
+        }
+
+        protected virtual IEnumerable<Assembly> ValueConverterAssemblies => GetViewAssemblies().Concat(GetViewModelAssemblies()).Distinct();
+
+        /// <summary>Registers the converters of the view and view model assemblies by name.</summary>
+        protected virtual void FillValueConverters(MvvmCross.Platform.Converters.IMvxValueConverterRegistry registry)
+        {
+            foreach (var assembly in ValueConverterAssemblies)
+            {
+                ((MvvmCross.Platform.Converters.MvxValueConverterRegistry)registry).Fill(assembly);
+            }
         }
     }
 

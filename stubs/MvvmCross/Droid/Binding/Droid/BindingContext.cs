@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 5's Android binding context (MvvmCross.Binding.Droid.BindingContext): a binding
-// context that can inflate layouts for its owner. There are no layout files here, so a layout inflates
-// as Android.Views.LayoutInflater makes it; its views are made when looked up and bound in code.
+// context that inflates layouts for its owner, binding each view the layout makes (MvxBind,
+// MvxItemTemplate) to this context's data context.
 using System;
 using Android.Content;
 using Android.Views;
@@ -44,7 +44,8 @@ namespace MvvmCross.Binding.Droid.BindingContext
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
-            return LayoutInflater.Inflate(resourceId, viewGroup, attachToRoot);
+            var inflater = new MvvmCross.Binding.Droid.Views.MvxLayoutInflater(LayoutInflater, LayoutInflater.Context, this);
+            return inflater.Inflate(resourceId, viewGroup, attachToRoot);
         }
     }
 
