@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Android.App;
 using Android.Widget;
@@ -6,6 +7,7 @@ using MvvmCross.Platform;
 using QuaneTo.Core;
 using QuaneTo.DataAccess;
 using QuaneTo.Droid.Activities;
+using SQLite;
 using Xunit;
 
 namespace QuaneTo.Droid.Tests
@@ -45,11 +47,38 @@ namespace QuaneTo.Droid.Tests
             return main;
         }
 
+        MainActivity SignInAs(string userName, string password)
+        {
+            Answers.Enqueue(userName);
+            Answers.Enqueue(password);
+            ((LoginViewModel)((LoginActivity)Launch()).ViewModel).DomainLoginCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
+            Press("No");
+            return (MainActivity)AndroidSystem.TopActivity;
+        }
+
+        static SettingsViewModel OpenSettings(MainActivity main)
+        {
+            OpenMenu(main, "Settings");
+            var settings = (SettingsViewModel)((SettingsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => settings.Content != null);
+            return settings;
+        }
+
         static void LogOut(MainActivity main)
         {
             OpenMenu(main, "Logout");
             Press(Text("Logout"));
-            WaitFor(() => !Mvx.Resolve<IUserRepository>().IsLogin());
+            WaitFor(() => !Mvx.Resolve<IUserRepository>().IsLogin() && Count<Organisation>() == 0 && Count<Question>() == 0);
+        }
+
+        /// <summary>Rows of a table in the app's SQLite database.</summary>
+        static int Count<T>() where T : new()
+        {
+            using (var connection = new SQLiteConnection(Path.Combine(Application.Context.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                return connection.Table<T>().Count();
+            }
         }
 
         [Fact]
@@ -71,9 +100,7 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void TurningBiometricLoginOffInSettingsRemovesTheStoredLogin()
         {
-            OpenMenu(SignInWithFingerprint(), "Settings");
-            var settings = (SettingsViewModel)((SettingsActivity)AndroidSystem.TopActivity).ViewModel;
-            WaitFor(() => settings.Content != null);
+            var settings = OpenSettings(SignInWithFingerprint());
 
             settings.Content.Last().Content.OfType<CellEnableFingerprint>().Single().IsSelected = false;
 
@@ -90,7 +117,8 @@ namespace QuaneTo.Droid.Tests
             LogOut(main);
 
             Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
-            Assert.Null(Mvx.Resolve<IOrganizationRepository>().GetOrganization().Result);
+            Assert.Equal(0, Count<Organisation>());
+            Assert.Equal(0, Count<Question>());
         }
 
         [Fact]
@@ -104,6 +132,33 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => AndroidSystem.TopActivity is ContactsActivity);
             Assert.IsType<ContactsViewModel>(((ContactsActivity)AndroidSystem.TopActivity).ViewModel);
             Assert.Equal("Alice Example", ((MainViewModel)main.ViewModel).UserName);
+        }
+
+        [Fact]
+        public void SwitchingOrganisationInSettingsMakesTheOtherOrganisationCurrent()
+        {
+            var settings = OpenSettings(SignInAs("bob@example.com", "bob-demo"));
+            var other = settings.Content[0].Content.Cast<CellOrganization>().Single(x => !x.Selected);
+
+            settings.SelectionCommand.Execute(other);
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
+            Assert.Equal(other.Item.OrganisationId, Mvx.Resolve<IOrganizationRepository>().GetOrganization().Result.OrganisationId);
+        }
+
+        [Fact]
+        public void ChoosingDisplayByLocationIsStoredAndClosesSettings()
+        {
+            var main = SignIn();
+            Press("No");
+            var settings = OpenSettings(main);
+
+            settings.Content.SelectMany(x => x.Content).OfType<CellDisplayMode>().Single().LocationCommand.Execute();
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
+            Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
         }
     }
 }
