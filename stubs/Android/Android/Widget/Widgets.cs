@@ -159,6 +159,7 @@ namespace Android.Widget
 
         public int CheckedRadioButtonId { get; private set; } = NoId;
 
+        /// <summary>Checks the radio button with the id, a child or deeper (as a layout may nest it).</summary>
         public void Check(int id)
         {
             if (id == NoId)
@@ -166,8 +167,16 @@ namespace Android.Widget
                 ClearCheck();
                 return;
             }
+            if (id == CheckedRadioButtonId)
+            {
+                return;
+            }
             var button = FindViewById<RadioButton>(id);
             button.Checked = true;
+            if (CheckedRadioButtonId != id)
+            {
+                OnChildChecked(button, true);
+            }
         }
 
         public void ClearCheck()
@@ -194,6 +203,10 @@ namespace Android.Widget
                 {
                     other.Checked = false;
                 }
+            }
+            if (CheckedRadioButtonId != NoId && CheckedRadioButtonId != button.Id && FindExisting(CheckedRadioButtonId) is CompoundButton previous)
+            {
+                previous.Checked = false;
             }
             CheckedRadioButtonId = button.Id;
             CheckedChange?.Invoke(this, new CheckedChangeEventArgs(button.Id));

@@ -214,6 +214,8 @@ namespace MvvmCross.Droid.Platform
         protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
         {
             registry.RegisterFactory(new MvxCustomBindingFactory<Android.Widget.CompoundButton>("Checked", view => new MvvmCross.Binding.Droid.Target.MvxCompoundButtonCheckedTargetBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<MvvmCross.Binding.Droid.Views.MvxSpinner>("SelectedItem", view => new MvvmCross.Binding.Droid.Target.MvxSpinnerSelectedItemBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<MvvmCross.Binding.Droid.Views.MvxListView>("SelectedItem", view => new MvvmCross.Binding.Droid.Target.MvxListViewSelectedItemTargetBinding(view)));
         }
 
         protected virtual IEnumerable<Assembly> ValueConverterAssemblies => GetViewAssemblies().Concat(GetViewModelAssemblies()).Distinct();
