@@ -200,7 +200,7 @@ namespace Android.Views
         }
     }
 
-    /// <summary>Makes the views that layout files would have held: one per id, of the asked type.</summary>
+    /// <summary>Makes the views that no inflated layout holds: one per id, of the asked type.</summary>
     internal static class ViewFactory
     {
         internal static T Provide<T>(View scope, View existing, int id) where T : View
