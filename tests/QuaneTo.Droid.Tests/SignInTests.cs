@@ -29,11 +29,12 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void AcceptedFingerprintOfferRegistersTheSessionForFingerprintLogin()
         {
-            SignIn();
+            var main = SignIn();
             Answers.Enqueue("y");
 
             Press("Yes");
             WaitFor(() => Mvx.Resolve<IFingerprintRepository>().IsRegistered());
+            WaitFor(() => !((MainViewModel)main.ViewModel).ProgressModel.IsShown);
 
             var fingerprint = Mvx.Resolve<IFingerprintRepository>().Get();
             Assert.Equal(Mvx.Resolve<IUserRepository>().GetRefreshToken(), fingerprint.RefreshToken);

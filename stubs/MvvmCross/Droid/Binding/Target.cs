@@ -85,10 +85,14 @@ namespace MvvmCross.Binding.Bindings.Target
         }
     }
 
-    /// <summary>Sets the value on the target through SetValueImpl, skipping values it reported itself.</summary>
+    /// <summary>
+    /// Sets the value on the target through SetValueImpl, skipping values it reported itself; the
+    /// target's changes while it is being set are not reported back.
+    /// </summary>
     public abstract class MvxConvertingTargetBinding : MvxTargetBinding
     {
         bool isUpdatingSource;
+        bool isUpdatingTarget;
 
         protected MvxConvertingTargetBinding(object target) : base(target)
         {
@@ -101,13 +105,25 @@ namespace MvvmCross.Binding.Bindings.Target
             {
                 return;
             }
-            SetValueImpl(target, value);
+            isUpdatingTarget = true;
+            try
+            {
+                SetValueImpl(target, value);
+            }
+            finally
+            {
+                isUpdatingTarget = false;
+            }
         }
 
         protected abstract void SetValueImpl(object target, object value);
 
         protected override void FireValueChanged(object newValue)
         {
+            if (isUpdatingTarget)
+            {
+                return;
+            }
             isUpdatingSource = true;
             try
             {
