@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Android.App;
 using Android.Widget;
 using Galnolio.MvvmCross.TranslatePlugin;
@@ -27,7 +30,7 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
-        static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
+        internal static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
 
         /// <summary>Taps the drawer menu entry with that (translated) name.</summary>
         static void OpenMenu(MainActivity main, string key)
@@ -57,7 +60,7 @@ namespace QuaneTo.Droid.Tests
             return (MainActivity)AndroidSystem.TopActivity;
         }
 
-        static SettingsViewModel OpenSettings(MainActivity main)
+        internal static SettingsViewModel OpenSettings(MainActivity main)
         {
             OpenMenu(main, "Settings");
             var settings = (SettingsViewModel)((SettingsActivity)AndroidSystem.TopActivity).ViewModel;
@@ -159,6 +162,92 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
             Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
             Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
+        }
+    }
+}
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// Session jobs against a server whose seed differs from the usual one in one point.
+    /// </summary>
+    [Collection("Mvx")]
+    public class JobsSessionSeedTests : Device
+    {
+        Server server;
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server?.Dispose();
+        }
+
+        void StartServer(Action<JsonObject> change)
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
+            change(seed);
+            var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
+            File.WriteAllText(path, seed.ToJsonString());
+            server = new Server("--seed", path);
+        }
+
+        static IEnumerable<JsonObject> Nodes(JsonNode node)
+        {
+            if (node is JsonObject item)
+            {
+                yield return item;
+            }
+            var children = node is JsonObject parent ? parent.Select(x => x.Value) : node is JsonArray array ? array : Enumerable.Empty<JsonNode>();
+            foreach (var child in children.Where(x => x != null).SelectMany(Nodes))
+            {
+                yield return child;
+            }
+        }
+
+        [Fact]
+        public void AnAppBelowTheMinimalVersionOpensBlockedAndSendsTheUserToTheStore()
+        {
+            StartServer(seed => seed["appVersion"]["android"] = 99.0);
+            var screen = new StringWriter();
+            AndroidSystem.Screen = screen;
+
+            Launch();
+
+            WaitFor(() => (AndroidSystem.TopActivity as LoginActivity)?.ViewModel is LoginViewModel login && login.IsBlocked);
+            var blocked = (LoginViewModel)((LoginActivity)Assert.Single(AndroidSystem.Activities)).ViewModel;
+            Assert.True(blocked.IsBlocked);
+            Assert.Equal(true.ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.IsForceUpdateNeeded.ToString()));
+
+            blocked.UpdateCommand.Execute();
+            Assert.Contains("https://play.google.com/store/apps/details", screen.ToString());
+        }
+
+        [Fact]
+        public void WithSeveralWarehousesSigningInAsksForTheLocationAndKeepsTheChoice()
+        {
+            StartServer(seed =>
+            {
+                foreach (var location in Nodes(seed).Where(x => (int?)x["LocationID"] == 102 && x.ContainsKey("LocationExternalID")))
+                {
+                    location["LocationExternalID"] = "WH2";
+                }
+            });
+            Answers.Enqueue("alice@example.com");
+            Answers.Enqueue("alice-demo");
+            ((LoginViewModel)((LoginActivity)Launch()).ViewModel).DomainLoginCommand.Execute();
+
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(JobsSessionTests.Text("SelectLocation")) == true);
+            AndroidSystem.RunOnUiThread(() => AndroidSystem.TopDialog.FindViewById<ListView>(Resource.Id.popup_listview).PerformItemClick(null, 1, 1));
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
+            Press("No");
+            Assert.Equal("WH2", Mvx.Resolve<IDataRepository>().GetWarehouse(10005).ExternalId);
+
+            var settings = JobsSessionTests.OpenSettings((MainActivity)AndroidSystem.TopActivity);
+            var kitchen = settings.Content.SelectMany(x => x.Content).OfType<CellWarehouse>().Single(x => x.Item.ExternalId == "WH1");
+            settings.SelectionCommand.Execute(kitchen);
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Assert.Equal("WH1", Mvx.Resolve<IDataRepository>().GetWarehouse(10005).ExternalId);
         }
     }
 }

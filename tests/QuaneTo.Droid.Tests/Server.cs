@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
@@ -17,13 +18,14 @@ namespace QuaneTo.Droid.Tests
         readonly Api localFunctions = DataAccess.Constants.ApiFunctionsList[ApiType.Local];
         readonly Api localLogger = DataAccess.Constants.ApiLoggerList[ApiType.Local];
 
-        public Server()
+        /// <summary>Arguments as for the server's start, e.g. --seed for another seed file.</summary>
+        public Server(params string[] arguments)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
             probe.Stop();
-            app = QuaneToServer.Program.Start("--urls", url.TrimEnd('/'));
+            app = QuaneToServer.Program.Start(new[] { "--urls", url.TrimEnd('/') }.Concat(arguments).ToArray());
             DataAccess.Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
             DataAccess.Constants.ApiLoggerList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
