@@ -138,6 +138,30 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void SyncUploadsTheQueuedAnswerAsAnIssueOnTheServer()
+        {
+            var main = SignIn();
+            Press("No");
+            var transactions = Mvx.Resolve<ITransactionRepository>();
+            // An answer to the issue question of Fridge 1 (Kitchen, Daily hygiene), sent from its
+            // object screen while offline: a locked draft turned into a queued transaction.
+            Mvx.Resolve<ITemporaryRepository>().SaveTemporary(new Temporary
+            {
+                Guid = Guid.NewGuid().ToString(), OrganisationId = "10005", ControlId = 1, LocationId = 101, ObjectId = 1001, QuestionsId = 5007,
+                Note = "Shelf is broken", IsLocked = true, QuestionType = "IssueNoAttachment", Categories = new List<TransactionCategory>()
+            });
+            transactions.TryCreateTransactionsFromTemporary(1001, 101, 1, "device");
+            Assert.Equal(1, transactions.GetTransactionCount());
+
+            ((MainViewModel)main.ViewModel).SyncCommand.Execute();
+
+            WaitFor(() => transactions.GetTransactionCount() == 0);
+            Assert.Equal(0, transactions.GetTransactionCount());
+            var myIssues = Mvx.Resolve<IChatRepository>().GetMessages("1.0", true, 10005).Result.Results;
+            Assert.Contains(myIssues, x => x.Note == "Shelf is broken");
+        }
+
+        [Fact]
         public void SwitchingOrganisationInSettingsMakesTheOtherOrganisationCurrent()
         {
             var settings = OpenSettings(SignInAs("bob@example.com", "bob-demo"));
