@@ -312,7 +312,7 @@ namespace QuaneTo.Core
 
 					if (found)
 					{
-						Notificator.ShowAlert(Translate.GetText("SendingConfirmation"), Translate.GetText("Yes"), Translate.GetText("No"), OnSendAccept);
+						Notificator.ShowAlert(Translate.GetText("SendingConfirmation"), Translate.GetText("No"), Translate.GetText("Yes"), null, OnSendAccept);
 					}
 					else if (isBlockedForAll)
 					{
@@ -389,7 +389,7 @@ namespace QuaneTo.Core
 		{
 			if (hasOpenAnyDetails)
 			{
-				Notificator.ShowAlert(Translate.GetText("ClearOnBackAlert"), Translate.GetText("Yes"), Translate.GetText("No"), Clear);
+				Notificator.ShowAlert(Translate.GetText("ClearOnBackAlert"), Translate.GetText("No"), Translate.GetText("Yes"), null, Clear);
 			}
 			else
 			{

@@ -56,14 +56,35 @@ namespace Android.App
                 activities.Clear();
                 dialogs.Clear();
                 toasts.Clear();
+                posted.Clear();
             }
         }
 
+        /// <summary>How deep the UI loop is in work; activities started meanwhile wait in posted.</summary>
+        static int uiDepth;
+        static readonly Queue<Action> posted = new Queue<Action>();
+
+        /// <summary>
+        /// Runs the work on the UI loop; an activity started by it is launched once the work is done,
+        /// as Android launches it after the current message.
+        /// </summary>
         public static void RunOnUiThread(Action action)
         {
             lock (ui)
             {
-                action();
+                uiDepth++;
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    uiDepth--;
+                }
+                while (uiDepth == 0 && posted.Count > 0)
+                {
+                    RunOnUiThread(posted.Dequeue());
+                }
             }
         }
 
@@ -89,6 +110,14 @@ namespace Android.App
             {
                 Screen.WriteLine("[intent] {0} {1}", intent.Action, intent.DataString);
                 return;
+            }
+            lock (ui)
+            {
+                if (uiDepth > 0)
+                {
+                    posted.Enqueue(() => Launch(type, intent, resultTo));
+                    return;
+                }
             }
             RunOnUiThread(() => Launch(type, intent, resultTo));
         }

@@ -1,0 +1,167 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Widget;
+using MvvmCross.Platform;
+using QuaneTo.Core;
+using QuaneTo.DataAccess;
+using Xunit;
+
+namespace QuaneTo.Droid.Tests
+{
+    [Collection("Mvx")]
+    public class JobsChecklistTests : Device
+    {
+        readonly Server server = new Server();
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Dispose();
+        }
+
+        /// <summary>
+        /// Signs in, dismisses the fingerprint offer and taps the tab's button in the bottom bar; the
+        /// bar's buttons are looked up in main_view's order so each stands at its place.
+        /// </summary>
+        T OpenTab<T>(int tabButtonId) where T : class
+        {
+            var main = SignIn();
+            Press("No");
+            var bar = main.BottomBarRadioGroup;
+            foreach (var id in new[] { Resource.Id.main_tab_issues, Resource.Id.main_tab_calendar, Resource.Id.main_tab_temperature, Resource.Id.main_tab_events })
+            {
+                bar.FindViewById<RadioButton>(id);
+                if (id == tabButtonId) break;
+            }
+            bar.Check(tabButtonId);
+            return main.CurrentTabViewModel as T;
+        }
+
+        /// <summary>A tap: the work runs on the UI loop, as a touch does.</summary>
+        static void Tap(Action action)
+        {
+            AndroidSystem.RunOnUiThread(action);
+        }
+
+        static TViewModel Screen<TViewModel>() where TViewModel : class
+        {
+            WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel is TViewModel);
+            return (TViewModel)(AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel;
+        }
+
+        [Fact]
+        public void IssuesTabListsProcessesAndSearchNarrowsThem()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+            Assert.Equal(new[] { "Daily hygiene", "Weekly routines" }, tab.Content.Select(c => c.Name));
+
+            tab.SearchText = "DAILY";
+
+            Assert.Equal("Daily hygiene", Assert.Single(tab.Content).Name);
+        }
+
+        [Fact]
+        public void ProcessWithSeveralObjectsDrillsDownToItsObjects()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene")));
+
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
+            var kitchen = Assert.Single(further.Content);
+            Assert.Equal("Kitchen", kitchen.Name);
+            Assert.Equal(new[] { "Fridge 1", "Goods reception" }, kitchen.InnerObjects.Select(o => o.Name));
+        }
+
+        [Fact]
+        public void AnsweredObjectChecklistIsSentAsQueuedTransactions()
+        {
+            var tab = OpenTab<EventsViewModel>(Resource.Id.main_tab_events);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Weekly routines")));
+            var coldRoom = Screen<ObjectViewModel>();
+            WaitFor(() => coldRoom.Content != null);
+            Tap(() => coldRoom.SelectionCommand.Execute(coldRoom.Content.First(q => q.Name == "Door seals intact?")));
+            var question = Screen<BoolQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+            Tap(() => question.YesCommand.Execute());
+            WaitFor(() => coldRoom.TransactionNumber == 1);
+
+            Tap(() => coldRoom.SendCommand.Execute());
+            Press("Yes");
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            var sent = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
+            Assert.Equal((5004L, 1003L, "true"), (sent.QuestionsId, sent.ObjectId, sent.Answer));
+        }
+
+        /// <summary>Issues tab, Daily hygiene, Kitchen's Fridge 1: its one issue question opens directly.</summary>
+        DeviationEventQuestionViewModel OpenFridgeIssue()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene")));
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
+            Tap(() => further.SelectionCommand.Execute(further.Content[0].InnerObjects.First(o => o.Name == "Fridge 1")));
+            var question = Screen<DeviationEventQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+            return question;
+        }
+
+        [Fact]
+        public void IssueIsQueuedOnceItsRequiredCategoryIsFilled()
+        {
+            var question = OpenFridgeIssue();
+            var categories = question.Content.OfType<CellCustomValueCategory>().ToList();
+            categories[0].Value = "Door left open";
+
+            Tap(() => question.OkCommand.Execute());
+            Assert.Contains("Corrective action", AndroidSystem.TopDialog.Describe());
+            AndroidSystem.Back();
+            Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
+
+            categories[1].Value = "Door closed";
+            Tap(() => question.OkCommand.Execute());
+
+            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
+            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
+            Assert.Equal(5003, queued.QuestionsId);
+            Assert.Equal(new[] { "7001=Door left open", "7006=Door closed" }, queued.Categories.Select(k => k.CategoryID + "=" + k.CategoryAnswer));
+        }
+
+        [Fact]
+        public void PhotoTakenForAnIssueIsViewedAndSentWithIt()
+        {
+            var question = OpenFridgeIssue();
+            var gallery = question.Content.OfType<CellMediaGallery>().Single();
+            var seen = System.IO.Path.Combine(App.FilesDir.AbsolutePath, "shelf.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(40, 30))
+            using (var file = System.IO.File.Create(seen))
+            {
+                bitmap.Erase(SkiaSharp.SKColors.Orange);
+                bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 100);
+            }
+            Answers.Enqueue(seen);
+
+            Tap(() => gallery.TakePictureCommand.Execute());
+            WaitFor(() => gallery.Items.Any(i => !i.IsEmpty));
+            var photo = gallery.Items.First(i => !i.IsEmpty);
+            Tap(() => photo.EditCommand.Execute());
+            Assert.Equal(0, Screen<Core.ViewModels.MediaGalleryViewModel>().SelectedItemIndex);
+            AndroidSystem.Back();
+            foreach (var category in question.Content.OfType<CellCustomValueCategory>())
+            {
+                category.Value = "Shelf dirty";
+            }
+            Tap(() => question.OkCommand.Execute());
+
+            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
+            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
+            Assert.Equal(photo.File.Name, Assert.Single(queued.Files).Path);
+        }
+    }
+}
