@@ -163,5 +163,88 @@ namespace QuaneTo.Droid.Tests
             var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
             Assert.Equal(photo.File.Name, Assert.Single(queued.Files).Path);
         }
+
+        [Fact]
+        public void ScannedObjectCodeOpensItsCheckFromTheTab()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+            var main = (MainViewModel)AndroidSystem.Activities.OfType<MainActivity>().Single().ViewModel;
+            Answers.Enqueue("QR-FRIDGE-1");
+
+            Tap(() => main.ScannerCommand.Execute());
+
+            var question = Screen<DeviationEventQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+            Assert.Equal("Report an issue", question.Title);
+        }
+
+        [Fact]
+        public void TodaysScheduledCheckAnsweredFromTheCalendarIsDone()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
+            WaitFor(() => calendar.SelectedDay != null && calendar.SelectedDay.HaveEvents);
+            var due = calendar.SelectedDay.Events.OfType<EventItem>().Single(e => !e.IsBacklog);
+            Assert.Equal(DateTime.Today, due.DateRun.Date);
+
+            Tap(() => due.SelectCommand.Execute());
+            var question = Screen<BoolQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+            Tap(() => question.YesCommand.Execute());
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                Assert.Equal("true", connection.Table<Event>().First(e => e.ID == due.Item.ID).Answer);
+                Assert.Equal(due.Item.EventInstanceID, Assert.Single(connection.Table<EventTransaction>().ToList()).EventId);
+            }
+        }
+
+        [Fact]
+        public void ObjectsIssueHistoryListsItsIssuesOfTheTabsKindNewestFirst()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene")));
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
+
+            Tap(() => further.Content[0].InnerObjects.First(o => o.Name == "Fridge 1").IssueHistoryCommand.Execute());
+
+            var history = Screen<IssueHistoryViewModel>();
+            WaitFor(() => history.Content != null);
+            Assert.Equal(new[] { "Broken seal on fridge door", "Light in fridge broken" }, history.Content.Select(i => i.Item.Note));
+        }
+
+        [Fact]
+        public void GridRowEnteredForAQuestionIsSentInItsAnswer()
+        {
+            var tab = OpenTab<EventsViewModel>(Resource.Id.main_tab_events);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Weekly routines")));
+            var coldRoom = Screen<ObjectViewModel>();
+            WaitFor(() => coldRoom.Content != null);
+            Tap(() => coldRoom.SelectionCommand.Execute(coldRoom.Content.First(q => q.Name == "Date of last defrost")));
+            var question = Screen<DeviationEventQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+
+            Tap(() => question.Content.OfType<CellGridCategory>().Single().AddNewItemCommand.Execute());
+            var entries = Screen<GridEntriesViewModel>();
+            var row = Screen<GridViewModel>();
+            WaitFor(() => row.Content != null);
+            row.Content.OfType<CellCustomValueCategory>().Single().Value = "Top shelf";
+            Tap(() => row.AcceptCommand.Execute());
+            WaitFor(() => AndroidSystem.TopActivity is Activities.GridEntriesActivity && entries.Content?.Count == 1);
+            Tap(() => entries.AcceptCommand.Execute());
+            WaitFor(() => AndroidSystem.TopActivity is Activities.DeviationEventQuestionActivity);
+            Tap(() => question.OkCommand.Execute());
+            WaitFor(() => AndroidSystem.TopActivity is Activities.ObjectActivity && coldRoom.TransactionNumber == 1);
+            Tap(() => coldRoom.SendCommand.Execute());
+            Press("Yes");
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            var grid = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false)).Categories.Single(k => k.CategoryID == 7005).GridCategories;
+            Assert.StartsWith("[{\"1\":\"Top shelf\",\"2\":", grid.JsonElements);
+        }
     }
 }

@@ -163,6 +163,34 @@ namespace QuaneToServer
                     });
                 }
             });
+
+            // The history of a place: the issues its answers raised since date_from, of the
+            // question type asked for, newest first, paged.
+            api.MapGet("transaction_es", (HttpContext context) =>
+            {
+                var organisation = Json.QL(context, "organisation");
+                var from = Json.Date(Json.Q(context, "date_from")) ?? DateTime.MinValue;
+                var type = Json.Q(context, "type");
+                var page = (int)(Json.QL(context, "page") ?? 1);
+                var perPage = (int)(Json.QL(context, "per_page") ?? 100);
+                lock (store.Sync)
+                {
+                    var history = store.OfOrganisation("cases", organisation)
+                        .Where(x => Json.Date(x["CreatedDate"]) >= from)
+                        .Where(x => type == null || (string)store.FindLoq(organisation, Json.L(x["LOQID"]))?.Question["Question_Type"] == type);
+                    foreach (var (parameter, key) in new[] { ("location_id", "Location"), ("control_id", "Control"), ("object_id", "Object"), ("question_id", "Questions") })
+                    {
+                        var id = Json.QL(context, parameter);
+                        history = history.Where(x => id == null || Json.L(x[key]?["ID"]) == id);
+                    }
+                    var ordered = history.OrderByDescending(x => Json.Date(x["CreatedDate"])).ToList();
+                    return Json.Ok(new JsonObject
+                    {
+                        ["HasNextPage"] = page * perPage < ordered.Count,
+                        ["Results"] = Json.OutList(ordered.Skip((page - 1) * perPage).Take(perPage))
+                    });
+                }
+            });
         }
 
         private static void Attach(JsonObject owner, string key, JsonNode id)
