@@ -9,10 +9,15 @@ using Xunit;
 
 namespace QuaneTo.Droid.Tests
 {
+    /// <summary>
+    /// The checklist jobs from the program's start: tabs, drill-down, object and question screens,
+    /// media, grids, issue history, scanning and the calendar, against the stand-in server's seed.
+    /// </summary>
     [Collection("Mvx")]
     public class JobsChecklistTests : Device
     {
         readonly Server server = new Server();
+
         public override void Dispose()
         {
             base.Dispose();
@@ -43,6 +48,7 @@ namespace QuaneTo.Droid.Tests
             AndroidSystem.RunOnUiThread(action);
         }
 
+        /// <summary>The view model of the screen on top, once a screen of that kind is there.</summary>
         static TViewModel Screen<TViewModel>() where TViewModel : class
         {
             WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel is TViewModel);
