@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Android.App;
+using Android.Widget;
+using MvvmCross.Platform;
+using QuaneTo.Core;
+using QuaneTo.DataAccess;
+using Xunit;
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// The work jobs from the start: activities in the calendar, issues and their chat, procedures,
+    /// the full plan, contacts and the temperature sensors.
+    /// </summary>
+    [Collection("Mvx")]
+    public class JobsWorkTests : Device
+    {
+        readonly Server server = new Server();
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Dispose();
+        }
+
+        /// <summary>
+        /// Signs in, dismisses the fingerprint offer and taps a tab of the bottom bar; the bar's buttons
+        /// are looked up in main_view's order so each stands at its place.
+        /// </summary>
+        T OpenTab<T>(Tabs tab) where T : class
+        {
+            var main = SignIn();
+            Press("No");
+            var bar = main.BottomBarRadioGroup;
+            foreach (var id in new[] { Resource.Id.main_tab_issues, Resource.Id.main_tab_calendar, Resource.Id.main_tab_temperature, Resource.Id.main_tab_events, Resource.Id.main_tab_purchaseOrders }.Take((int)tab + 1))
+            {
+                bar.FindViewById<RadioButton>(id);
+            }
+            var button = tab == Tabs.Chat ? main.ChatRadioButton : (RadioButton)bar.GetChildAt((int)tab);
+            button.PerformClick();
+            WaitFor(() => main.CurrentTabViewModel is T);
+            return (T)main.CurrentTabViewModel;
+        }
+
+        /// <summary>Taps the row with that text in the list popup on top.</summary>
+        static void PickFromList(string text)
+        {
+            ListView list = null;
+            WaitFor(() => (list = AndroidSystem.TopDialog?.FindViewById<ListView>(Resource.Id.popup_listview))?.Adapter != null);
+            var adapter = (ListPopupDialogAdapter)list.Adapter;
+            list.PerformItemClick(null, adapter.List.FindIndex(item => item.Title == text), 0);
+        }
+
+        [Fact]
+        public void CreatingAnActivityWithAFileStoresItOnTheServer()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            calendar.AddActivityCommand.Execute();
+            var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => details.SelectedType != null);
+
+            details.Title = "Defrost the freezer";
+            var picking = details.SelectTypeCommand.ExecuteAsync();
+            PickFromList("Inspection");
+            picking.Wait();
+            details.AddAttachmentCommand.Execute(new FileStreamResult(new MemoryStream(Encoding.UTF8.GetBytes("steps")), "text/plain", null, "steps.txt"));
+            details.SaveCommand.Execute();
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+
+            var activities = Mvx.Resolve<IActivityRepository>();
+            var saved = activities.GetActivities(10005).Single(a => a.Title == "Defrost the freezer");
+            Assert.Equal("Inspection", saved.TypeText);
+            Assert.Equal("steps.txt", activities.GetAttachments("1.0", 10005, saved.ActivityID).Result.Single().FileName);
+        }
+
+        [Fact]
+        public void CompletingAnActivityInTheCalendarClosesItOnTheServer()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            Func<ActivityEventItem> cleaning = () => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events)
+                .OfType<ActivityEventItem>().FirstOrDefault(e => e.Title == "Clean cold room");
+            WaitFor(() => cleaning() != null);
+
+            cleaning().CompleteActivityCommand.Execute();
+            WaitFor(() => cleaning()?.StatusText == "Done");
+
+            Assert.Equal(3, Mvx.Resolve<IActivityRepository>().GetActivity("1.0", 10005, cleaning().Item.ActivityID).Result.ActivityStatusCodeID);
+        }
+
+        [Fact]
+        public void SearchingTheGroupsIssuesListsTheMatchingIssue()
+        {
+            var chat = OpenTab<ChatViewModel>(Tabs.Chat);
+            WaitFor(() => chat.Content?.Any() == true);
+            Assert.Equal(new[] { "Broken seal on fridge door" }, chat.Content.Select(i => i.Item.Note));
+
+            chat.SelectedChatIssueType = chat.ChatIssueTypes.Single(t => t.Type == ChatIssueTypeEnum.AssignedToGroup);
+            WaitFor(() => chat.Content?.Count > 1);
+            chat.SearchText = "Milk";
+            chat.OnSearchCommand.Execute();
+            WaitFor(() => chat.Content?.Count == 1);
+
+            Assert.Equal("Milk stored above 4 °C", chat.Content.Single().Item.Note);
+        }
+    }
+}
