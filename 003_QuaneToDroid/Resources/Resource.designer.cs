@@ -307,6 +307,7 @@ namespace QuaneTo.Droid
 			public const int popup_list_cell = 2131492941;
 			public const int popup_purchase_order_report = 2131492942;
 			public const int purchase_order_list_item = 2131492943;
+			public const int PurchaseOrdersActivity = 2131492948;
 			public const int table_question_cell_item = 2131492944;
 			public const int table_question_editable_cell_item = 2131492945;
 			public const int table_question_readonly_cell_item = 2131492946;

@@ -1,0 +1,48 @@
+using System.Linq;
+using Android.App;
+using MvvmCross.Core.Views;
+using QuaneTo.Core;
+using QuaneTo.Droid.Activities;
+using Xunit;
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// The stock jobs: purchase orders, despatch advices, the premium scanner and inventory audits,
+    /// each reached from the main screen's menu as the person reaches it.
+    /// </summary>
+    [Collection("Mvx")]
+    public class JobsStockTests : Device
+    {
+        readonly Server server = new Server();
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Dispose();
+        }
+
+        /// <summary>Signs in, turns down the fingerprint offer and chooses the menu entry with that icon.</summary>
+        T OpenFromMenu<T>(string icon) where T : class
+        {
+            var main = (MainViewModel)SignIn().ViewModel;
+            Press("No");
+            WaitFor(() => main.Menu?.Any(x => x.Icon == icon) == true);
+            main.Menu.Single(x => x.Icon == icon).Action();
+            WaitFor(() => (AndroidSystem.TopActivity as IMvxView)?.ViewModel is T);
+            return (T)((IMvxView)AndroidSystem.TopActivity).ViewModel;
+        }
+
+        [Fact]
+        public void PurchaseOrdersAreFoundByAnItemsGtin()
+        {
+            var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.SearchText = "17038010000239";
+            WaitFor(() => orders.PurchaseOrderList.Count == 1);
+
+            Assert.Equal("PO-1002", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+    }
+}
