@@ -1,7 +1,9 @@
 using System.Linq;
 using Android.App;
 using MvvmCross.Core.Views;
+using MvvmCross.Platform;
 using QuaneTo.Core;
+using QuaneTo.DataAccess;
 using QuaneTo.Droid.Activities;
 using Xunit;
 
@@ -43,6 +45,24 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => orders.PurchaseOrderList.Count == 1);
 
             Assert.Equal("PO-1002", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+
+        [Fact]
+        public void ConfirmingAnOrderReceivesItsOpenLinesAndSendsTheAnswer()
+        {
+            var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.PurchaseOrderList.Single(x => x.Item.Purchaseorder == "PO-1002").ConfirmCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Accept all open lines?") == true);
+            Press("Yes");
+
+            var purchaseOrders = Mvx.Resolve<IPurchaseOrderRepository>();
+            WaitFor(() => purchaseOrders.GetPurchaseOrders("PO-1002").Single().DoneStatus == true);
+            WaitFor(() => Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 0);
+            var line = purchaseOrders.GetPurchaseOrders("PO-1002").Single();
+            Assert.Equal(6, line.QTYReceived);
+            Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
         }
     }
 }
