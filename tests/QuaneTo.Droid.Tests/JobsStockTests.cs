@@ -24,6 +24,15 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
+        /// <summary>The rows of a local table, as the app stored them on the device.</summary>
+        int Queued<T>() where T : new()
+        {
+            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                return connection.Table<T>().Count();
+            }
+        }
+
         /// <summary>Signs in, turns down the fingerprint offer and chooses the menu entry with that icon.</summary>
         T OpenFromMenu<T>(string icon) where T : class
         {
@@ -63,6 +72,28 @@ namespace QuaneTo.Droid.Tests
             var line = purchaseOrders.GetPurchaseOrders("PO-1002").Single();
             Assert.Equal(6, line.QTYReceived);
             Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
+        }
+
+        [Fact]
+        public void ConfirmingAShipmentMarksItsDespatchAdvicesReceivedOnTheServer()
+        {
+            var advices = OpenFromMenu<DespatchAdviceViewModel>("distribution_order");
+            WaitFor(() => advices.DespatchAdviceList.Any());
+
+            Assert.Single(advices.DespatchAdviceList).ConfirmCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Accept all open lines?") == true);
+            Press("Yes");
+            var repository = Mvx.Resolve<IDespatchAdviceRepository>();
+            WaitFor(() => repository.GetDespatchAdvice().All(x => x.DoneStatus == true) && Queued<DespatchAdviceTransaction>() == 0);
+
+            var shown = advices.DespatchAdviceList;
+            advices.RefreshPurchaseOrdersCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("refresh master data") == true);
+            Press("Yes");
+            WaitFor(() => advices.DespatchAdviceList != shown);
+
+            // Read back from the server: each line carries its new status and the server's update time.
+            Assert.Equal(3, repository.GetDespatchAdvice().Count(x => x.Status == (int)DespatchAdviceStatus.Completed && x.UpdatedDate > System.DateTime.Now.AddHours(-12)));
         }
     }
 }
