@@ -95,5 +95,18 @@ namespace QuaneTo.Droid.Tests
             // Read back from the server: each line carries its new status and the server's update time.
             Assert.Equal(3, repository.GetDespatchAdvice().Count(x => x.Status == (int)DespatchAdviceStatus.Completed && x.UpdatedDate > System.DateTime.Now.AddHours(-12)));
         }
+
+        [Fact]
+        public void InventoryListsOpenAndFinishedAuditsOfTheWarehouse()
+        {
+            var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
+            WaitFor(() => audits.AuditList.Any());
+            Assert.Equal("Weekly stock count", Assert.Single(audits.AuditList).Item.Name);
+
+            audits.SelectFilterCommand.Execute(AuditListType.Finished);
+            WaitFor(() => audits.AuditList.FirstOrDefault()?.Item.Name == "Monthly count");
+
+            Assert.Equal("Monthly count", Assert.Single(audits.AuditList).Item.Name);
+        }
     }
 }
