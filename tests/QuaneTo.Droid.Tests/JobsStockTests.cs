@@ -40,8 +40,29 @@ namespace QuaneTo.Droid.Tests
             Press("No");
             WaitFor(() => main.Menu?.Any(x => x.Icon == icon) == true);
             main.Menu.Single(x => x.Icon == icon).Action();
+            return Screen<T>();
+        }
+
+        /// <summary>Waits for the screen of that view model to come on top.</summary>
+        static T Screen<T>() where T : class
+        {
             WaitFor(() => (AndroidSystem.TopActivity as IMvxView)?.ViewModel is T);
             return (T)((IMvxView)AndroidSystem.TopActivity).ViewModel;
+        }
+
+        /// <summary>Types into the text field of the dialog on top, then presses that button.</summary>
+        static void Enter(string text, string button)
+        {
+            var views = new System.Collections.Generic.List<Android.Views.View> { AndroidSystem.TopDialog.Window.DecorView };
+            for (int i = 0; i < views.Count; i++)
+            {
+                if (views[i] is Android.Views.ViewGroup group)
+                {
+                    views.AddRange(Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt));
+                }
+            }
+            views.OfType<Android.Widget.EditText>().First().Text = text;
+            Press(button);
         }
 
         [Fact]
@@ -107,6 +128,25 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => audits.AuditList.FirstOrDefault()?.Item.Name == "Monthly count");
 
             Assert.Equal("Monthly count", Assert.Single(audits.AuditList).Item.Name);
+        }
+
+        [Fact]
+        public void ANewAuditOfTheChosenItemTypeIsCreatedOnTheServerAndOpensForCounting()
+        {
+            OpenFromMenu<AuditViewModel>("inventory_icon_app").AddNewAuditCommand.Execute();
+            var creation = Screen<AuditCreationViewModel>();
+            WaitFor(() => creation.Content?.Any(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.ItemType) == true);
+
+            creation.Content.Single(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.ItemType)
+                .AuditCreationItemModels.Single(x => x.Value == "20 Frozen").SelectionCommand.Execute();
+            creation.AddNewAuditCommand.Execute();
+            Enter("Freezer count", "Create");
+
+            var details = Screen<AuditDetailsViewModel>();
+            WaitFor(() => details.Audit?.Item.BlockedForUser != null);
+            Assert.Equal("Freezer count", details.Audit.Item.Name);
+            Assert.True(details.Audit.Item.LIRID > 2);
+            Assert.Equal(new[] { "Vanilla ice cream" }, details.Audit.AuditItems.Select(x => x.ItemName).Distinct());
         }
     }
 }
