@@ -65,6 +65,17 @@ namespace QuaneTo.Droid.Tests
             Press(button);
         }
 
+        /// <summary>Opens the open audit of the seed for counting.</summary>
+        AuditDetailsViewModel OpenWeeklyCount()
+        {
+            var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
+            WaitFor(() => audits.AuditList.Any());
+            audits.OnAuditSelectedCommand.Execute(audits.AuditList.Single());
+            var details = Screen<AuditDetailsViewModel>();
+            WaitFor(() => details.Audit?.Item.BlockedForUser != null);
+            return details;
+        }
+
         [Fact]
         public void PurchaseOrdersAreFoundByAnItemsGtin()
         {
@@ -147,6 +158,32 @@ namespace QuaneTo.Droid.Tests
             Assert.Equal("Freezer count", details.Audit.Item.Name);
             Assert.True(details.Audit.Item.LIRID > 2);
             Assert.Equal(new[] { "Vanilla ice cream" }, details.Audit.AuditItems.Select(x => x.ItemName).Distinct());
+        }
+
+        [Fact]
+        public void ACountedQuantityIsReportedAndTheAuditClosedOnTheServer()
+        {
+            var details = OpenWeeklyCount();
+
+            var milk = details.Audit.AuditItems.Single(x => x.ItemName == "Milk 1L");
+            milk.ChangeInventoryQTYCommand.Execute();
+            Enter("20", "Accept");
+            WaitFor(() => milk.InventoryQTY == 20);
+            details.CreateAndSendAuditCommand.Execute();
+            var overview = Screen<AuditDetailsViewModel>();
+            Assert.NotSame(details, overview);
+            overview.CreateAndSendAuditCommand.Execute();
+
+            Screen<AuditViewModel>();
+            var repository = Mvx.Resolve<IAuditRepository>();
+            WaitFor(() => repository.GetAuditReportTransactionsCount() == 0);
+
+            // Read back from the server: closed, one line counted, and its count differs from the stock.
+            repository.FetchAudits(10005, "test", 101).Wait();
+            var closed = repository.GetAudits(10005).Single(x => x.LIRID == 1);
+            Assert.True(closed.IsClosed);
+            Assert.Equal(1, closed.CheckedItems);
+            Assert.Equal(1, closed.Abnormalities);
         }
     }
 }
