@@ -1,0 +1,189 @@
+using System.Linq;
+using Android.App;
+using MvvmCross.Core.Views;
+using MvvmCross.Platform;
+using QuaneTo.Core;
+using QuaneTo.DataAccess;
+using QuaneTo.Droid.Activities;
+using Xunit;
+
+namespace QuaneTo.Droid.Tests
+{
+    /// <summary>
+    /// The stock jobs: purchase orders, despatch advices, the premium scanner and inventory audits,
+    /// each reached from the main screen's menu as the person reaches it.
+    /// </summary>
+    [Collection("Mvx")]
+    public class JobsStockTests : Device
+    {
+        readonly Server server = new Server();
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Dispose();
+        }
+
+        /// <summary>The rows of a local table, as the app stored them on the device.</summary>
+        int Queued<T>() where T : new()
+        {
+            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                return connection.Table<T>().Count();
+            }
+        }
+
+        /// <summary>Signs in, turns down the fingerprint offer and chooses the menu entry with that icon.</summary>
+        T OpenFromMenu<T>(string icon) where T : class
+        {
+            var main = (MainViewModel)SignIn().ViewModel;
+            Press("No");
+            WaitFor(() => main.Menu?.Any(x => x.Icon == icon) == true);
+            main.Menu.Single(x => x.Icon == icon).Action();
+            return Screen<T>();
+        }
+
+        /// <summary>Waits for the screen of that view model to come on top.</summary>
+        static T Screen<T>() where T : class
+        {
+            WaitFor(() => (AndroidSystem.TopActivity as IMvxView)?.ViewModel is T);
+            return (T)((IMvxView)AndroidSystem.TopActivity).ViewModel;
+        }
+
+        /// <summary>Types into the text field of the dialog on top, then presses that button.</summary>
+        static void Enter(string text, string button)
+        {
+            var views = new System.Collections.Generic.List<Android.Views.View> { AndroidSystem.TopDialog.Window.DecorView };
+            for (int i = 0; i < views.Count; i++)
+            {
+                if (views[i] is Android.Views.ViewGroup group)
+                {
+                    views.AddRange(Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt));
+                }
+            }
+            views.OfType<Android.Widget.EditText>().First().Text = text;
+            Press(button);
+        }
+
+        /// <summary>Opens the open audit of the seed for counting.</summary>
+        AuditDetailsViewModel OpenWeeklyCount()
+        {
+            var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
+            WaitFor(() => audits.AuditList.Any());
+            audits.OnAuditSelectedCommand.Execute(audits.AuditList.Single());
+            var details = Screen<AuditDetailsViewModel>();
+            WaitFor(() => details.Audit?.Item.BlockedForUser != null);
+            return details;
+        }
+
+        [Fact]
+        public void PurchaseOrdersAreFoundByAnItemsGtin()
+        {
+            var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.SearchText = "17038010000239";
+            WaitFor(() => orders.PurchaseOrderList.Count == 1);
+
+            Assert.Equal("PO-1002", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+
+        [Fact]
+        public void ConfirmingAnOrderReceivesItsOpenLinesAndSendsTheAnswer()
+        {
+            var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.PurchaseOrderList.Single(x => x.Item.Purchaseorder == "PO-1002").ConfirmCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Accept all open lines?") == true);
+            Press("Yes");
+
+            var purchaseOrders = Mvx.Resolve<IPurchaseOrderRepository>();
+            WaitFor(() => purchaseOrders.GetPurchaseOrders("PO-1002").Single().DoneStatus == true);
+            WaitFor(() => Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 0);
+            var line = purchaseOrders.GetPurchaseOrders("PO-1002").Single();
+            Assert.Equal(6, line.QTYReceived);
+            Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
+        }
+
+        [Fact]
+        public void ConfirmingAShipmentMarksItsDespatchAdvicesReceivedOnTheServer()
+        {
+            var advices = OpenFromMenu<DespatchAdviceViewModel>("distribution_order");
+            WaitFor(() => advices.DespatchAdviceList.Any());
+
+            Assert.Single(advices.DespatchAdviceList).ConfirmCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Accept all open lines?") == true);
+            Press("Yes");
+            var repository = Mvx.Resolve<IDespatchAdviceRepository>();
+            WaitFor(() => repository.GetDespatchAdvice().All(x => x.DoneStatus == true) && Queued<DespatchAdviceTransaction>() == 0);
+
+            var shown = advices.DespatchAdviceList;
+            advices.RefreshPurchaseOrdersCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("refresh master data") == true);
+            Press("Yes");
+            WaitFor(() => advices.DespatchAdviceList != shown);
+
+            // Read back from the server: each line carries its new status and the server's update time.
+            Assert.Equal(3, repository.GetDespatchAdvice().Count(x => x.Status == (int)DespatchAdviceStatus.Completed && x.UpdatedDate > System.DateTime.Now.AddHours(-12)));
+        }
+
+        [Fact]
+        public void InventoryListsOpenAndFinishedAuditsOfTheWarehouse()
+        {
+            var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
+            WaitFor(() => audits.AuditList.Any());
+            Assert.Equal("Weekly stock count", Assert.Single(audits.AuditList).Item.Name);
+
+            audits.SelectFilterCommand.Execute(AuditListType.Finished);
+            WaitFor(() => audits.AuditList.FirstOrDefault()?.Item.Name == "Monthly count");
+
+            Assert.Equal("Monthly count", Assert.Single(audits.AuditList).Item.Name);
+        }
+
+        [Fact]
+        public void ANewAuditOfTheChosenItemTypeIsCreatedOnTheServerAndOpensForCounting()
+        {
+            OpenFromMenu<AuditViewModel>("inventory_icon_app").AddNewAuditCommand.Execute();
+            var creation = Screen<AuditCreationViewModel>();
+            WaitFor(() => creation.Content?.Any(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.ItemType) == true);
+
+            creation.Content.Single(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.ItemType)
+                .AuditCreationItemModels.Single(x => x.Value == "20 Frozen").SelectionCommand.Execute();
+            creation.AddNewAuditCommand.Execute();
+            Enter("Freezer count", "Create");
+
+            var details = Screen<AuditDetailsViewModel>();
+            WaitFor(() => details.Audit?.Item.BlockedForUser != null);
+            Assert.Equal("Freezer count", details.Audit.Item.Name);
+            Assert.True(details.Audit.Item.LIRID > 2);
+            Assert.Equal(new[] { "Vanilla ice cream" }, details.Audit.AuditItems.Select(x => x.ItemName).Distinct());
+        }
+
+        [Fact]
+        public void ACountedQuantityIsReportedAndTheAuditClosedOnTheServer()
+        {
+            var details = OpenWeeklyCount();
+
+            var milk = details.Audit.AuditItems.Single(x => x.ItemName == "Milk 1L");
+            milk.ChangeInventoryQTYCommand.Execute();
+            Enter("20", "Accept");
+            WaitFor(() => milk.InventoryQTY == 20);
+            details.CreateAndSendAuditCommand.Execute();
+            var overview = Screen<AuditDetailsViewModel>();
+            Assert.NotSame(details, overview);
+            overview.CreateAndSendAuditCommand.Execute();
+
+            Screen<AuditViewModel>();
+            var repository = Mvx.Resolve<IAuditRepository>();
+            WaitFor(() => repository.GetAuditReportTransactionsCount() == 0);
+
+            // Read back from the server: closed, one line counted, and its count differs from the stock.
+            repository.FetchAudits(10005, "test", 101).Wait();
+            var closed = repository.GetAudits(10005).Single(x => x.LIRID == 1);
+            Assert.True(closed.IsClosed);
+            Assert.Equal(1, closed.CheckedItems);
+            Assert.Equal(1, closed.Abnormalities);
+        }
+    }
+}
