@@ -82,7 +82,7 @@ namespace QuaneTo.Host
         {
             while (!step.IsCompleted && !Asking())
             {
-                step.Wait(100);
+                Task.WaitAny(new[] { step }, 100);
             }
             if (step.IsFaulted)
             {
@@ -102,11 +102,12 @@ namespace QuaneTo.Host
             switch (words[0])
             {
                 case "cmd":
-                    RunCommand(TopViewModel(), words[1], words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim() : null);
+                    RunCommand(ViewModelWith(words[1]), words[1], words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim() : null);
                     break;
                 case "set":
-                    var property = TopViewModel().GetType().GetProperty(words[1]);
-                    property.SetValue(TopViewModel(), MvxViewModelLoader.Convert(argument, property.PropertyType));
+                    var target = ViewModelWith(words[1]);
+                    var property = target.GetType().GetProperty(words[1]);
+                    property.SetValue(target, MvxViewModelLoader.Convert(argument, property.PropertyType));
                     break;
                 case "click":
                     var clicked = FindView(words[1]);
@@ -156,6 +157,11 @@ namespace QuaneTo.Host
         static void Press(string button)
         {
             var dialog = AndroidSystem.TopDialog as AlertDialog;
+            if (dialog == null)
+            {
+                Console.WriteLine("no dialog with buttons is open");
+                return;
+            }
             int item;
             if (int.TryParse(button, out item))
             {
@@ -168,28 +174,61 @@ namespace QuaneTo.Host
 
         static object TopViewModel()
         {
-            var activity = AndroidSystem.TopActivity;
-            return activity?.GetType().GetProperty("ViewModel")?.GetValue(activity);
+            return ViewModelOf(AndroidSystem.TopActivity);
         }
 
-        /// <summary>Waits while the app shows a progress dialog (work it started in the background).</summary>
+        static object ViewModelOf(object view)
+        {
+            return view?.GetType().GetProperty("ViewModel")?.GetValue(view);
+        }
+
+        /// <summary>The view models on screen: the top activity's, then those of the fragments it shows (tabs).</summary>
+        static object[] ViewModelsOnScreen()
+        {
+            var activity = AndroidSystem.TopActivity;
+            var fragments = activity?.HostedFragments ?? new object[0];
+            return new[] { ViewModelOf(activity) }.Concat(fragments.Reverse().Select(ViewModelOf))
+                .Where(viewModel => viewModel != null).Distinct().ToArray();
+        }
+
+        static object ViewModelWith(string member)
+        {
+            return ViewModelsOnScreen().FirstOrDefault(viewModel => viewModel.GetType().GetProperty(member) != null)
+                ?? throw new InvalidOperationException("no view model on screen has " + member);
+        }
+
+        /// <summary>
+        /// Waits while the app works in the background: until no progress dialog shows and the screen
+        /// on top has stayed the same for a second and a half.
+        /// </summary>
         public static void Settle()
         {
             var until = DateTime.Now.AddSeconds(120);
-            Thread.Sleep(300);
-            while (DateTime.Now < until && !Asking() && AndroidSystem.TopDialog is ProgressDialog)
+            var quietSince = DateTime.Now;
+            var screen = Tuple.Create<object, object>(AndroidSystem.TopActivity, AndroidSystem.TopDialog);
+            while (DateTime.Now < until && !Asking())
             {
                 Thread.Sleep(200);
+                var now = Tuple.Create<object, object>(AndroidSystem.TopActivity, AndroidSystem.TopDialog);
+                if (!now.Equals(screen) || now.Item2 is ProgressDialog)
+                {
+                    screen = now;
+                    quietSince = DateTime.Now;
+                }
+                else if (DateTime.Now - quietSince > TimeSpan.FromSeconds(1.5))
+                {
+                    break;
+                }
             }
         }
 
         static void Print()
         {
             var activity = AndroidSystem.TopActivity;
-            var viewModel = TopViewModel();
-            Console.WriteLine("== {0} ({1})", activity?.GetType().Name ?? "no activity", viewModel?.GetType().Name ?? "no view model");
-            if (viewModel != null)
+            Console.WriteLine("== {0}", activity?.GetType().Name ?? "no activity");
+            foreach (var viewModel in ViewModelsOnScreen())
             {
+                Console.WriteLine("-- {0}", viewModel.GetType().Name);
                 var properties = viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                     .Where(p => p.GetIndexParameters().Length == 0).OrderBy(p => p.Name).ToList();
                 foreach (var property in properties.Where(p => MvvmCross.Core.Platform.MvxSimplePropertyDictionaryExtensionMethods.IsSimple(p.PropertyType)
@@ -215,7 +254,7 @@ namespace QuaneTo.Host
             var dialog = AndroidSystem.TopDialog;
             if (dialog != null)
             {
-                Console.WriteLine(dialog.Describe());
+                Console.WriteLine(dialog.Describe() + " (" + dialog.GetType().Name + ")");
             }
         }
 

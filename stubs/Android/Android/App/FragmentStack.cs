@@ -141,6 +141,9 @@ namespace Android.App
     {
         internal readonly List<FragmentStack> FragmentStacks = new List<FragmentStack>();
 
+        /// <summary>The fragments this activity holds now, of both families (what the host shows).</summary>
+        public IReadOnlyList<object> HostedFragments => FragmentStacks.SelectMany(s => s.Fragments).Cast<object>().ToArray();
+
         void DispatchFragments()
         {
             foreach (var stack in FragmentStacks.ToArray())
