@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Android.App;
 using Android.Widget;
+using Firebase.Messaging;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Platform;
 using QuaneTo.Core;
@@ -159,6 +160,27 @@ namespace QuaneTo.Droid.Tests
             Assert.Equal(0, transactions.GetTransactionCount());
             var myIssues = Mvx.Resolve<IChatRepository>().GetMessages("1.0", true, 10005).Result.Results;
             Assert.Contains(myIssues, x => x.Note == "Shelf is broken");
+        }
+
+        [Fact]
+        public void APushShowsTheBadgeAndANotificationThatOpensHome()
+        {
+            var main = SignIn();
+            Press("No");
+            OpenMenu(main, "Contacts");
+            WaitFor(() => AndroidSystem.TopActivity is ContactsActivity);
+            var screen = new StringWriter();
+            AndroidSystem.Screen = screen;
+
+            new FirebaseNotificationService().OnMessageReceived(new RemoteMessage(
+                new Dictionary<string, string> { ["badge"] = "2" }, new RemoteMessage.Notification("New issue", "Shelf is broken", null)));
+
+            Assert.Contains("[badge] 2", screen.ToString());
+            var notification = Assert.Single(AndroidSystem.Notifications.Values);
+            Assert.Equal("Shelf is broken", notification.Text);
+            notification.ContentIntent.Send();
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Assert.IsType<MainActivity>(Assert.Single(AndroidSystem.Activities));
         }
 
         [Fact]
