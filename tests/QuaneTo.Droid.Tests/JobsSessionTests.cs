@@ -126,11 +126,13 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void TheMainMenuOpensItsScreensAndTheFlyoutShowsTheUser()
+        public void TheTabsAndTheMenuOpenTheirScreensAndTheFlyoutShowsTheUser()
         {
             var main = SignIn();
             Press("No");
 
+            AndroidSystem.RunOnUiThread(() => main.ChatRadioButton.Checked = true);
+            Assert.IsType<ChatViewModel>(main.CurrentTabViewModel);
             OpenMenu(main, "Contacts");
 
             WaitFor(() => AndroidSystem.TopActivity is ContactsActivity);
