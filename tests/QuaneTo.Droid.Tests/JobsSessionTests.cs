@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Android.App;
 using Android.Widget;
 using Firebase.Messaging;
@@ -23,7 +24,7 @@ namespace QuaneTo.Droid.Tests
     [Collection("Mvx")]
     public class JobsSessionTests : Device
     {
-        readonly Server server = new Server();
+        Server server = new Server();
 
         public override void Dispose()
         {
@@ -31,7 +32,7 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
-        internal static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
+        static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
 
         /// <summary>Taps the drawer menu entry with that (translated) name.</summary>
         static void OpenMenu(MainActivity main, string key)
@@ -61,7 +62,7 @@ namespace QuaneTo.Droid.Tests
             return (MainActivity)AndroidSystem.TopActivity;
         }
 
-        internal static SettingsViewModel OpenSettings(MainActivity main)
+        static SettingsViewModel OpenSettings(MainActivity main)
         {
             OpenMenu(main, "Settings");
             var settings = (SettingsViewModel)((SettingsActivity)AndroidSystem.TopActivity).ViewModel;
@@ -102,6 +103,37 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void AFingerprintLoginTheServerNoLongerKnowsIsRemovedAsExpired()
+        {
+            LogOut(SignInWithFingerprint());
+            // The identity provider starts again and has forgotten the refresh tokens it issued.
+            Restart();
+            var login = (LoginViewModel)((LoginActivity)AndroidSystem.TopActivity).ViewModel;
+
+            Answers.Enqueue("y");
+            login.LoginViaFingerprintCommand.Execute();
+
+            WaitFor(() => !login.IsBiometric);
+            Assert.False(login.IsBiometric);
+            Assert.False(Mvx.Resolve<IFingerprintRepository>().IsRegistered());
+            Assert.Contains(Text("FingerprintExpired"), AndroidSystem.Toasts);
+            Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
+        }
+
+        [Fact]
+        public void AFingerNotRecognisedWhenOfferedRegistersNothing()
+        {
+            SignIn();
+            Answers.Enqueue("n");
+
+            Press("Yes");
+
+            WaitFor(() => AndroidSystem.Toasts.Any());
+            Assert.Contains(Text("RegisterFingerprintError"), AndroidSystem.Toasts);
+            Assert.False(Mvx.Resolve<IFingerprintRepository>().IsRegistered());
+        }
+
+        [Fact]
         public void TurningBiometricLoginOffInSettingsRemovesTheStoredLogin()
         {
             var settings = OpenSettings(SignInWithFingerprint());
@@ -123,6 +155,27 @@ namespace QuaneTo.Droid.Tests
             Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
             Assert.Equal(0, Count<Organisation>());
             Assert.Equal(0, Count<Question>());
+        }
+
+        [Fact]
+        public void AnExpiredSessionThatCannotBeRenewedLogsOutOnTheNextSync()
+        {
+            server.Dispose();
+            server = new Server("--TokenLifetime", "2");
+            var main = SignIn();
+            Press("No");
+            // The identity provider starts again and has forgotten the refresh token; the id
+            // token runs out.
+            Restart("--TokenLifetime", "2");
+            Thread.Sleep(2500);
+
+            ((MainViewModel)main.ViewModel).SyncCommand.Execute();
+
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(Text("SessionExpired")) == true);
+            Press(Text("Ok"));
+            WaitFor(() => AndroidSystem.TopActivity is LoginActivity && Count<Question>() == 0);
+            Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
+            Assert.False(Mvx.Resolve<IUserRepository>().IsLogin());
         }
 
         [Fact]
@@ -211,23 +264,13 @@ namespace QuaneTo.Droid.Tests
             Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
             Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
         }
-    }
-}
 
-namespace QuaneTo.Droid.Tests
-{
-    /// <summary>
-    /// Session jobs against a server whose seed differs from the usual one in one point.
-    /// </summary>
-    [Collection("Mvx")]
-    public class JobsSessionSeedTests : Device
-    {
-        Server server;
-
-        public override void Dispose()
+        /// <summary>Starts the server again at its address: it has forgotten the tokens it issued.</summary>
+        void Restart(params string[] arguments)
         {
-            base.Dispose();
-            server?.Dispose();
+            var url = DataAccess.Constants.ApiList[ApiType.Local].Url;
+            server.Dispose();
+            server = new Server(new[] { "--urls", url }.Concat(arguments).ToArray());
         }
 
         void StartServer(Action<JsonObject> change)
@@ -236,6 +279,7 @@ namespace QuaneTo.Droid.Tests
             change(seed);
             var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
             File.WriteAllText(path, seed.ToJsonString());
+            server.Dispose();
             server = new Server("--seed", path);
         }
 
@@ -284,13 +328,13 @@ namespace QuaneTo.Droid.Tests
             Answers.Enqueue("alice-demo");
             ((LoginViewModel)((LoginActivity)Launch()).ViewModel).DomainLoginCommand.Execute();
 
-            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(JobsSessionTests.Text("SelectLocation")) == true);
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(Text("SelectLocation")) == true);
             AndroidSystem.RunOnUiThread(() => AndroidSystem.TopDialog.FindViewById<ListView>(Resource.Id.popup_listview).PerformItemClick(null, 1, 1));
             WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
             Press("No");
             Assert.Equal("WH2", Mvx.Resolve<IDataRepository>().GetWarehouse(10005).ExternalId);
 
-            var settings = JobsSessionTests.OpenSettings((MainActivity)AndroidSystem.TopActivity);
+            var settings = OpenSettings((MainActivity)AndroidSystem.TopActivity);
             var kitchen = settings.Content.SelectMany(x => x.Content).OfType<CellWarehouse>().Single(x => x.Item.ExternalId == "WH1");
             settings.SelectionCommand.Execute(kitchen);
 

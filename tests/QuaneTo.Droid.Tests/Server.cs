@@ -18,13 +18,19 @@ namespace QuaneTo.Droid.Tests
         readonly Api localFunctions = DataAccess.Constants.ApiFunctionsList[ApiType.Local];
         readonly Api localLogger = DataAccess.Constants.ApiLoggerList[ApiType.Local];
 
-        /// <summary>Arguments as for the server's start, e.g. --seed for another seed file.</summary>
+        /// <summary>Arguments as for the server's start, e.g. --seed for another seed file or --urls
+        /// to start again where a server was.</summary>
         public Server(params string[] arguments)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
             probe.Stop();
+            var urls = Array.IndexOf(arguments, "--urls");
+            if (urls >= 0)
+            {
+                url = arguments[urls + 1].TrimEnd('/') + "/";
+            }
             app = QuaneToServer.Program.Start(new[] { "--urls", url.TrimEnd('/') }.Concat(arguments).ToArray());
             DataAccess.Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
