@@ -86,6 +86,39 @@ namespace QuaneTo.Droid.Tests
             }
         }
 
+        /// <summary>Starts the server again at its address: it has forgotten the tokens it issued.</summary>
+        void Restart(params string[] arguments)
+        {
+            var url = DataAccess.Constants.ApiList[ApiType.Local].Url;
+            server.Dispose();
+            server = new Server(new[] { "--urls", url }.Concat(arguments).ToArray());
+        }
+
+        /// <summary>Starts a server whose seed is the usual one with that change.</summary>
+        void StartServer(Action<JsonObject> change)
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
+            change(seed);
+            var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
+            File.WriteAllText(path, seed.ToJsonString());
+            server.Dispose();
+            server = new Server("--seed", path);
+        }
+
+        /// <summary>Every object in a JSON tree.</summary>
+        static IEnumerable<JsonObject> Nodes(JsonNode node)
+        {
+            if (node is JsonObject item)
+            {
+                yield return item;
+            }
+            var children = node is JsonObject parent ? parent.Select(x => x.Value) : node is JsonArray array ? array : Enumerable.Empty<JsonNode>();
+            foreach (var child in children.Where(x => x != null).SelectMany(Nodes))
+            {
+                yield return child;
+            }
+        }
+
         [Fact]
         public void FingerprintSignsTheRegisteredUserInAgainAfterLogout()
         {
@@ -263,37 +296,6 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
             Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
             Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
-        }
-
-        /// <summary>Starts the server again at its address: it has forgotten the tokens it issued.</summary>
-        void Restart(params string[] arguments)
-        {
-            var url = DataAccess.Constants.ApiList[ApiType.Local].Url;
-            server.Dispose();
-            server = new Server(new[] { "--urls", url }.Concat(arguments).ToArray());
-        }
-
-        void StartServer(Action<JsonObject> change)
-        {
-            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
-            change(seed);
-            var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
-            File.WriteAllText(path, seed.ToJsonString());
-            server.Dispose();
-            server = new Server("--seed", path);
-        }
-
-        static IEnumerable<JsonObject> Nodes(JsonNode node)
-        {
-            if (node is JsonObject item)
-            {
-                yield return item;
-            }
-            var children = node is JsonObject parent ? parent.Select(x => x.Value) : node is JsonArray array ? array : Enumerable.Empty<JsonNode>();
-            foreach (var child in children.Where(x => x != null).SelectMany(Nodes))
-            {
-                yield return child;
-            }
         }
 
         [Fact]
