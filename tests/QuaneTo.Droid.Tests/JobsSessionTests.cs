@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Android.App;
 using Android.Widget;
+using Firebase.Messaging;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Platform;
 using QuaneTo.Core;
@@ -22,7 +24,7 @@ namespace QuaneTo.Droid.Tests
     [Collection("Mvx")]
     public class JobsSessionTests : Device
     {
-        readonly Server server = new Server();
+        Server server = new Server();
 
         public override void Dispose()
         {
@@ -30,7 +32,7 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
-        internal static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
+        static string Text(string key) => Mvx.Resolve<ITranslatePlugin>().GetText(key);
 
         /// <summary>Taps the drawer menu entry with that (translated) name.</summary>
         static void OpenMenu(MainActivity main, string key)
@@ -60,7 +62,7 @@ namespace QuaneTo.Droid.Tests
             return (MainActivity)AndroidSystem.TopActivity;
         }
 
-        internal static SettingsViewModel OpenSettings(MainActivity main)
+        static SettingsViewModel OpenSettings(MainActivity main)
         {
             OpenMenu(main, "Settings");
             var settings = (SettingsViewModel)((SettingsActivity)AndroidSystem.TopActivity).ViewModel;
@@ -84,6 +86,39 @@ namespace QuaneTo.Droid.Tests
             }
         }
 
+        /// <summary>Starts the server again at its address: it has forgotten the tokens it issued.</summary>
+        void Restart(params string[] arguments)
+        {
+            var url = DataAccess.Constants.ApiList[ApiType.Local].Url;
+            server.Dispose();
+            server = new Server(new[] { "--urls", url }.Concat(arguments).ToArray());
+        }
+
+        /// <summary>Starts a server whose seed is the usual one with that change.</summary>
+        void StartServer(Action<JsonObject> change)
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
+            change(seed);
+            var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
+            File.WriteAllText(path, seed.ToJsonString());
+            server.Dispose();
+            server = new Server("--seed", path);
+        }
+
+        /// <summary>Every object in a JSON tree.</summary>
+        static IEnumerable<JsonObject> Nodes(JsonNode node)
+        {
+            if (node is JsonObject item)
+            {
+                yield return item;
+            }
+            var children = node is JsonObject parent ? parent.Select(x => x.Value) : node is JsonArray array ? array : Enumerable.Empty<JsonNode>();
+            foreach (var child in children.Where(x => x != null).SelectMany(Nodes))
+            {
+                yield return child;
+            }
+        }
+
         [Fact]
         public void FingerprintSignsTheRegisteredUserInAgainAfterLogout()
         {
@@ -98,6 +133,37 @@ namespace QuaneTo.Droid.Tests
             Assert.IsType<MainActivity>(Assert.Single(AndroidSystem.Activities));
             Assert.True(Mvx.Resolve<IUserRepository>().IsLogin());
             Assert.Equal(Mvx.Resolve<IUserRepository>().GetRefreshToken(), Mvx.Resolve<IFingerprintRepository>().Get().RefreshToken);
+        }
+
+        [Fact]
+        public void AFingerprintLoginTheServerNoLongerKnowsIsRemovedAsExpired()
+        {
+            LogOut(SignInWithFingerprint());
+            // The identity provider starts again and has forgotten the refresh tokens it issued.
+            Restart();
+            var login = (LoginViewModel)((LoginActivity)AndroidSystem.TopActivity).ViewModel;
+
+            Answers.Enqueue("y");
+            login.LoginViaFingerprintCommand.Execute();
+
+            WaitFor(() => !login.IsBiometric);
+            Assert.False(login.IsBiometric);
+            Assert.False(Mvx.Resolve<IFingerprintRepository>().IsRegistered());
+            Assert.Contains(Text("FingerprintExpired"), AndroidSystem.Toasts);
+            Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
+        }
+
+        [Fact]
+        public void AFingerNotRecognisedWhenOfferedRegistersNothing()
+        {
+            SignIn();
+            Answers.Enqueue("n");
+
+            Press("Yes");
+
+            WaitFor(() => AndroidSystem.Toasts.Any());
+            Assert.Contains(Text("RegisterFingerprintError"), AndroidSystem.Toasts);
+            Assert.False(Mvx.Resolve<IFingerprintRepository>().IsRegistered());
         }
 
         [Fact]
@@ -125,11 +191,34 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void TheMainMenuOpensItsScreensAndTheFlyoutShowsTheUser()
+        public void AnExpiredSessionThatCannotBeRenewedLogsOutOnTheNextSync()
+        {
+            server.Dispose();
+            server = new Server("--TokenLifetime", "2");
+            var main = SignIn();
+            Press("No");
+            // The identity provider starts again and has forgotten the refresh token; the id
+            // token runs out.
+            Restart("--TokenLifetime", "2");
+            Thread.Sleep(2500);
+
+            ((MainViewModel)main.ViewModel).SyncCommand.Execute();
+
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(Text("SessionExpired")) == true);
+            Press(Text("Ok"));
+            WaitFor(() => AndroidSystem.TopActivity is LoginActivity && Count<Question>() == 0);
+            Assert.IsType<LoginActivity>(Assert.Single(AndroidSystem.Activities));
+            Assert.False(Mvx.Resolve<IUserRepository>().IsLogin());
+        }
+
+        [Fact]
+        public void TheTabsAndTheMenuOpenTheirScreensAndTheFlyoutShowsTheUser()
         {
             var main = SignIn();
             Press("No");
 
+            AndroidSystem.RunOnUiThread(() => main.ChatRadioButton.Checked = true);
+            Assert.IsType<ChatViewModel>(main.CurrentTabViewModel);
             OpenMenu(main, "Contacts");
 
             WaitFor(() => AndroidSystem.TopActivity is ContactsActivity);
@@ -162,6 +251,27 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void APushShowsTheBadgeAndANotificationThatOpensHome()
+        {
+            var main = SignIn();
+            Press("No");
+            OpenMenu(main, "Contacts");
+            WaitFor(() => AndroidSystem.TopActivity is ContactsActivity);
+            var screen = new StringWriter();
+            AndroidSystem.Screen = screen;
+
+            new FirebaseNotificationService().OnMessageReceived(new RemoteMessage(
+                new Dictionary<string, string> { ["badge"] = "2" }, new RemoteMessage.Notification("New issue", "Shelf is broken", null)));
+
+            Assert.Contains("[badge] 2", screen.ToString());
+            var notification = Assert.Single(AndroidSystem.Notifications.Values);
+            Assert.Equal("Shelf is broken", notification.Text);
+            notification.ContentIntent.Send();
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Assert.IsType<MainActivity>(Assert.Single(AndroidSystem.Activities));
+        }
+
+        [Fact]
         public void SwitchingOrganisationInSettingsMakesTheOtherOrganisationCurrent()
         {
             var settings = OpenSettings(SignInAs("bob@example.com", "bob-demo"));
@@ -186,46 +296,6 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
             Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
             Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
-        }
-    }
-}
-
-namespace QuaneTo.Droid.Tests
-{
-    /// <summary>
-    /// Session jobs against a server whose seed differs from the usual one in one point.
-    /// </summary>
-    [Collection("Mvx")]
-    public class JobsSessionSeedTests : Device
-    {
-        Server server;
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            server?.Dispose();
-        }
-
-        void StartServer(Action<JsonObject> change)
-        {
-            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
-            change(seed);
-            var path = Path.Combine(AndroidSystem.StorageRoot, "seed.json");
-            File.WriteAllText(path, seed.ToJsonString());
-            server = new Server("--seed", path);
-        }
-
-        static IEnumerable<JsonObject> Nodes(JsonNode node)
-        {
-            if (node is JsonObject item)
-            {
-                yield return item;
-            }
-            var children = node is JsonObject parent ? parent.Select(x => x.Value) : node is JsonArray array ? array : Enumerable.Empty<JsonNode>();
-            foreach (var child in children.Where(x => x != null).SelectMany(Nodes))
-            {
-                yield return child;
-            }
         }
 
         [Fact]
@@ -260,13 +330,13 @@ namespace QuaneTo.Droid.Tests
             Answers.Enqueue("alice-demo");
             ((LoginViewModel)((LoginActivity)Launch()).ViewModel).DomainLoginCommand.Execute();
 
-            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(JobsSessionTests.Text("SelectLocation")) == true);
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains(Text("SelectLocation")) == true);
             AndroidSystem.RunOnUiThread(() => AndroidSystem.TopDialog.FindViewById<ListView>(Resource.Id.popup_listview).PerformItemClick(null, 1, 1));
             WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Use your fingerprint to log in") == true);
             Press("No");
             Assert.Equal("WH2", Mvx.Resolve<IDataRepository>().GetWarehouse(10005).ExternalId);
 
-            var settings = JobsSessionTests.OpenSettings((MainActivity)AndroidSystem.TopActivity);
+            var settings = OpenSettings((MainActivity)AndroidSystem.TopActivity);
             var kitchen = settings.Content.SelectMany(x => x.Content).OfType<CellWarehouse>().Single(x => x.Item.ExternalId == "WH1");
             settings.SelectionCommand.Execute(kitchen);
 
