@@ -185,5 +185,23 @@ namespace QuaneTo.Droid.Tests
             Assert.Equal(1, closed.CheckedItems);
             Assert.Equal(1, closed.Abnormalities);
         }
+
+        [Fact]
+        public void ScannedItemsAreCountedInTheAudit()
+        {
+            var details = OpenWeeklyCount();
+            details.ScanCommand.Execute();
+            var scanner = Screen<AuditScannerViewModel>();
+
+            // The camera's capture stands behind the scanner SDK's licence: the scan is handed on as it would deliver it.
+            var cream = new PremiumScannerResult { Code = "0107038010000225", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "01", "07038010000225" } } };
+            scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { cream });
+            WaitFor(() => scanner.InvetoryItems.Any());
+            scanner.FinishScanningCommand.Execute();
+
+            Assert.Same(details, Screen<AuditDetailsViewModel>());
+            WaitFor(() => details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY != null);
+            Assert.Equal(1, details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY);
+        }
     }
 }
