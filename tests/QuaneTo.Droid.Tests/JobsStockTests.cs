@@ -203,5 +203,31 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY != null);
             Assert.Equal(1, details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY);
         }
+
+        [Fact]
+        public void ACommentOnAnAuditReachesTheServerWhenTheAuditIsLeft()
+        {
+            var details = OpenWeeklyCount();
+            details.CommentCommand.Execute();
+            var comments = Screen<AuditListCommentViewModel>();
+            comments.AddNewCommentCommand.Execute();
+            var adding = Screen<AuditAddCommentViewModel>();
+            adding.Comment = "Freezer door was open";
+            adding.AddCommentCommand.Execute();
+
+            Assert.Same(comments, Screen<AuditListCommentViewModel>());
+            WaitFor(() => comments.Comments.Count == 2);
+            Assert.Equal("Freezer door was open", comments.Comments.First().Comment);
+            comments.BackCommand.Execute();
+            Assert.Same(details, Screen<AuditDetailsViewModel>());
+            details.BackCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Leave this inventory list?") == true);
+            Press("Yes");
+
+            Screen<AuditViewModel>();
+            var repository = Mvx.Resolve<IAuditRepository>();
+            WaitFor(() => repository.GetAuditCommentTransactionsCount() == 0);
+            Assert.Contains(repository.FetchComments(10005, "test", 1).Result, x => x.Comment == "Freezer door was open" && x.UserId == 1001);
+        }
     }
 }
