@@ -229,5 +229,23 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => repository.GetAuditCommentTransactionsCount() == 0);
             Assert.Contains(repository.FetchComments(10005, "test", 1).Result, x => x.Comment == "Freezer door was open" && x.UserId == 1001);
         }
+
+        [Fact]
+        public void ALoggedWarningIsKeptByTheLoggerApiWithTheUserAndDevice()
+        {
+            SignIn();
+            Press("No");
+            // The app's logger lives once per process; each test device is a new process.
+            typeof(Core.Utils.Logger).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+
+            Core.Utils.Logger.Instance.SendLog("Scanner lost its connection", null, LogType.Warning);
+
+            var logger = Mvx.Resolve<ILoggerRepository>();
+            WaitFor(() => logger.GetLogs("test").Result.Any(x => x.Message == "Scanner lost its connection"));
+            var log = Assert.Single(logger.GetLogs("test").Result, x => x.Message == "Scanner lost its connection");
+            Assert.Equal("Warning", log.Type);
+            Assert.Equal(1001, log.UserId);
+            Assert.Equal(Mvx.Resolve<Galnolio.MvvmCross.Core.IDeviceInformation>().ID, log.DeviceId);
+        }
     }
 }

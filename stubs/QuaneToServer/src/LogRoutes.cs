@@ -23,6 +23,16 @@ namespace QuaneToServer
                     return Results.Ok();
                 }
             });
+
+            // The stored entries, those of one organisation when it is named.
+            open.MapGet("Messaging/Logs", (HttpContext context) =>
+            {
+                var organisation = Json.QL(context, "organisationId");
+                lock (store.Sync)
+                {
+                    return Json.Ok(new JsonArray(store.All("logs").Where(x => organisation == null || Json.L(x["OrganisationId"]) == organisation).Select(x => x.DeepClone()).ToArray()));
+                }
+            });
         }
     }
 }
