@@ -129,6 +129,34 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void APalletLabelFromThePremiumScannerFindsItsOrder()
+        {
+            var main = (MainViewModel)SignIn().ViewModel;
+            Press("No");
+            // The organisation as a premium-scanner customer: the flag the organisation record carries.
+            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                connection.Execute("UPDATE Organisation SET PremiumScanner = 1");
+            }
+            WaitFor(() => main.Menu?.Any(x => x.Icon == "icon_purchase_order") == true);
+            main.Menu.Single(x => x.Icon == "icon_purchase_order").Action();
+            var orders = Screen<PurchaseOrdersViewModel>();
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.ScanCommand.Execute();
+            var scanner = Screen<PremiumScannerViewModel>();
+            // The camera's capture stands behind the scanner SDK's licence: the label is handed on as it would deliver it.
+            var label = new PremiumScannerResult { Code = "(00)370380100000000028(01)17038010000239", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "00", "370380100000000028" }, { "01", "17038010000239" } } };
+            scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { label });
+            WaitFor(() => scanner.ScannerInfoList.Any());
+            scanner.AcceptCommand.Execute();
+
+            Assert.Same(orders, Screen<PurchaseOrdersViewModel>());
+            WaitFor(() => orders.PurchaseOrderList.Count == 1);
+            Assert.Equal("PO-1002", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+
+        [Fact]
         public void InventoryListsOpenAndFinishedAuditsOfTheWarehouse()
         {
             var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
