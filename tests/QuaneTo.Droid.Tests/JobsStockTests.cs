@@ -4,7 +4,6 @@ using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 using QuaneTo.Core;
 using QuaneTo.DataAccess;
-using QuaneTo.Droid.Activities;
 using Xunit;
 
 namespace QuaneTo.Droid.Tests
@@ -24,10 +23,16 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
+        /// <summary>The app's database on the device.</summary>
+        SQLite.SQLiteConnection Database()
+        {
+            return new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName));
+        }
+
         /// <summary>The rows of a local table, as the app stored them on the device.</summary>
         int Queued<T>() where T : new()
         {
-            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            using (var connection = Database())
             {
                 return connection.Table<T>().Count();
             }
@@ -134,7 +139,7 @@ namespace QuaneTo.Droid.Tests
             var main = (MainViewModel)SignIn().ViewModel;
             Press("No");
             // The organisation as a premium-scanner customer: the flag the organisation record carries.
-            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            using (var connection = Database())
             {
                 connection.Execute("UPDATE Organisation SET PremiumScanner = 1");
             }
