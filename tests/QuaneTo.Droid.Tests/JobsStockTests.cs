@@ -4,7 +4,6 @@ using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 using QuaneTo.Core;
 using QuaneTo.DataAccess;
-using QuaneTo.Droid.Activities;
 using Xunit;
 
 namespace QuaneTo.Droid.Tests
@@ -24,10 +23,16 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
+        /// <summary>The app's database on the device.</summary>
+        SQLite.SQLiteConnection Database()
+        {
+            return new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName));
+        }
+
         /// <summary>The rows of a local table, as the app stored them on the device.</summary>
         int Queued<T>() where T : new()
         {
-            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            using (var connection = Database())
             {
                 return connection.Table<T>().Count();
             }
@@ -129,6 +134,34 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void APalletLabelFromThePremiumScannerFindsItsOrder()
+        {
+            var main = (MainViewModel)SignIn().ViewModel;
+            Press("No");
+            // The organisation as a premium-scanner customer: the flag the organisation record carries.
+            using (var connection = Database())
+            {
+                connection.Execute("UPDATE Organisation SET PremiumScanner = 1");
+            }
+            WaitFor(() => main.Menu?.Any(x => x.Icon == "icon_purchase_order") == true);
+            main.Menu.Single(x => x.Icon == "icon_purchase_order").Action();
+            var orders = Screen<PurchaseOrdersViewModel>();
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            orders.ScanCommand.Execute();
+            var scanner = Screen<PremiumScannerViewModel>();
+            // The camera's capture stands behind the scanner SDK's licence: the label is handed on as it would deliver it.
+            var label = new PremiumScannerResult { Code = "(00)370380100000000028(01)17038010000239", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "00", "370380100000000028" }, { "01", "17038010000239" } } };
+            scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { label });
+            WaitFor(() => scanner.ScannerInfoList.Any());
+            scanner.AcceptCommand.Execute();
+
+            Assert.Same(orders, Screen<PurchaseOrdersViewModel>());
+            WaitFor(() => orders.PurchaseOrderList.Count == 1);
+            Assert.Equal("PO-1002", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+
+        [Fact]
         public void InventoryListsOpenAndFinishedAuditsOfTheWarehouse()
         {
             var audits = OpenFromMenu<AuditViewModel>("inventory_icon_app");
@@ -184,6 +217,68 @@ namespace QuaneTo.Droid.Tests
             Assert.True(closed.IsClosed);
             Assert.Equal(1, closed.CheckedItems);
             Assert.Equal(1, closed.Abnormalities);
+        }
+
+        [Fact]
+        public void ScannedItemsAreCountedInTheAudit()
+        {
+            var details = OpenWeeklyCount();
+            details.ScanCommand.Execute();
+            var scanner = Screen<AuditScannerViewModel>();
+
+            // The camera's capture stands behind the scanner SDK's licence: the scan is handed on as it would deliver it.
+            var cream = new PremiumScannerResult { Code = "0107038010000225", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "01", "07038010000225" } } };
+            scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { cream });
+            WaitFor(() => scanner.InvetoryItems.Any());
+            scanner.FinishScanningCommand.Execute();
+
+            Assert.Same(details, Screen<AuditDetailsViewModel>());
+            WaitFor(() => details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY != null);
+            Assert.Equal(1, details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY);
+        }
+
+        [Fact]
+        public void ACommentOnAnAuditReachesTheServerWhenTheAuditIsLeft()
+        {
+            var details = OpenWeeklyCount();
+            details.CommentCommand.Execute();
+            var comments = Screen<AuditListCommentViewModel>();
+            comments.AddNewCommentCommand.Execute();
+            var adding = Screen<AuditAddCommentViewModel>();
+            adding.Comment = "Freezer door was open";
+            adding.AddCommentCommand.Execute();
+
+            Assert.Same(comments, Screen<AuditListCommentViewModel>());
+            WaitFor(() => comments.Comments.Count == 2);
+            Assert.Equal("Freezer door was open", comments.Comments.First().Comment);
+            comments.BackCommand.Execute();
+            Assert.Same(details, Screen<AuditDetailsViewModel>());
+            details.BackCommand.Execute();
+            WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Leave this inventory list?") == true);
+            Press("Yes");
+
+            Screen<AuditViewModel>();
+            var repository = Mvx.Resolve<IAuditRepository>();
+            WaitFor(() => repository.GetAuditCommentTransactionsCount() == 0);
+            Assert.Contains(repository.FetchComments(10005, "test", 1).Result, x => x.Comment == "Freezer door was open" && x.UserId == 1001);
+        }
+
+        [Fact]
+        public void ALoggedWarningIsKeptByTheLoggerApiWithTheUserAndDevice()
+        {
+            SignIn();
+            Press("No");
+            // The app's logger lives once per process; each test device is a new process.
+            typeof(Core.Utils.Logger).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+
+            Core.Utils.Logger.Instance.SendLog("Scanner lost its connection", null, LogType.Warning);
+
+            var logger = Mvx.Resolve<ILoggerRepository>();
+            WaitFor(() => logger.GetLogs("test").Result.Any(x => x.Message == "Scanner lost its connection"));
+            var log = Assert.Single(logger.GetLogs("test").Result, x => x.Message == "Scanner lost its connection");
+            Assert.Equal("Warning", log.Type);
+            Assert.Equal(1001, log.UserId);
+            Assert.Equal(Mvx.Resolve<Galnolio.MvvmCross.Core.IDeviceInformation>().ID, log.DeviceId);
         }
     }
 }
