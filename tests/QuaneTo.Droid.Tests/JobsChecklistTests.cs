@@ -83,7 +83,7 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void AnsweredObjectChecklistIsSentAsQueuedTransactions()
+        public void AnsweredObjectChecklistIsQueuedAndSentToTheServer()
         {
             var tab = OpenTab<EventsViewModel>(Resource.Id.main_tab_events);
             WaitFor(() => tab.Content != null);
@@ -100,8 +100,19 @@ namespace QuaneTo.Droid.Tests
             Press("Yes");
 
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
-            var sent = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
-            Assert.Equal((5004L, 1003L, "true"), (sent.QuestionsId, sent.ObjectId, sent.Answer));
+            // The main screen may have sent the queue already on its return; a sync sends what is left.
+            Tap(() => ((MainViewModel)((MainActivity)AndroidSystem.TopActivity).ViewModel).SyncCommand.Execute());
+            Func<System.Text.Json.Nodes.JsonObject> sent = () =>
+            {
+                lock (server.Store.Sync)
+                {
+                    return server.Store.All("transactions").FirstOrDefault(t =>
+                        QuaneToServer.Json.L(t["questions_id"]) == 5004 && QuaneToServer.Json.L(t["object_id"]) == 1003);
+                }
+            };
+            WaitFor(() => sent() != null && Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 0);
+            Assert.Equal("true", (string)sent()["answer"]);
+            Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
         }
 
         /// <summary>Issues tab, Daily hygiene, Kitchen's Fridge 1: its one issue question opens directly.</summary>

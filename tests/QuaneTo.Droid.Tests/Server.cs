@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using QuaneTo.DataAccess;
 
 namespace QuaneTo.Droid.Tests
@@ -36,6 +37,9 @@ namespace QuaneTo.Droid.Tests
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
             DataAccess.Constants.ApiLoggerList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
         }
+
+        /// <summary>What the server holds.</summary>
+        public QuaneToServer.Store Store => app.Services.GetRequiredService<QuaneToServer.Store>();
 
         public void Dispose()
         {

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
@@ -48,6 +49,7 @@ namespace QuaneToServer
             var lifetime = int.Parse(builder.Configuration["TokenLifetime"] ?? "3600");
             var url = (builder.Configuration["urls"] ?? DefaultUrl).Split(';')[0].Replace("0.0.0.0", "127.0.0.1").Replace("*", "127.0.0.1").Replace("+", "127.0.0.1").TrimEnd('/') + "/";
             var store = new Store(File.ReadAllText(seed), new Tokens(lifetime), url);
+            builder.Services.AddSingleton(store);
 
             var app = builder.Build();
 
