@@ -96,6 +96,14 @@ namespace QuaneTo.Core
 		private static void CreateTables(SQLiteConnection connection)
 		{
 			new DataDbRepository(connection).CreateTable(true);
+
+			// The chat list reads its refresh interval (seconds) from the settings, where nothing
+			// else stores it: a new device gets the default.
+			var settings = new SettingsDbRepositoy(connection);
+			if (settings.GetSettingsValue(SettingsKeys.ChatRefreshInterval.ToString()) == null)
+			{
+				settings.SaveSettings(SettingsKeys.ChatRefreshInterval.ToString(), "60");
+			}
 		}
 
 		/// <summary>

@@ -105,5 +105,52 @@ namespace QuaneTo.Droid.Tests
 
             Assert.Equal("Milk stored above 4 °C", chat.Content.Single().Item.Note);
         }
+
+        /// <summary>Opens the Chat tab and the issue with that note.</summary>
+        ChatDetailsViewModel OpenIssue(string note)
+        {
+            var chat = OpenTab<ChatViewModel>(Tabs.Chat);
+            WaitFor(() => chat.Content?.Any() == true);
+            chat.IssueSelectedCommand.Execute(chat.Content.Single(i => i.Item.Note == note));
+            var details = (ChatDetailsViewModel)((Activities.ChatDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => details.Content != null);
+            return details;
+        }
+
+        [Fact]
+        public void AMessageSentOnAnIssueIsInItsConversationAfterARefresh()
+        {
+            var details = OpenIssue("Broken seal on fridge door");
+
+            details.Text = "The new seal comes on Monday";
+            details.SendCommand.Execute();
+            WaitFor(() => details.Text == null);
+            details.RefreshChatMessagesCommand.Execute();
+            WaitFor(() => details.Content.Count(m => m.Text == "The new seal comes on Monday") == 1);
+
+            Assert.Contains(Mvx.Resolve<IChatRepository>().GetMessage("1.0", 3001, 10005).Result.Logs, l => l.Note == "The new seal comes on Monday");
+        }
+
+        [Fact]
+        public void ReassigningAnIssueAndTickingATaskUpdateItOnTheServer()
+        {
+            OpenIssue("Broken seal on fridge door").InfoCommand.Execute();
+            var info = (ChatInfoViewModel)((Activities.ChatInfoActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => info.Statuses != null && info.TaskList.Any());
+
+            info.TaskList.SelectMany(g => g.TaskList).OfType<CheckTask>().Single(t => !t.IsSelected).IsSelected = true;
+            info.OpenStatusPickerCommand.Execute();
+            info.SelectedStatus = info.Statuses.Single(s => s.StatusDefinition == "In progress");
+            info.OpenGroupPickerCommand.Execute();
+            info.SelectedGroup = info.Groups.Single(g => g.Name == "Maintenance");
+            info.OpenGroupMemberPickerCommand.Execute();
+            info.SelectedGroupMember = info.GroupMembers.Single(m => m.Name == "Bob Builder");
+            info.SaveCommand.Execute();
+            WaitFor(() => AndroidSystem.TopActivity is Activities.ChatDetailsActivity);
+
+            var issue = Mvx.Resolve<IChatRepository>().GetMessage("1.0", 3001, 10005).Result;
+            Assert.Equal(("In progress", "Maintenance", "Bob Builder"), (issue.CaseStatus.Name, issue.CaseWorkerGroup.Name, issue.CaseWorker.Name));
+            Assert.All(issue.Categories.Single(c => c.DimName == "TaskList").GridContent, row => Assert.Equal("true", row["Done"].Content.ToString()));
+        }
     }
 }
