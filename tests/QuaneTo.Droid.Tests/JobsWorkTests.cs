@@ -24,6 +24,7 @@ namespace QuaneTo.Droid.Tests
         {
             base.Dispose();
             server.Dispose();
+            AndroidSystem.Screen = Console.Out;
         }
 
         /// <summary>
@@ -43,6 +44,17 @@ namespace QuaneTo.Droid.Tests
             button.PerformClick();
             WaitFor(() => main.CurrentTabViewModel is T);
             return (T)main.CurrentTabViewModel;
+        }
+
+        /// <summary>Signs in, dismisses the fingerprint offer and taps an item of the drawer menu.</summary>
+        T OpenMenu<T>(string item) where T : class
+        {
+            var main = SignIn();
+            Press("No");
+            var menu = ((MainViewModel)main.ViewModel).Menu;
+            main.FindViewById<ListView>(Resource.Id.main_menuList).PerformItemClick(null, menu.FindIndex(m => m.Name == item), 0);
+            WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel is T);
+            return (T)((MvvmCross.Droid.Views.IMvxAndroidView)AndroidSystem.TopActivity).ViewModel;
         }
 
         /// <summary>Taps the row with that text in the list popup on top.</summary>
@@ -151,6 +163,58 @@ namespace QuaneTo.Droid.Tests
             var issue = Mvx.Resolve<IChatRepository>().GetMessage("1.0", 3001, 10005).Result;
             Assert.Equal(("In progress", "Maintenance", "Bob Builder"), (issue.CaseStatus.Name, issue.CaseWorkerGroup.Name, issue.CaseWorker.Name));
             Assert.All(issue.Categories.Single(c => c.DimName == "TaskList").GridContent, row => Assert.Equal("true", row["Done"].Content.ToString()));
+        }
+
+        /// <summary>Opens the menu's procedures of the seed's one report type.</summary>
+        ProceduresViewModel OpenRoutines()
+        {
+            var types = OpenMenu<ReportTypeSelectionViewModel>("Procedures");
+            WaitFor(() => types.Content != null);
+            types.SelectionCommand.Execute(types.Content.Single(t => t.Name == "Routines"));
+            var procedures = (ProceduresViewModel)((Activities.ProceduresActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => procedures.Content?.Count == 2);
+            return procedures;
+        }
+
+        [Fact]
+        public void ProceduresOfAReportTypeAreListedAsATreeAndFoundBySearch()
+        {
+            var procedures = OpenRoutines();
+
+            Assert.Equal("Fridge cleaning", procedures.Content.Single(p => p.Name == "Cleaning routine").InnerObjects.Single().Name);
+            procedures.SearchText = "Pest";
+            WaitFor(() => procedures.Content.Count == 1);
+            Assert.Equal("Pest control", procedures.Content.Single().Name);
+        }
+
+        [Fact]
+        public void AProceduresSectionIsReadAndItsPdfSavedAndOpened()
+        {
+            var procedures = OpenRoutines();
+            procedures.SelectionCommand.Execute(procedures.Content.Single(p => p.Name == "Cleaning routine"));
+            var procedure = (ProcedureDetailViewModel)((Activities.ProcedureDetailActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => procedure.ListContent?.Count == 2);
+
+            procedure.OnSelectionCommand.Execute(procedure.ListContent.Single(s => s.Name == "Purpose"));
+            Assert.Contains("Keep the kitchen clean and safe.", procedure.Html);
+            var screen = new StringWriter();
+            AndroidSystem.Screen = screen;
+            var getting = procedure.GetAttachmentsCommand.ExecuteAsync();
+            PickFromList("Get PDF");
+            getting.Wait();
+
+            var opened = screen.ToString().Split('\n').Single(l => l.StartsWith("[intent] android.intent.action.VIEW file://"));
+            Assert.StartsWith("%PDF", File.ReadAllText(opened.Substring(opened.IndexOf("file://") + 7).Trim()));
+        }
+
+        [Fact]
+        public void TheOrganisationsFullPlanIsSavedOnTheDevice()
+        {
+            var plan = OpenMenu<FullPlanViewModel>("Full plan");
+            WaitFor(() => plan.FilePath != null);
+
+            Assert.EndsWith("fullplan10005.pdf", plan.FilePath);
+            Assert.StartsWith("%PDF", File.ReadAllText(plan.FilePath));
         }
     }
 }
