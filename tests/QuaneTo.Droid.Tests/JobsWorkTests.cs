@@ -216,5 +216,71 @@ namespace QuaneTo.Droid.Tests
             Assert.EndsWith("fullplan10005.pdf", plan.FilePath);
             Assert.StartsWith("%PDF", File.ReadAllText(plan.FilePath));
         }
+
+        [Fact]
+        public void AContactFoundBySearchIsCalledWithTheNumberDialled()
+        {
+            var contacts = OpenMenu<ContactsViewModel>("Contacts");
+            WaitFor(() => contacts.Content?.Count == 2);
+            contacts.SearchText = "fire";
+            WaitFor(() => contacts.Content.Count == 1);
+            contacts.SelectionCommand.Execute(contacts.Content.Single().InnerObjects.Single());
+            var contact = (ContactDetailsViewModel)((Activities.ContactDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            var screen = new StringWriter();
+            AndroidSystem.Screen = screen;
+
+            contact.CallCommand.Execute();
+
+            Assert.Equal(("Fire brigade", "Emergency", "Main site"), (contact.Name, contact.Group, contact.Location));
+            Assert.Contains("[intent] android.intent.action.DIAL tel:110", screen.ToString());
+        }
+
+        [Fact]
+        public void AGroupFilterTickedAndSavedWithBackNarrowsTheContacts()
+        {
+            var contacts = OpenMenu<ContactsViewModel>("Contacts");
+            WaitFor(() => contacts.Content?.Count == 2);
+            contacts.FilterCommand.Execute();
+            var filters = (ContactsFilterViewModel)((Activities.ContactsFilterActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => filters.Content != null);
+
+            filters.Content.Single(g => g.ContactFilterType == ContactFilterEnum.Group).ContactsFilterModels.Single(f => f.Value == "Quality").SelectionCommand.Execute();
+            filters.BackCommand.Execute();
+            WaitFor(() => contacts.Content.Count == 1);
+
+            Assert.Equal("Quality manager", contacts.Content.Single().InnerObjects.Single().Name);
+            Assert.Equal("1", contacts.FiltersCount);
+        }
+
+        [Fact]
+        public void SensorsFilteredByNameShowTheirCurrentReading()
+        {
+            var sensors = OpenMenu<TemperatureSensorsViewModel>("Sensors");
+            WaitFor(() => sensors.Content?.Count == 3);
+
+            sensors.FilterName = "freezer";
+            WaitFor(() => sensors.Content.Count == 1);
+
+            var freezer = sensors.Content.Single().Item;
+            Assert.Equal("Freezer sensor", freezer.DisplayName);
+            Assert.Equal(-19.9f, freezer.Temperature);
+        }
+
+        [Fact]
+        public void ASensorsHistoryIsChartedForTheChosenTimeRange()
+        {
+            var sensors = OpenMenu<TemperatureSensorsViewModel>("Sensors");
+            WaitFor(() => sensors.Content?.Count == 3);
+            sensors.SensorSelectedCommand.Execute(sensors.Content.Single(s => s.Item.DisplayName == "Freezer sensor"));
+            var details = (TemperatureSensorDetailsViewModel)((Activities.TemperatureSensorDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => details.Content != null);
+            Assert.Equal(8, details.Content.Count);
+
+            details.DateFrom = DateTime.Now.AddHours(-5);
+            WaitFor(() => details.Content.Count == 2);
+
+            Assert.Equal(new float?[] { -20.1f, -19.9f }, details.Content.Select(r => r.Temperature));
+            Assert.False(details.ShowNoResult);
+        }
     }
 }
