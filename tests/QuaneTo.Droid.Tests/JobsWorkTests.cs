@@ -89,6 +89,23 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void ACommentOnAnActivityOpenedFromTheCalendarIsListedAsTheUsers()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            WaitFor(() => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().Any() == true);
+            calendar.Weeks.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().First(e => e.Title == "Service the freezer").SelectCommand.Execute();
+            var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => details.Comments != null);
+
+            details.Message = "Parts are ordered";
+            details.SendMessageCommand.Execute();
+
+            var comment = details.Comments.Last();
+            Assert.Equal(("Parts are ordered", true), (comment.Comment, comment.IsUserMessage));
+            Assert.Null(details.Message);
+        }
+
+        [Fact]
         public void CompletingAnActivityInTheCalendarClosesItOnTheServer()
         {
             var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
@@ -130,15 +147,15 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void AMessageSentOnAnIssueIsInItsConversationAfterARefresh()
+        public void AMessageSentOnAnIssueIsInItsConversationAndOnTheServer()
         {
             var details = OpenIssue("Broken seal on fridge door");
 
             details.Text = "The new seal comes on Monday";
             details.SendCommand.Execute();
-            WaitFor(() => details.Text == null);
-            details.RefreshChatMessagesCommand.Execute();
-            WaitFor(() => details.Content.Count(m => m.Text == "The new seal comes on Monday") == 1);
+            WaitFor(() => details.Text == null && !details.ProgressView.IsShown);
+
+            Assert.Equal(1, details.Content.Count(m => m.Text == "The new seal comes on Monday" && m.IsMine));
 
             Assert.Contains(Mvx.Resolve<IChatRepository>().GetMessage("1.0", 3001, 10005).Result.Logs, l => l.Note == "The new seal comes on Monday");
         }
