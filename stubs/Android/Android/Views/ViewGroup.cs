@@ -210,7 +210,8 @@ namespace Android.Views
             {
                 return null;
             }
-            var view = Create<T>(scope.Context);
+            var declared = LayoutViewTypes.Of(id);
+            var view = declared != null && typeof(T) == typeof(View) ? (T)Create(declared, scope.Context) : Create<T>(scope.Context);
             if (existing != null)
             {
                 view.CopyStateFrom(existing);
