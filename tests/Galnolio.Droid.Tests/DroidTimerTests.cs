@@ -15,13 +15,14 @@ namespace Galnolio.Droid.Tests
             timer.OnTick = () => Interlocked.Increment(ref ticks);
 
             timer.Start();
-            Thread.Sleep(200);
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref ticks) >= 2, 10000), "no ticks while started");
             timer.Stop();
-            var atStop = Volatile.Read(ref ticks);
-            Thread.Sleep(100);
+            // Ticks already queued to the thread pool may still arrive; after that, none.
+            Thread.Sleep(300);
+            var afterStop = Volatile.Read(ref ticks);
+            Thread.Sleep(300);
 
-            Assert.True(atStop >= 2, "ticks while started: " + atStop);
-            Assert.InRange(Volatile.Read(ref ticks), atStop, atStop + 1);
+            Assert.Equal(afterStop, Volatile.Read(ref ticks));
         }
     }
 }
