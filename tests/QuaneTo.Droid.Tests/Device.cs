@@ -66,6 +66,23 @@ namespace QuaneTo.Droid.Tests
             return (MainActivity)AndroidSystem.TopActivity;
         }
 
+        /// <summary>Signs in, dismisses the fingerprint offer and clicks the tab's button in the bottom bar.</summary>
+        public T OpenTab<T>(int tabButtonId) where T : class
+        {
+            var main = SignIn();
+            Press("No");
+            AndroidSystem.RunOnUiThread(() => main.FindViewById<RadioButton>(tabButtonId).PerformClick());
+            WaitFor(() => main.CurrentTabViewModel is T);
+            return main.CurrentTabViewModel as T;
+        }
+
+        /// <summary>The view model of the screen on top, once a screen of that kind is there.</summary>
+        public static T Screen<T>() where T : class
+        {
+            WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Core.Views.IMvxView)?.ViewModel is T);
+            return (AndroidSystem.TopActivity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T;
+        }
+
         /// <summary>Waits for the app's background work to reach a state, at most 20 s.</summary>
         public static void WaitFor(Func<bool> condition)
         {

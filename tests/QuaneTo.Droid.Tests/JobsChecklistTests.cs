@@ -24,35 +24,10 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
-        /// <summary>
-        /// Signs in, dismisses the fingerprint offer and taps the tab's button in the bottom bar; the
-        /// bar's buttons are looked up in main_view's order so each stands at its place.
-        /// </summary>
-        T OpenTab<T>(int tabButtonId) where T : class
-        {
-            var main = SignIn();
-            Press("No");
-            var bar = main.BottomBarRadioGroup;
-            foreach (var id in new[] { Resource.Id.main_tab_issues, Resource.Id.main_tab_calendar, Resource.Id.main_tab_temperature, Resource.Id.main_tab_events })
-            {
-                bar.FindViewById<RadioButton>(id);
-                if (id == tabButtonId) break;
-            }
-            bar.Check(tabButtonId);
-            return main.CurrentTabViewModel as T;
-        }
-
         /// <summary>A tap: the work runs on the UI loop, as a touch does.</summary>
         static void Tap(Action action)
         {
             AndroidSystem.RunOnUiThread(action);
-        }
-
-        /// <summary>The view model of the screen on top, once a screen of that kind is there.</summary>
-        static TViewModel Screen<TViewModel>() where TViewModel : class
-        {
-            WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel is TViewModel);
-            return (TViewModel)(AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel;
         }
 
         [Fact]

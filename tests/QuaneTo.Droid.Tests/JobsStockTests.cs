@@ -48,13 +48,6 @@ namespace QuaneTo.Droid.Tests
             return Screen<T>();
         }
 
-        /// <summary>Waits for the screen of that view model to come on top.</summary>
-        static T Screen<T>() where T : class
-        {
-            WaitFor(() => (AndroidSystem.TopActivity as IMvxView)?.ViewModel is T);
-            return (T)((IMvxView)AndroidSystem.TopActivity).ViewModel;
-        }
-
         /// <summary>Types into the text field of the dialog on top, then presses that button.</summary>
         static void Enter(string text, string button)
         {

@@ -27,25 +27,6 @@ namespace QuaneTo.Droid.Tests
             AndroidSystem.Screen = Console.Out;
         }
 
-        /// <summary>
-        /// Signs in, dismisses the fingerprint offer and taps a tab of the bottom bar; the bar's buttons
-        /// are looked up in main_view's order so each stands at its place.
-        /// </summary>
-        T OpenTab<T>(Tabs tab) where T : class
-        {
-            var main = SignIn();
-            Press("No");
-            var bar = main.BottomBarRadioGroup;
-            foreach (var id in new[] { Resource.Id.main_tab_issues, Resource.Id.main_tab_calendar, Resource.Id.main_tab_temperature, Resource.Id.main_tab_events, Resource.Id.main_tab_purchaseOrders }.Take((int)tab + 1))
-            {
-                bar.FindViewById<RadioButton>(id);
-            }
-            var button = tab == Tabs.Chat ? main.ChatRadioButton : (RadioButton)bar.GetChildAt((int)tab);
-            button.PerformClick();
-            WaitFor(() => main.CurrentTabViewModel is T);
-            return (T)main.CurrentTabViewModel;
-        }
-
         /// <summary>Signs in, dismisses the fingerprint offer and taps an item of the drawer menu.</summary>
         T OpenMenu<T>(string item) where T : class
         {
@@ -69,7 +50,7 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void CreatingAnActivityWithAFileStoresItOnTheServer()
         {
-            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             calendar.AddActivityCommand.Execute();
             var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
             WaitFor(() => details.SelectedType != null);
@@ -91,7 +72,7 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void ACommentOnAnActivityOpenedFromTheCalendarIsListedAsTheUsers()
         {
-            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             WaitFor(() => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().Any() == true);
             calendar.Weeks.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().First(e => e.Title == "Service the freezer").SelectCommand.Execute();
             var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
@@ -108,7 +89,7 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void CompletingAnActivityInTheCalendarClosesItOnTheServer()
         {
-            var calendar = OpenTab<CalendarViewModel>(Tabs.Calendar);
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             Func<ActivityEventItem> cleaning = () => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events)
                 .OfType<ActivityEventItem>().FirstOrDefault(e => e.Title == "Clean cold room");
             WaitFor(() => cleaning() != null);
@@ -122,7 +103,7 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void SearchingTheGroupsIssuesListsTheMatchingIssue()
         {
-            var chat = OpenTab<ChatViewModel>(Tabs.Chat);
+            var chat = OpenTab<ChatViewModel>(Resource.Id.chat_radioButton);
             WaitFor(() => chat.Content?.Any() == true);
             Assert.Equal(new[] { "Broken seal on fridge door" }, chat.Content.Select(i => i.Item.Note));
 
@@ -138,7 +119,7 @@ namespace QuaneTo.Droid.Tests
         /// <summary>Opens the Chat tab and the issue with that note.</summary>
         ChatDetailsViewModel OpenIssue(string note)
         {
-            var chat = OpenTab<ChatViewModel>(Tabs.Chat);
+            var chat = OpenTab<ChatViewModel>(Resource.Id.chat_radioButton);
             WaitFor(() => chat.Content?.Any() == true);
             chat.IssueSelectedCommand.Execute(chat.Content.Single(i => i.Item.Note == note));
             var details = (ChatDetailsViewModel)((Activities.ChatDetailsActivity)AndroidSystem.TopActivity).ViewModel;
