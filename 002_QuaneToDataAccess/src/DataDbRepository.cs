@@ -1545,7 +1545,7 @@ namespace QuaneTo.DataAccess
                         // A leaf control counts its own saved entries, while a control with
                         // children counts only its children's. Example: children 11 and 12 give
                         // controlsId [11, 12].
-                        var controlsId = c.SubProcessCount == 0 ? new long[] { c.ControlId } : c.SubControls.Select(x => x.ControlId).ToArray();
+                        var controlsId = c.SubProcessCount == 0 ? new List<long> { c.ControlId } : c.SubControls.Select(x => x.ControlId).ToList();
 
                         // SavedCount counts only unlocked entries, unlike TemporaryCount, which
                         // ignores the locked state.
@@ -1707,7 +1707,7 @@ namespace QuaneTo.DataAccess
 
                         // Same choice as in GetLocationByDims: a leaf uses its own id, a parent
                         // uses its children's ids.
-                        var controlsId = c.SubProcessCount == 0 ? new long[] { c.ControlId } : c.SubControls.Select(x => x.ControlId).ToArray();
+                        var controlsId = c.SubProcessCount == 0 ? new List<long> { c.ControlId } : c.SubControls.Select(x => x.ControlId).ToList();
 
                         c.SavedCount = this.Connection.Table<Temporary>().Count(x =>
                             x.LocationId == ctr.LocationID && controlsId.Contains(x.ControlId) && x.IsLocked == false && typesList.Contains(x.QuestionType));
@@ -1864,7 +1864,7 @@ namespace QuaneTo.DataAccess
 
                         qstCount += questions.Count;
 
-                        var controlsId = c.SubProcessCount == 0 ? new long[]{c.ControlId} : c.SubControls.Select(x => x.ControlId).ToArray();
+                        var controlsId = c.SubProcessCount == 0 ? new List<long> { c.ControlId } : c.SubControls.Select(x => x.ControlId).ToList();
 
                         c.SavedCount = this.Connection.Table<Temporary>().Count(x =>
                             x.LocationId == result.LocationID && controlsId.Contains(x.ControlId) && x.IsLocked == false && typesList.Contains(x.QuestionType));

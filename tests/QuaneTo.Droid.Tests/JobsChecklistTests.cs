@@ -263,5 +263,65 @@ namespace QuaneTo.Droid.Tests
             var grid = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false)).Categories.Single(k => k.CategoryID == 7005).GridCategories;
             Assert.StartsWith("[{\"1\":\"Top shelf\",\"2\":", grid.JsonElements);
         }
+
+        [Fact]
+        public void FridgeTemperatureIsQueuedAsTheAnswer()
+        {
+            var tab = OpenTab<TemperatureViewModel>(Resource.Id.main_tab_temperature);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene").InnerObjects.First(p => p.Name == "Fridges")));
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
+            Tap(() => further.SelectionCommand.Execute(further.Content[0].InnerObjects.First(o => o.Name == "Fridge 1")));
+            var question = Screen<TemperatureQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+
+            question.Content.OfType<CellTemperature>().Single().Value = "3.5";
+            Tap(() => question.OkCommand.Execute());
+
+            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
+            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
+            Assert.Equal(5001, queued.QuestionsId);
+            Assert.Equal("3.5", queued.TemperatureValue);
+        }
+
+        [Fact]
+        public void TodaysRowOfATableQuestionIsQueued()
+        {
+            var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Weekly routines")));
+            var table = Screen<TableQuestionViewModel>();
+            WaitFor(() => table.TableContent != null);
+            Assert.Equal(new[] { "Count", "Checks" }, table.Columns);
+
+            table.TableContent.Last().OfType<CellCustomValueCategory>().Single().Value = "12";
+            Tap(() => table.OkCommand.Execute());
+
+            WaitFor(() => Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 1);
+            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
+            Assert.Equal(5011, queued.QuestionsId);
+            Assert.Equal("12", queued.Categories.Single(k => k.CategoryID == 7003).CategoryAnswer);
+        }
+
+        [Fact]
+        public void ScaleChosenForTomorrowsCalendarCheckIsItsAnswer()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
+            Func<EventItem> rating = () => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<EventItem>().FirstOrDefault(e => e.questionID == 5009);
+            WaitFor(() => rating() != null);
+
+            Tap(() => rating().SelectCommand.Execute());
+            var question = Screen<ScaleQuestionViewModel>();
+            WaitFor(() => question.Content != null);
+            question.Content.OfType<CellScale>().Single().Value = 4;
+            Tap(() => question.OkCommand.Execute());
+
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            using (var connection = new SQLite.SQLiteConnection(System.IO.Path.Combine(App.FilesDir.AbsolutePath, Core.App.DatabaseName)))
+            {
+                Assert.Equal("4", connection.Table<Event>().First(e => e.QuestionID == 5009).Answer);
+            }
+        }
     }
 }
