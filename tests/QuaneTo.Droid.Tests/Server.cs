@@ -18,6 +18,7 @@ namespace QuaneTo.Droid.Tests
         readonly Api localApi = DataAccess.Constants.ApiList[ApiType.Local];
         readonly Api localFunctions = DataAccess.Constants.ApiFunctionsList[ApiType.Local];
         readonly Api localLogger = DataAccess.Constants.ApiLoggerList[ApiType.Local];
+        readonly Api localEventHub = DataAccess.Constants.EventHubsList[ApiType.Local];
 
         /// <summary>Arguments as for the server's start, e.g. --seed for another seed file or --urls
         /// to start again where a server was.</summary>
@@ -36,6 +37,7 @@ namespace QuaneTo.Droid.Tests
             DataAccess.Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
             DataAccess.Constants.ApiLoggerList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
+            DataAccess.Constants.EventHubsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = "Endpoint=" + url + ";EntityPath=sensors", Key = "sensors" };
         }
 
         /// <summary>What the server holds.</summary>
@@ -46,6 +48,7 @@ namespace QuaneTo.Droid.Tests
             DataAccess.Constants.ApiList[ApiType.Local] = localApi;
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = localFunctions;
             DataAccess.Constants.ApiLoggerList[ApiType.Local] = localLogger;
+            DataAccess.Constants.EventHubsList[ApiType.Local] = localEventHub;
             app.StopAsync().GetAwaiter().GetResult();
             ((IDisposable)app).Dispose();
         }
