@@ -280,7 +280,7 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void ScaleChosenForTomorrowsCalendarCheckIsItsAnswer()
+        public void ScaleChosenForAComingCalendarCheckIsItsAnswer()
         {
             var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             Func<EventItem> rating = () => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<EventItem>().FirstOrDefault(e => e.questionID == 5009);
