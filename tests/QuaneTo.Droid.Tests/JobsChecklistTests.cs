@@ -261,7 +261,7 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void TodaysRowOfATableQuestionIsQueued()
+        public void TodaysRowOfATableQuestionIsSent()
         {
             var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
             WaitFor(() => tab.Content != null);
@@ -273,10 +273,19 @@ namespace QuaneTo.Droid.Tests
             table.TableContent.Last().OfType<CellCustomValueCategory>().Single().Value = "12";
             Tap(() => table.OkCommand.Execute());
 
-            WaitFor(() => Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 1);
-            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
-            Assert.Equal(5011, queued.QuestionsId);
-            Assert.Equal("12", queued.Categories.Single(k => k.CategoryID == 7003).CategoryAnswer);
+            // Back on the main screen, which may send the queue at once; a sync sends what is left.
+            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
+            Tap(() => ((MainViewModel)((MainActivity)AndroidSystem.TopActivity).ViewModel).SyncCommand.Execute());
+            Func<System.Text.Json.Nodes.JsonObject> sent = () =>
+            {
+                lock (server.Store.Sync)
+                {
+                    return server.Store.All("transactions").FirstOrDefault(t => QuaneToServer.Json.L(t["questions_id"]) == 5011);
+                }
+            };
+            WaitFor(() => sent() != null && Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 0);
+            var count = sent()["categories"].AsArray().Single(k => QuaneToServer.Json.L(k["id"]) == 7003);
+            Assert.Equal("12", QuaneToServer.Json.Text(count["note"]));
         }
 
         [Fact]
