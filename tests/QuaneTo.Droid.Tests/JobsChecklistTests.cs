@@ -24,6 +24,27 @@ namespace QuaneTo.Droid.Tests
             server.Dispose();
         }
 
+        /// <summary>
+        /// The answer to that question as the app posts it: from the queue, or, once the sync a
+        /// screen starts on its return has sent it, as the server received it (the same JSON).
+        /// </summary>
+        System.Text.Json.Nodes.JsonObject Answer(long questionId)
+        {
+            System.Text.Json.Nodes.JsonObject answer = null;
+            WaitFor(() =>
+            {
+                var queued = Mvx.Resolve<ITransactionRepository>().GetTransactions(false).FirstOrDefault(t => t.QuestionsId == questionId);
+                lock (server.Store.Sync)
+                {
+                    answer = queued != null
+                        ? System.Text.Json.Nodes.JsonNode.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(queued)).AsObject()
+                        : server.Store.All("transactions").FirstOrDefault(t => QuaneToServer.Json.L(t["questions_id"]) == questionId);
+                }
+                return answer != null;
+            });
+            return answer;
+        }
+
         /// <summary>A tap: the work runs on the UI loop, as a touch does.</summary>
         static void Tap(Action action)
         {
@@ -119,10 +140,8 @@ namespace QuaneTo.Droid.Tests
             categories[1].Value = "Door closed";
             Tap(() => question.OkCommand.Execute());
 
-            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
-            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
-            Assert.Equal(5003, queued.QuestionsId);
-            Assert.Equal(new[] { "7001=Door left open", "7006=Door closed" }, queued.Categories.Select(k => k.CategoryID + "=" + k.CategoryAnswer));
+            var answer = Answer(5003);
+            Assert.Equal(new[] { "7001=Door left open", "7006=Door closed" }, answer["categories"].AsArray().Select(k => QuaneToServer.Json.Text(k["id"]) + "=" + QuaneToServer.Json.Text(k["note"])));
         }
 
         [Fact]
@@ -151,9 +170,8 @@ namespace QuaneTo.Droid.Tests
             }
             Tap(() => question.OkCommand.Execute());
 
-            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
-            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
-            Assert.Equal(photo.File.Name, Assert.Single(queued.Files).Path);
+            var answer = Answer(5003);
+            Assert.Equal(photo.File.Name, QuaneToServer.Json.Text(Assert.Single(answer["Files"].AsArray())["Path"]));
         }
 
         [Fact]
@@ -234,9 +252,21 @@ namespace QuaneTo.Droid.Tests
             Tap(() => coldRoom.SendCommand.Execute());
             Press("Yes");
 
-            WaitFor(() => AndroidSystem.TopActivity is MainActivity);
-            var grid = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false)).Categories.Single(k => k.CategoryID == 7005).GridCategories;
-            Assert.StartsWith("[{\"1\":\"Top shelf\",\"2\":", grid.JsonElements);
+            // Queued, its rows are kept as JSON text; sent (the main screen may sync at once), as the
+            // grid's rows the server received.
+            string firstRow = null;
+            WaitFor(() =>
+            {
+                var queued = Mvx.Resolve<ITransactionRepository>().GetTransactions(false).FirstOrDefault(t => t.QuestionsId == 5005);
+                lock (server.Store.Sync)
+                {
+                    var sent = server.Store.All("transactions").FirstOrDefault(t => QuaneToServer.Json.L(t["questions_id"]) == 5005);
+                    firstRow = queued?.Categories.Single(k => k.CategoryID == 7005).GridCategories.JsonElements
+                        ?? sent?["categories"].AsArray().Single(k => QuaneToServer.Json.L(k["id"]) == 7005)["grid"]["insert"].ToJsonString();
+                }
+                return firstRow != null;
+            });
+            Assert.StartsWith("[{\"1\":\"Top shelf\",\"2\":", firstRow);
         }
 
         [Fact]
@@ -254,10 +284,7 @@ namespace QuaneTo.Droid.Tests
             question.Content.OfType<CellTemperature>().Single().Value = "3.5";
             Tap(() => question.OkCommand.Execute());
 
-            WaitFor(() => AndroidSystem.TopActivity is Activities.FurtherActivity);
-            var queued = Assert.Single(Mvx.Resolve<ITransactionRepository>().GetTransactions(false));
-            Assert.Equal(5001, queued.QuestionsId);
-            Assert.Equal("3.5", queued.TemperatureValue);
+            Assert.Equal("3.5", QuaneToServer.Json.Text(Answer(5001)["temperature"]));
         }
 
         [Fact]
