@@ -545,7 +545,7 @@ namespace QuaneTo.Core
 
         private void OnSubsribeNotifications()
         {
-            var OrganizationType = dhh.GetSettingsValue(SettingsKeys.OrganizationType.ToString());
+            var OrganizationType = dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString());
             var MyOrganizationId = dhh.GetSettingsValue(SettingsKeys.UserId.ToString());
 
             // Detaching the handler here means environment changes no longer refresh

@@ -1,8 +1,10 @@
 // Stand-in for the Firebase Cloud Messaging binding (Firebase.Messaging): the topics this device is
-// subscribed to, the message a push delivers and the service base whose OnMessageReceived the app
-// overrides. No Firebase server sends pushes here.
+// subscribed to (readable, so that the host, which plays Firebase's part, delivers a push to a topic
+// only to a subscribed device), the message a push delivers and the service base whose
+// OnMessageReceived the app overrides. No Firebase server sends pushes here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Runtime;
 
@@ -18,6 +20,12 @@ namespace Firebase.Messaging
         }
 
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
+
+        /// <summary>The topics this device is subscribed to.</summary>
+        public IReadOnlyCollection<string> Topics
+        {
+            get { lock (topics) { return topics.ToArray(); } }
+        }
 
         public void SubscribeToTopic(string topic)
         {

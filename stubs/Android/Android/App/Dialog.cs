@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android's dialogs (Android.App.Dialog, AlertDialog and its Builder): a shown dialog
-// is printed for the person at the host (title, message, the texts of its views and its buttons) and
-// kept on AndroidSystem's dialog list until dismissed; its buttons are Button views, so the host presses
-// one with GetButton(which).PerformClick(), which runs the button's handler and closes the dialog.
+// is printed for the person at the host (title, message, the texts of its views, a list's rows numbered,
+// and its buttons) and kept on AndroidSystem's dialog list until dismissed; its buttons are Button views,
+// so the host presses one with GetButton(which).PerformClick(), which runs the button's handler and
+// closes the dialog.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,7 +160,17 @@ namespace Android.App
             {
                 text.AppendLine().Append("  ").Append(label.Text);
             }
-            if (view is ViewGroup group)
+            if (view is AdapterView list)
+            {
+                // A list's rows, one a line with the number the host picks them by.
+                for (int i = 0; i < list.ChildCount; i++)
+                {
+                    var row = new StringBuilder();
+                    AppendViews(row, list.GetChildAt(i));
+                    text.AppendLine().Append("  ").Append(i).Append(':').Append(row.Replace(System.Environment.NewLine + " ", string.Empty));
+                }
+            }
+            else if (view is ViewGroup group)
             {
                 for (int i = 0; i < group.ChildCount; i++)
                 {
