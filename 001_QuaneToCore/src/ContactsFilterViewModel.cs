@@ -64,7 +64,7 @@ namespace QuaneTo.Core
                     clearAllFiltersCommand = new MvxCommand(() =>
                     {
                         // Filters are cleared only from the confirmation callback.
-                        Notificator.ShowAlert("Are you sure you want to clear all filters?", "YES", "NO", OnClearAllFilters);
+                        Notificator.ShowAlert("Are you sure you want to clear all filters?", "NO", "YES", null, OnClearAllFilters);
                     });
                 return clearAllFiltersCommand;
             }

@@ -1380,7 +1380,7 @@ namespace QuaneTo.Core
                         }
                         else
                         {
-                            Notificator.ShowAlert(Translate.GetText("AcceptAlert"), Translate.GetText("Yes"), Translate.GetText("No"), () => OnAccept());
+                            Notificator.ShowAlert(Translate.GetText("AcceptAlert"), Translate.GetText("No"), Translate.GetText("Yes"), null, () => OnAccept());
                         }
                     }
                 }
