@@ -746,7 +746,7 @@ namespace QuaneTo.Core
 
                 if (missingValues.Any())
                 {
-                    Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missingValues.ListToString("\n"), Translate.GetText("Ok"));
+                    Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missingValues.ListToString("\n"), Translate.GetText("Ok"), null);
                     return;
                 }
 

@@ -491,7 +491,7 @@ namespace QuaneTo.Core
             if(dimList != null && !controls.Any())
             {
                 State.TradeItemElements = null;
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
                 return;
             }
 
@@ -562,7 +562,7 @@ namespace QuaneTo.Core
             if (dimList != null && !controls.Any())
             {
                 State.TradeItemElements = null;
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
                 return;
             }
 
@@ -806,7 +806,7 @@ namespace QuaneTo.Core
                 if (dimList != null && !controls.Any())
                 {
                     State.TradeItemElements = null;
-                    Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                    Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
                     return;
                 }
 
@@ -819,7 +819,7 @@ namespace QuaneTo.Core
                 if (dimList != null && !locations.Any())
                 {
                     State.TradeItemElements = null;
-                    Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                    Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
                     return;
                 }
                 allControls = locations.Select(x => new CellLocation(x, false)).Cast<CellContent>().ToList();

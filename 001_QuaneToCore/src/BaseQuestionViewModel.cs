@@ -347,7 +347,7 @@ namespace QuaneTo.Core
 				var missing = GetMissingFields();
 				if (missing.Any())
 				{
-					Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missing.ListToString("\n"), Translate.GetText("Ok"));
+					Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missing.ListToString("\n"), Translate.GetText("Ok"), null);
 					return;
 				}
 			}

@@ -774,7 +774,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && !controls.Any())
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             // Cells are built before the barcode filter runs on the same facades. Whether they see
@@ -936,7 +936,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && !controls.Any())
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             allControls = controls.Select(x => new CellProcess(x, true, IsDeviation)).Cast<CellContent>().ToList();
@@ -1085,7 +1085,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && control == null)
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             allControls = new List<CellContent>

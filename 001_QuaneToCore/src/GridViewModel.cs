@@ -130,7 +130,7 @@ namespace QuaneTo.Core
             var missing = cells.Where(x => !x.IsValid()).Select(x => x.Category.CategoryName).ToList();
             if (missing.Any())
             {
-                Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missing.ListToString("\n"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("EnterMissingFieldsText") + "\n" + missing.ListToString("\n"), Translate.GetText("Ok"), null);
                 return;
             }
 

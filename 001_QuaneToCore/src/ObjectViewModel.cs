@@ -425,7 +425,7 @@ namespace QuaneTo.Core
 				// catch below handles it.
 				if (dimList != null && !controls.Any())
 				{
-					Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+					Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
 				}
 				obj = await repo.GetObject(objectId, locationId, controlId);
 				Title = obj.ObjectName;
