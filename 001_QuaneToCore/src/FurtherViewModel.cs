@@ -918,8 +918,10 @@ namespace QuaneTo.Core
                 {
                     allControls = controls.Select(x => new CellLocation(x, IsDeviation)).Cast<CellContent>().ToList();
                 }
-                // The barcode is used once, so later reloads show the full list.
+                // The barcode and the scan it came from are used once, so later reloads show the
+                // full list.
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
@@ -1070,6 +1072,7 @@ namespace QuaneTo.Core
                     allControls = controls.Select(x => new CellProcess(x, true, IsDeviation)).Cast<CellContent>().ToList();
                 }
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
@@ -1207,6 +1210,7 @@ namespace QuaneTo.Core
                     };
                 }
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
