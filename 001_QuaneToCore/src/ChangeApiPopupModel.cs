@@ -9,7 +9,7 @@ namespace QuaneTo.Core
 {
     /// <summary>
     /// Hidden environment picker of the login screen. Choosing an environment stores it in the
-    /// settings, where every repository built afterwards reads it.
+    /// settings, where every repository built afterwards reads it, and hands it to the logger.
     /// </summary>
     public class ChangeApiPopupModel : BasePopupViewModel
     {
@@ -43,6 +43,7 @@ namespace QuaneTo.Core
         private void OnSelection()
         {
             Mvx.Resolve<IUserRepository>().ChangeApi(SelectedApi.Type);
+            Utils.Logger.Instance.UpdateEnvironment();
             IsShown = false;
         }
     }
