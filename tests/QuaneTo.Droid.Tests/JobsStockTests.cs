@@ -105,6 +105,22 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void TodayListsTheOrdersDueToday()
+        {
+            lock (server.Store.Sync)
+            {
+                server.Store.All("purchaseOrders").Single(x => (string)x["Purchaseorder"] == "PO-1002")["PODeliveryDate"] = System.DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss");
+            }
+            var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
+            WaitFor(() => orders.PurchaseOrderList.Count == 2);
+
+            AndroidSystem.RunOnUiThread(() => AndroidSystem.TopActivity.FindViewById(Resource.Id.today_container).PerformClick());
+            WaitFor(() => orders.PurchaseOrderList.Count == 1);
+
+            Assert.Equal("PO-1001", Assert.Single(orders.PurchaseOrderList).Item.Purchaseorder);
+        }
+
+        [Fact]
         public void ConfirmingAShipmentMarksItsDespatchAdvicesReceivedOnTheServer()
         {
             var advices = OpenFromMenu<DespatchAdviceViewModel>("distribution_order");
