@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Widget;
 using MvvmCross.Droid.Platform;
+using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platform;
 using QuaneTo.DataAccess;
 using SQLite;
@@ -91,6 +94,36 @@ namespace QuaneTo.Droid.Tests
             {
                 Thread.Sleep(20);
             }
+        }
+
+        /// <summary>The view and every view inside it.</summary>
+        public static List<View> Views(View root)
+        {
+            var views = new List<View> { root };
+            for (int i = 0; i < views.Count; i++)
+            {
+                if (views[i] is ViewGroup group)
+                {
+                    views.AddRange(Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt));
+                }
+            }
+            return views;
+        }
+
+        /// <summary>
+        /// Taps the row that shows the item in a list of the screen on top, or the view with that id
+        /// in the row, once the list shows it.
+        /// </summary>
+        public static void TapRow(object item, int? viewId = null)
+        {
+            MvxRecyclerViewHolder row = null;
+            WaitFor(() =>
+            {
+                AndroidSystem.RunOnUiThread(() => row = Views(AndroidSystem.TopActivity.Window.DecorView).OfType<AndroidX.RecyclerView.Widget.RecyclerView>()
+                    .SelectMany(list => list.ViewHolders).OfType<MvxRecyclerViewHolder>().FirstOrDefault(holder => holder.DataContext == item));
+                return row != null;
+            });
+            AndroidSystem.RunOnUiThread(() => (viewId == null ? row.ItemView : row.ItemView.FindViewById<View>(viewId.Value)).PerformClick());
         }
 
         /// <summary>Presses the button with that text on the dialog on top.</summary>

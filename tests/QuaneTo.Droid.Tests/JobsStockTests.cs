@@ -51,15 +51,7 @@ namespace QuaneTo.Droid.Tests
         /// <summary>Types into the text field of the dialog on top, then presses that button.</summary>
         static void Enter(string text, string button)
         {
-            var views = new System.Collections.Generic.List<Android.Views.View> { AndroidSystem.TopDialog.Window.DecorView };
-            for (int i = 0; i < views.Count; i++)
-            {
-                if (views[i] is Android.Views.ViewGroup group)
-                {
-                    views.AddRange(Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt));
-                }
-            }
-            views.OfType<Android.Widget.EditText>().First().Text = text;
+            Views(AndroidSystem.TopDialog.Window.DecorView).OfType<Android.Widget.EditText>().First().Text = text;
             Press(button);
         }
 
@@ -87,21 +79,23 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void ConfirmingAnOrderReceivesItsOpenLinesAndSendsTheAnswer()
+        public void ConfirmingAnOrderFromItsRowReceivesItsOpenLinesAndSendsTheAnswer()
         {
             var orders = OpenFromMenu<PurchaseOrdersViewModel>("icon_purchase_order");
             WaitFor(() => orders.PurchaseOrderList.Count == 2);
 
-            orders.PurchaseOrderList.Single(x => x.Item.Purchaseorder == "PO-1002").ConfirmCommand.Execute();
+            TapRow(orders.PurchaseOrderList.Single(x => x.Item.Purchaseorder == "PO-1002"), Resource.Id.confirmButton);
             WaitFor(() => AndroidSystem.TopDialog?.Describe().Contains("Accept all open lines?") == true);
             Press("Yes");
 
             var purchaseOrders = Mvx.Resolve<IPurchaseOrderRepository>();
             WaitFor(() => purchaseOrders.GetPurchaseOrders("PO-1002").Single().DoneStatus == true);
             WaitFor(() => Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false) == 0);
-            var line = purchaseOrders.GetPurchaseOrders("PO-1002").Single();
-            Assert.Equal(6, line.QTYReceived);
-            Assert.Equal(0, Mvx.Resolve<ITransactionRepository>().GetTransactionCount(false));
+            Assert.Equal(6, purchaseOrders.GetPurchaseOrders("PO-1002").Single().QTYReceived);
+            lock (server.Store.Sync)
+            {
+                Assert.Contains(server.Store.All("transactions"), t => QuaneToServer.Json.L(t["questions_id"]) == 5012 && (string)t["answer"] == "true");
+            }
         }
 
         [Fact]

@@ -111,15 +111,24 @@ namespace Android.App
                 Screen.WriteLine("[intent] {0} {1}", intent.Action, intent.DataString);
                 return;
             }
+            Post(() => Launch(type, intent, resultTo));
+        }
+
+        /// <summary>
+        /// Runs the work on the UI loop once the work it is doing is done (at once when it is idle),
+        /// as Android handles a posted message, or lays views out, after the current message.
+        /// </summary>
+        internal static void Post(Action action)
+        {
             lock (ui)
             {
                 if (uiDepth > 0)
                 {
-                    posted.Enqueue(() => Launch(type, intent, resultTo));
+                    posted.Enqueue(action);
                     return;
                 }
             }
-            RunOnUiThread(() => Launch(type, intent, resultTo));
+            RunOnUiThread(action);
         }
 
         static void Launch(Type type, Intent intent, Tuple<Activity, int> resultTo)

@@ -1,6 +1,7 @@
 // Stand-in for AndroidX's RecyclerView (AndroidX.RecyclerView.Widget): with no screen to fill it lays out
-// every item: when it gets an adapter, or the adapter reports a change, it asks the adapter for a view
-// holder per position, binds it and holds its item view as a child, so the host can reach each item.
+// every item: once it gets an adapter (after the UI loop's current work), or when the adapter reports a
+// change, it asks the adapter for a view holder per position, binds it and holds its item view as a
+// child, so the host can reach each item.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -52,7 +53,9 @@ namespace AndroidX.RecyclerView.Widget
             }
             this.adapter = adapter;
             adapter?.Attached.Add(this);
-            Relayout();
+            // Laid out on the next pass, as on Android: a view made from a layout gets its adapter's
+            // items from its bindings first.
+            Android.App.AndroidSystem.Post(Relayout);
         }
 
         public IReadOnlyList<ViewHolder> ViewHolders => holders.ToArray();
