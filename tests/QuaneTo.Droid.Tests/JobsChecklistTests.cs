@@ -197,7 +197,7 @@ namespace QuaneTo.Droid.Tests
             var due = calendar.SelectedDay.Events.OfType<EventItem>().Single(e => !e.IsBacklog);
             Assert.Equal(DateTime.Today, due.DateRun.Date);
 
-            Tap(() => due.SelectCommand.Execute());
+            TapRow(due);
             var question = Screen<BoolQuestionViewModel>();
             WaitFor(() => question.Content != null);
             Tap(() => question.YesCommand.Execute());
