@@ -774,7 +774,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && !controls.Any())
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             // Cells are built before the barcode filter runs on the same facades. Whether they see
@@ -918,8 +918,10 @@ namespace QuaneTo.Core
                 {
                     allControls = controls.Select(x => new CellLocation(x, IsDeviation)).Cast<CellContent>().ToList();
                 }
-                // The barcode is used once, so later reloads show the full list.
+                // The barcode and the scan it came from are used once, so later reloads show the
+                // full list.
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
@@ -936,7 +938,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && !controls.Any())
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             allControls = controls.Select(x => new CellProcess(x, true, IsDeviation)).Cast<CellContent>().ToList();
@@ -1070,6 +1072,7 @@ namespace QuaneTo.Core
                     allControls = controls.Select(x => new CellProcess(x, true, IsDeviation)).Cast<CellContent>().ToList();
                 }
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
@@ -1085,7 +1088,7 @@ namespace QuaneTo.Core
 
             if (dimList != null && control == null)
             {
-                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"));
+                Notificator.ShowAlert(Translate.GetText("NoDimData"), Translate.GetText("Ok"), null);
             }
 
             allControls = new List<CellContent>
@@ -1207,6 +1210,7 @@ namespace QuaneTo.Core
                     };
                 }
                 qrBarcode = null;
+                State.AdvancedScannerResult = null;
             }
         }
 
