@@ -174,7 +174,7 @@ namespace QuaneTo.Core
             // An empty description shows no alert.
             if (!string.IsNullOrEmpty(Description))
             {
-                notificator.ShowAlert(Description, Translate.GetText("Ok"));
+                notificator.ShowAlert(Description, Translate.GetText("Ok"), null);
             }
         }
 

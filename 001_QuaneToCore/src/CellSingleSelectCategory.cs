@@ -159,7 +159,7 @@ namespace QuaneTo.Core
 		{
 			if (!string.IsNullOrEmpty(Description))
 			{
-				notificator.ShowAlert(Description, translate.GetText("Ok"));
+				notificator.ShowAlert(Description, translate.GetText("Ok"), null);
 			}
 		}
 		

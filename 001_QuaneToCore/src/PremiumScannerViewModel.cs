@@ -423,7 +423,7 @@ namespace QuaneTo.Core
             }
             PremiumScannerViewModel.bestBeforeDateExpiredMessageToken = this.Messenger.Subscribe<BestBeforeDateExpiredMessage>(message =>
             {
-                Notificator.ShowAlert(message.ErrorMessage, Translate.GetText("Ok"));
+                Notificator.ShowAlert(message.ErrorMessage, Translate.GetText("Ok"), null);
             }, MvxReference.Weak);
 
             if (PremiumScannerViewModel.updateScannedCodesListMessageToken != null && Messenger.HasSubscriptionsFor<UpdateScannedCodesListMessage>())

@@ -467,7 +467,7 @@ namespace QuaneTo.Core
 			}
 			catch (ServerConnectionException exception)
 			{
-				Notificator.ShowAlert(Translate.GetText("UnableToFinishOperationInternet"), Translate.GetText("Ok"));
+				Notificator.ShowAlert(Translate.GetText("UnableToFinishOperationInternet"), Translate.GetText("Ok"), null);
 				Utils.Logger.Instance.SendLog(exception.ToString(), exception.AdditionalMessage, LogType.Warning);
 				// Halving makes the next attempt send smaller pages: 50, then 25, then 12, and so
 				// on.
@@ -506,7 +506,7 @@ namespace QuaneTo.Core
 					// successful and records are still queued.
 					bool all = unsentTransactionsIds.All(x => successTransIDs.Contains(x));
 					if (dhd.GetTransactionCount() > 0 && !all)
-						Notificator.ShowAlert(Translate.GetText("UnableToFinishOperationContactSupport"), Translate.GetText("Ok"));
+						Notificator.ShowAlert(Translate.GetText("UnableToFinishOperationContactSupport"), Translate.GetText("Ok"), null);
 				}
 				else
 				{
