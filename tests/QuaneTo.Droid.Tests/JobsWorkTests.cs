@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
 using MvvmCross.Platform;
@@ -59,7 +60,7 @@ namespace QuaneTo.Droid.Tests
             var picking = details.SelectTypeCommand.ExecuteAsync();
             PickFromList("Inspection");
             picking.Wait();
-            details.AddAttachmentCommand.Execute(new FileStreamResult(new MemoryStream(Encoding.UTF8.GetBytes("steps")), "text/plain", null, "steps.txt"));
+            details.AddAttachmentCommand.ExecuteAsync(new FileStreamResult(new MemoryStream(Encoding.UTF8.GetBytes("steps")), "text/plain", null, "steps.txt")).Wait();
             details.SaveCommand.Execute();
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
 
@@ -79,7 +80,7 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => details.Comments != null);
 
             details.Message = "Parts are ordered";
-            details.SendMessageCommand.Execute();
+            details.SendMessageCommand.ExecuteAsync().Wait();
 
             var comment = details.Comments.Last();
             Assert.Equal(("Parts are ordered", true), (comment.Comment, comment.IsUserMessage));
@@ -172,6 +173,27 @@ namespace QuaneTo.Droid.Tests
             var procedures = (ProceduresViewModel)((Activities.ProceduresActivity)AndroidSystem.TopActivity).ViewModel;
             WaitFor(() => procedures.Content?.Count == 2);
             return procedures;
+        }
+
+        [Fact]
+        public void PullingTheProcedureTypesToRefreshReturnsAtOnceAndReloadsThem()
+        {
+            var types = OpenMenu<ReportTypeSelectionViewModel>("Procedures");
+            WaitFor(() => types.Content != null && types.SelectionCommand.CanExecute(types.Content[0]));
+            var shown = types.Content;
+            var loading = false;
+
+            // The pull runs on the UI loop, which the refresh's progress view needs too.
+            var pulled = Task.Run(() => AndroidSystem.RunOnUiThread(() =>
+            {
+                types.SyncDataCommand.Execute();
+                loading = !types.SelectionCommand.CanExecute(shown[0]);
+            }));
+
+            Assert.True(pulled.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(loading);
+            WaitFor(() => types.Content != shown && types.SelectionCommand.CanExecute(types.Content[0]));
+            Assert.Equal("Routines", Assert.Single(types.Content).Name);
         }
 
         [Fact]

@@ -128,9 +128,10 @@ namespace MvvmCross.Core.ViewModels
             return CanExecute();
         }
 
+        /// <summary>Starts the work and returns, as MvvmCross does; ExecuteAsync is the task to await.</summary>
         public void Execute()
         {
-            ExecuteAsync().GetAwaiter().GetResult();
+            Report(ExecuteAsync());
         }
 
         public void Execute(object parameter)
@@ -141,6 +142,12 @@ namespace MvvmCross.Core.ViewModels
         public Task ExecuteAsync(object parameter = null)
         {
             return CanExecute() ? execute() : Task.CompletedTask;
+        }
+
+        /// <summary>A started work that nobody awaits: its failure is written to the error output.</summary>
+        internal static void Report(Task task)
+        {
+            task.ContinueWith(t => Console.Error.WriteLine("MvxAsyncCommand: " + t.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 
@@ -170,9 +177,10 @@ namespace MvvmCross.Core.ViewModels
             Execute(null);
         }
 
+        /// <summary>Starts the work and returns, as MvvmCross does; ExecuteAsync is the task to await.</summary>
         public void Execute(object parameter)
         {
-            ExecuteAsync(parameter).GetAwaiter().GetResult();
+            MvxAsyncCommand.Report(ExecuteAsync(parameter));
         }
 
         public Task ExecuteAsync(object parameter = null)
