@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Android.App;
 using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
@@ -69,6 +70,28 @@ namespace Plugin.BLE
             }
         }
 
+        /// <summary>
+        /// A sensor the person names (address, name, which may hold spaces, signal strength, the
+        /// manufacturer-specific record in hex): its id holds the address in its last six bytes, as
+        /// Android's adapter makes it; a sensor already in range sends the new advertisement.
+        /// </summary>
+        void BringInRange(string[] words)
+        {
+            var id = Guid.Parse("00000000-0000-0000-0000-" + words[0].Replace(":", string.Empty));
+            var rssi = int.Parse(words[words.Length - 2]);
+            var records = new List<AdvertisementRecord>
+            {
+                new AdvertisementRecord(AdvertisementRecordType.ManufacturerSpecificData, Convert.FromHexString(words[words.Length - 1]))
+            };
+            var known = DevicesInRange.FirstOrDefault(d => d.Id == id);
+            if (known != null)
+            {
+                Advertise(known, records, rssi);
+                return;
+            }
+            BringInRange(new Device(id, string.Join(" ", words.Skip(1).Take(words.Length - 3)), rssi, records));
+        }
+
         public void TakeOutOfRange(Device device)
         {
             lock (sync)
@@ -95,9 +118,18 @@ namespace Plugin.BLE
             }
         }
 
-        /// <summary>Discovers the sensors in range and then listens until ScanTimeout or a stop.</summary>
+        /// <summary>
+        /// Asks the person at the host which sensors are in range and brings them in range, discovers
+        /// the sensors in range and then listens until ScanTimeout or a stop.
+        /// </summary>
         public async Task StartScanningForDevicesAsync()
         {
+            var answer = HostInput.Read("[bluetooth] the sensors in range, each as: address name signal manufacturer-record-hex, ';' between them"
+                + " (e.g. C4:7C:8D:6A:00:01 Nordigi -60 59015E011027; empty: none)");
+            foreach (var sensor in (answer ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                BringInRange(sensor.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+            }
             var cancellation = new CancellationTokenSource();
             scanCancellation = cancellation;
             IsScanning = true;

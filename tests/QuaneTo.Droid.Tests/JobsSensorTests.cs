@@ -4,7 +4,6 @@ using Android.App;
 using Android.Widget;
 using MvvmCross.Platform;
 using Plugin.BLE;
-using Plugin.BLE.Abstractions;
 using QuaneTo.Core;
 using QuaneTo.DataAccess;
 using Xunit;
@@ -42,9 +41,8 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void ALoggersStoredReadingsReadFromATemperatureQuestionReachTheSensorsHistory()
         {
-            // The Fridge 1 sensor's logger, its MAC in the id's last bytes; it advertises 3.5 °C.
-            logger = new Plugin.BLE.Device(Guid.Parse("00000000-0000-0000-0000-c47c8d6a0001"), "Nordigi", -60,
-                new[] { new AdvertisementRecord(AdvertisementRecordType.ManufacturerSpecificData, new byte[] { 0x59, 1, 0x5e, 0x01, 0x10, 0x27 }) });
+            // The Fridge 1 sensor's logger, its MAC in the id's last bytes, with its stored records.
+            logger = new Plugin.BLE.Device(Guid.Parse("00000000-0000-0000-0000-c47c8d6a0001"), "Nordigi", -60, null);
             var config = logger.AddService(Guid.Parse(GattAttributes.CONFIGURATION_SERVICE));
             config.AddCharacteristic(Guid.Parse(GattAttributes.CONFIG_REGISTER));
             config.AddCharacteristic(Guid.Parse(GattAttributes.NUMBER_OF_BYTES)).Feed(BitConverter.GetBytes(16));
@@ -57,6 +55,8 @@ namespace QuaneTo.Droid.Tests
 
             var main = SignIn();
             Press("No");
+            // At the scan the person names it with what it advertises: 3.5 °C.
+            Answers.Enqueue("C4:7C:8D:6A:00:01 Nordigi -60 59015E011027");
             var bar = main.BottomBarRadioGroup;
             foreach (var id in new[] { Resource.Id.main_tab_issues, Resource.Id.main_tab_calendar })
             {
