@@ -204,13 +204,15 @@ namespace QuaneToServer
         }
 
         /// <summary>
-        /// Stores one answer: an answer sent again (same unique_id) gets its first reply; an answer
-        /// to a question that is not in the organisation's tree is refused with the reason.
+        /// Stores one answer: the answers of one send share a unique_id, so an answer sent again (same
+        /// unique_id and control_trans_id) gets its first reply; an answer to a question that is not in
+        /// the organisation's tree is refused with the reason.
         /// </summary>
         private static JsonNode Answer(Store store, HttpContext context, JsonObject user, JsonObject transaction)
         {
             var uniqueId = (string)transaction["unique_id"];
-            var known = uniqueId == null ? null : store.All("transactions").FirstOrDefault(x => (string)x["unique_id"] == uniqueId);
+            var known = uniqueId == null ? null : store.All("transactions").FirstOrDefault(x => (string)x["unique_id"] == uniqueId
+                && Json.L(x["control_trans_id"]) == Json.L(transaction["control_trans_id"]));
             if (known == null)
             {
                 var organisation = Json.L(transaction["organisation"]) ?? Json.L(user["Organisation"]);
