@@ -33,7 +33,8 @@ namespace QuaneToServer
             });
 
             // A new audit at a location, with one line per trade item of the chosen categories
-            // (and their sub-categories) and suppliers.
+            // (and their sub-categories; none chosen is any) and suppliers (by external id); no audit
+            // (null) when no item is chosen.
             api.MapPost("inventory/audit", async (HttpContext context) =>
             {
                 var body = await Json.Body(context);
@@ -73,8 +74,12 @@ namespace QuaneToServer
                         ["#LocationID"] = location
                     };
                     var items = store.OfOrganisation("tradeItems", organisation)
-                        .Where(x => categories.Contains(Json.L(x["#CategoryID"])) && (!suppliers.Any() || suppliers.Contains((string)x["SupplierName"])))
-                        .GroupBy(x => (string)x["ExternalItemID"]);
+                        .Where(x => (!categories.Any() || categories.Contains(Json.L(x["#CategoryID"]))) && (!suppliers.Any() || suppliers.Contains((string)x["SupplierExternalId"])))
+                        .GroupBy(x => (string)x["ExternalItemID"]).ToList();
+                    if (!items.Any())
+                    {
+                        return Json.Ok(null);
+                    }
                     foreach (var item in items)
                     {
                         AddLine(store, audit, item.ToList(), user);
