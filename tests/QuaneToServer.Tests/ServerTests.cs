@@ -48,20 +48,34 @@ namespace QuaneToServer.Tests
         }
 
         [Fact]
-        public async Task ResentAnswerIsStoredOnceAndAnAnswerOutsideTheTreeFails()
+        public async Task BothAnswersOfOneSendAreStoredTheirResendOnceAndAnAnswerOutsideTheTreeFails()
         {
             var login = await users.Login("alice", "alice-demo", "device-1");
             var transactions = new TransactionWebRepository(ApiType.Local);
             var unknown = Answer(53, "Nowhere");
             unknown.ControlId = 999;
 
-            var first = await transactions.PostTransactions(login.TokenId, AppVersion, "1001", new List<Transaction> { Answer(51, "Resent") });
-            var again = await transactions.PostTransactions(login.TokenId, AppVersion, "1001", new List<Transaction> { Answer(51, "Resent") });
+            var first = await transactions.PostTransactions(login.TokenId, AppVersion, "1001", new List<Transaction> { Answer(51, "Resent"), Answer(52, "Sent with it") });
+            var again = await transactions.PostTransactions(login.TokenId, AppVersion, "1001", new List<Transaction> { Answer(51, "Resent"), Answer(52, "Sent with it") });
             var failed = await transactions.PostTransactions(login.TokenId, AppVersion, "1001", new List<Transaction> { unknown });
 
-            Assert.Equal(first.Successful.Single().TransactionID, again.Successful.Single().TransactionID);
+            Assert.Equal(2, first.Successful.Select(x => x.TransactionID).Distinct().Count());
+            Assert.Equal(first.Successful.Select(x => x.TransactionID), again.Successful.Select(x => x.TransactionID));
             Assert.Empty(failed.Successful);
             Assert.Same(unknown, Assert.Single(failed.Failed).Transaction);
+        }
+
+        [Fact]
+        public async Task AnAuditForOneSupplierHoldsItsItemsAndNoAuditIsMadeWithoutItems()
+        {
+            var login = await users.Login("alice", "alice-demo", "device-1");
+            var audits = new AuditWebRepository(ApiType.Local);
+
+            var dairy = await audits.CreateAudit(login.TokenId, 10005, AppVersion, "Dairy count", new List<long>(), new List<string> { "S2" }, 101, null);
+            var none = await audits.CreateAudit(login.TokenId, 10005, AppVersion, "Dairy ice cream", new List<long> { 4 }, new List<string> { "S2" }, 101, null);
+
+            Assert.Equal(new[] { "Cream 0.5L", "Milk 1L" }, dairy.Items.Select(x => x.ItemName).OrderBy(x => x));
+            Assert.Null(none);
         }
 
         static Transaction Answer(int localId, string note)
@@ -77,7 +91,7 @@ namespace QuaneToServer.Tests
                 OrganisationId = "10005",
                 Note = note,
                 Date = "2024-05-02 10:00:00",
-                UniqueId = "device-1:" + localId,
+                UniqueId = "device-1:638500000000000000",
                 Categories = new List<TransactionCategory> { new TransactionCategory { CategoryID = 7001, CategoryAnswer = "big puddle" } },
                 Files = new List<TransactionFile>()
             };
