@@ -61,12 +61,13 @@ namespace Android.App
 
         public IHostedFragment FindByTag(string tag) => fragments.LastOrDefault(f => f.FragmentTag == tag);
 
-        public void Add(int containerId, IHostedFragment fragment, string tag)
+        /// <summary>Adds the fragment; its view goes into the container given, else the activity's view of that id.</summary>
+        public void Add(int containerId, IHostedFragment fragment, string tag, ViewGroup container = null)
         {
             fragment.ContainerId = containerId;
             fragment.FragmentTag = tag;
             fragments.Add(fragment);
-            var container = containerId == 0 || activity == null ? null : activity.FindViewById<ViewGroup>(containerId);
+            container = container ?? (containerId == 0 || activity == null ? null : activity.FindViewById<ViewGroup>(containerId));
             fragment.PerformCreate(activity, container);
             if (container != null && fragment.FragmentView != null && fragment.FragmentView.Parent == null)
             {

@@ -1,8 +1,10 @@
 // Stand-in for AndroidX's pager adapters (AndroidX.ViewPager.Widget.PagerAdapter and
-// AndroidX.Fragment.App.FragmentStatePagerAdapter): the pager keeps its adapter; a fragment pager adapter
-// hands out the fragment for a page.
+// AndroidX.Fragment.App.FragmentStatePagerAdapter): the pager asks its adapter for its pages; a fragment
+// pager adapter adds the fragment of a page to the pager, and removes it when the page goes.
 using System;
+using Android.App;
 using Android.Runtime;
+using Android.Views;
 
 namespace AndroidX.ViewPager.Widget
 {
@@ -23,6 +25,17 @@ namespace AndroidX.ViewPager.Widget
 
         public virtual int GetItemPosition(Java.Lang.Object @object) => -1;
 
+        /// <summary>Makes the page at the position in the pager; what it answers stands for the page.</summary>
+        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+        {
+            throw new NotSupportedException("Required method instantiateItem was not overridden");
+        }
+
+        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
+        {
+            DestroyItem((View)container, position, @object);
+        }
+
         public virtual void DestroyItem(Android.Views.View container, int position, Java.Lang.Object @object)
         {
         }
@@ -30,17 +43,6 @@ namespace AndroidX.ViewPager.Widget
         public virtual void NotifyDataSetChanged()
         {
             DataSetChanged?.Invoke(this, EventArgs.Empty);
-        }
-    }
-
-    public partial class ViewPager
-    {
-        PagerAdapter adapter;
-
-        public PagerAdapter Adapter
-        {
-            get { return adapter; }
-            set { adapter = value; }
         }
     }
 }
@@ -63,8 +65,17 @@ namespace AndroidX.Fragment.App
 
         public abstract Fragment GetItem(int position);
 
-        public virtual void DestroyItem(Android.Views.ViewGroup container, int position, Java.Lang.Object @object)
+        /// <summary>The page's fragment, added with the pager as its container.</summary>
+        public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
         {
+            var fragment = GetItem(position);
+            AndroidSystem.RunOnUiThread(() => FragmentManager.Stack.Add(container.Id, fragment, null, container));
+            return fragment;
+        }
+
+        public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
+        {
+            FragmentManager.BeginTransaction().Remove((Fragment)@object).CommitAllowingStateLoss();
         }
     }
 }
