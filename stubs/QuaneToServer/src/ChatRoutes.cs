@@ -493,7 +493,7 @@ namespace QuaneToServer
             yield return Json.Text(issue["CaseTransactionID"]);
             yield return (string)issue["Note"];
             yield return (string)issue["Answer"];
-            foreach (var key in new[] { "Location", "Object", "Questions", "Control", "AssignedUser", "CreatedByUser" })
+            foreach (var key in new[] { "Location", "Object", "Questions", "Control", "AssignedUser", "CreatedByUser", "AssignedGroup", "CaseStatus" })
             {
                 yield return (string)issue[key]?["Name"];
             }
