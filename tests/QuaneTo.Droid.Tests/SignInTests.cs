@@ -20,10 +20,14 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void SigningInOpensTheMainScreenAlone()
         {
-            SignIn();
+            var main = SignIn();
+            WaitFor(() => main.FragmentManager.FindFragmentById(Resource.Id.main_activity_container) != null);
 
             Assert.IsType<MainActivity>(Assert.Single(AndroidSystem.Activities));
             Assert.True(Mvx.Resolve<IUserRepository>().IsLogin());
+            // The organisation's first tab is open.
+            Assert.Equal(Tabs.Issues, ((MainViewModel)main.ViewModel).SelectedTab);
+            Assert.IsType<IssuesFragment>(main.FragmentManager.FindFragmentById(Resource.Id.main_activity_container));
         }
 
         [Fact]
