@@ -276,20 +276,20 @@ namespace QuaneToServer
             var priority = store.OfOrganisation("activityPriorities", organisation, "organisation").FirstOrDefault(x => Json.L(x["priorityCodeID"]) == Json.L(body["priorityCodeId"]));
             if (priority != null)
             {
-                Set("activityPriorityCodeID", priority["priorityCodeID"], "Priority", (string)priority["priorityText"]);
+                Set("activityPriorityCodeID", priority["priorityCodeID"], "ActivityPriorityCodeID", (string)priority["priorityText"]);
                 activity["priorityText"] = (string)priority["priorityText"];
                 activity["priorityLevel"] = priority["priorityLevel"]?.DeepClone();
             }
             var status = store.OfOrganisation("activityStatuses", organisation, "organisation").FirstOrDefault(x => Json.L(x["statusCodeID"]) == Json.L(body["statusCodeId"]));
             if (status != null)
             {
-                Set("activityStatusCodeID", status["statusCodeID"], "Status", (string)status["statusText"]);
+                Set("activityStatusCodeID", status["statusCodeID"], "ActivityStatusCodeID", (string)status["statusText"]);
                 activity["statusText"] = (string)status["statusText"];
             }
             var type = store.OfOrganisation("activityTypes", organisation, "organisation").FirstOrDefault(x => Json.L(x["typeCodeID"]) == Json.L(body["activityTypeId"]));
             if (type != null)
             {
-                Set("activityTypeCodeID", type["typeCodeID"], "Type", (string)type["typeText"]);
+                Set("activityTypeCodeID", type["typeCodeID"], "ActivityTypeCodeID", (string)type["typeText"]);
                 activity["typeText"] = (string)type["typeText"];
             }
 
