@@ -177,7 +177,8 @@ namespace QuaneTo.Host
             return Views(dialog != null ? dialog.Window.DecorView : AndroidSystem.TopActivity.Window.DecorView).Where(view => view.Id == id).ToArray();
         }
 
-        static IEnumerable<View> Views(View view)
+        /// <summary>The view and every view inside it, in layout order.</summary>
+        public static IEnumerable<View> Views(View view)
         {
             yield return view;
             var group = view as ViewGroup;

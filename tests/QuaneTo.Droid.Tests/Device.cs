@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -96,20 +95,6 @@ namespace QuaneTo.Droid.Tests
             }
         }
 
-        /// <summary>The view and every view inside it.</summary>
-        public static List<View> Views(View root)
-        {
-            var views = new List<View> { root };
-            for (int i = 0; i < views.Count; i++)
-            {
-                if (views[i] is ViewGroup group)
-                {
-                    views.AddRange(Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt));
-                }
-            }
-            return views;
-        }
-
         /// <summary>
         /// Taps the row that shows the item in a list of the screen on top, or the view with that id
         /// in the row, once the list shows it.
@@ -119,7 +104,7 @@ namespace QuaneTo.Droid.Tests
             MvxRecyclerViewHolder row = null;
             WaitFor(() =>
             {
-                AndroidSystem.RunOnUiThread(() => row = Views(AndroidSystem.TopActivity.Window.DecorView).OfType<AndroidX.RecyclerView.Widget.RecyclerView>()
+                AndroidSystem.RunOnUiThread(() => row = QuaneTo.Host.Program.Views(AndroidSystem.TopActivity.Window.DecorView).OfType<AndroidX.RecyclerView.Widget.RecyclerView>()
                     .SelectMany(list => list.ViewHolders).OfType<MvxRecyclerViewHolder>().FirstOrDefault(holder => holder.DataContext == item));
                 return row != null;
             });

@@ -51,7 +51,7 @@ namespace QuaneTo.Droid.Tests
         /// <summary>Types into the text field of the dialog on top, then presses that button.</summary>
         static void Enter(string text, string button)
         {
-            Views(AndroidSystem.TopDialog.Window.DecorView).OfType<Android.Widget.EditText>().First().Text = text;
+            QuaneTo.Host.Program.Views(AndroidSystem.TopDialog.Window.DecorView).OfType<Android.Widget.EditText>().First().Text = text;
             Press(button);
         }
 
