@@ -396,6 +396,8 @@ namespace QuaneTo.Core
             {
                 ExceptionHandler(ex);
             }
+            currentLoadedPage = 0;
+            AuditList = new ObservableCollection<AuditModel>();
             await LoadData();
         }
 

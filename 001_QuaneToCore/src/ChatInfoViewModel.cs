@@ -479,7 +479,7 @@ namespace QuaneTo.Core
 					await chatRepository.PutMessage(appVersion, selectedChatIssue);
 					State.SelectedChatIssue.Item = selectedChatIssue;
 					var organizatinKey = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationKey.ToString()));
-					var assignedToMe = State.SelectedChatIssueType.Type == ChatIssueTypeEnum.AssignedToMe;
+					var myTransaction = State.SelectedChatIssueType.Type == ChatIssueTypeEnum.MyIssues;
 					var assignedToGroup = false;
 
 					if (State.SelectedChatIssueType.Type == ChatIssueTypeEnum.AssignedToGroup)
@@ -490,7 +490,7 @@ namespace QuaneTo.Core
 					// Reloads every page the list had already shown as one page, starting at page
 					// 1. For example, pageSize 20 and currentPage 3 fetch 60 items, so the list
 					// keeps its length after the save.
-					var chatIssues = await chatRepository.GetMessages(appVersion, assignedToMe, organizatinKey, 1, pageSize * (currentPage), null, null, true, State.ChatSearchText, assignedToGroup);
+					var chatIssues = await chatRepository.GetMessages(appVersion, myTransaction, organizatinKey, 1, pageSize * (currentPage), null, null, true, State.ChatSearchText, assignedToGroup);
 
 					if (chatIssues != null)
 					{

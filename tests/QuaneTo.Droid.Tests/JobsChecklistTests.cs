@@ -239,7 +239,7 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void ObjectsIssueHistoryListsItsIssuesOfTheTabsKindNewestFirst()
+        public void ObjectsIssueHistoryListsItsIssuesNewestFirst()
         {
             var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
             WaitFor(() => tab.Content != null);
@@ -251,7 +251,23 @@ namespace QuaneTo.Droid.Tests
 
             var history = Screen<IssueHistoryViewModel>();
             WaitFor(() => history.Content != null);
-            Assert.Equal(new[] { "Broken seal on fridge door", "Light in fridge broken" }, history.Content.Select(i => i.Item.Note));
+            Assert.Equal(new[] { "Milk stored above 4 °C", "Broken seal on fridge door", "Light in fridge broken" }, history.Content.Select(i => i.Item.Note));
+        }
+
+        [Fact]
+        public void YesNoQuestionsIssueHistoryListsItsIssue()
+        {
+            var tab = OpenTab<EventsViewModel>(Resource.Id.main_tab_events);
+            WaitFor(() => tab.Content != null);
+            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Weekly routines")));
+            var coldRoom = Screen<ObjectViewModel>();
+            WaitFor(() => coldRoom.Content != null);
+
+            Tap(() => coldRoom.Content.First(q => q.Name == "Door seals intact?").IssueHistoryCommand.Execute());
+
+            var history = Screen<IssueHistoryViewModel>();
+            WaitFor(() => history.Content != null);
+            Assert.Equal("Door seal torn at the bottom", Assert.Single(history.Content).Item.Note);
         }
 
         [Fact]

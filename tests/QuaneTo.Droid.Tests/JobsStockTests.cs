@@ -175,6 +175,12 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => audits.AuditList.FirstOrDefault()?.Item.Name == "Monthly count");
 
             Assert.Equal("Monthly count", Assert.Single(audits.AuditList).Item.Name);
+
+            // A refresh downloads the audits again and lists them from the first page.
+            var shown = audits.AuditList;
+            audits.RefreshAuditsCommand.Execute();
+            WaitFor(() => audits.AuditList != shown && audits.AuditList.Any());
+            Assert.Equal("Monthly count", Assert.Single(audits.AuditList).Item.Name);
         }
 
         [Fact]

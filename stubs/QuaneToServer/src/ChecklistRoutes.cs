@@ -170,14 +170,12 @@ namespace QuaneToServer
             {
                 var organisation = Json.QL(context, "organisation");
                 var from = Json.Date(Json.Q(context, "date_from")) ?? DateTime.MinValue;
-                var type = Json.Q(context, "type");
                 var page = (int)(Json.QL(context, "page") ?? 1);
                 var perPage = (int)(Json.QL(context, "per_page") ?? 100);
                 lock (store.Sync)
                 {
                     var history = store.OfOrganisation("cases", organisation)
-                        .Where(x => Json.Date(x["CreatedDate"]) >= from)
-                        .Where(x => type == null || (string)store.FindLoq(organisation, Json.L(x["LOQID"]))?.Question["Question_Type"] == type);
+                        .Where(x => Json.Date(x["CreatedDate"]) >= from);
                     foreach (var (parameter, key) in new[] { ("location_id", "Location"), ("control_id", "Control"), ("object_id", "Object"), ("question_id", "Questions") })
                     {
                         var id = Json.QL(context, parameter);
