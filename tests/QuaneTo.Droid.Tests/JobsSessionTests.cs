@@ -285,7 +285,7 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void ChoosingDisplayByLocationIsStoredAndClosesSettings()
+        public void ChoosingDisplayByLocationIsStoredAndListsTheProcessesOfEachLocation()
         {
             var main = SignIn();
             Press("No");
@@ -296,6 +296,16 @@ namespace QuaneTo.Droid.Tests
             WaitFor(() => AndroidSystem.TopActivity is MainActivity);
             Assert.IsType<MainActivity>(AndroidSystem.TopActivity);
             Assert.Equal(((int)DisplayMode.Location).ToString(), Mvx.Resolve<ISettingsRepository>().GetSettingsValue(SettingsKeys.DisplayMode.ToString()));
+
+            // Kitchen, Daily hygiene on the Issues tab drills down to that process's objects there.
+            AndroidSystem.RunOnUiThread(() => main.FindViewById<RadioButton>(Resource.Id.main_tab_issues).PerformClick());
+            WaitFor(() => (main.CurrentTabViewModel as IssuesViewModel)?.Content?.Any(l => l.Name == "Kitchen") == true);
+            var kitchen = ((IssuesViewModel)main.CurrentTabViewModel).Content.Single(l => l.Name == "Kitchen");
+            AndroidSystem.RunOnUiThread(() => ((IssuesViewModel)main.CurrentTabViewModel).SelectionCommand.Execute(kitchen.InnerObjects.Single(p => p.Name == "Daily hygiene")));
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
+            Assert.Equal(new[] { "Fridge 1", "Goods reception" }, Assert.Single(further.Content).InnerObjects.Select(o => o.Name));
+            Assert.IsType<FurtherActivity>(AndroidSystem.TopActivity);
         }
 
         [Fact]
