@@ -3,6 +3,7 @@
 // characteristics answer reads with the values the host feeds them and keep what is written to them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -73,23 +74,77 @@ namespace Plugin.BLE
         /// <summary>
         /// A sensor the person names (address, name, which may hold spaces, signal strength, the
         /// manufacturer-specific record in hex): its id holds the address in its last six bytes, as
-        /// Android's adapter makes it; a sensor already in range sends the new advertisement.
+        /// Android's adapter makes it, and it advertises its flags, then that record; a sensor already
+        /// in range sends the new advertisement, a new one is a logger.
         /// </summary>
-        void BringInRange(string[] words)
+        Device BringInRange(string[] words)
         {
             var id = Guid.Parse("00000000-0000-0000-0000-" + words[0].Replace(":", string.Empty));
             var rssi = int.Parse(words[words.Length - 2]);
             var records = new List<AdvertisementRecord>
             {
+                new AdvertisementRecord(AdvertisementRecordType.Flags, new byte[] { 0x06 }),
                 new AdvertisementRecord(AdvertisementRecordType.ManufacturerSpecificData, Convert.FromHexString(words[words.Length - 1]))
             };
             var known = DevicesInRange.FirstOrDefault(d => d.Id == id);
             if (known != null)
             {
                 Advertise(known, records, rssi);
-                return;
+                return known;
             }
-            BringInRange(new Device(id, string.Join(" ", words.Skip(1).Take(words.Length - 3)), rssi, records));
+            var device = Logger(new Device(id, string.Join(" ", words.Skip(1).Take(words.Length - 3)), rssi, records));
+            BringInRange(device);
+            return device;
+        }
+
+        static Guid Uuid(string number)
+        {
+            return Guid.Parse("f000" + number + "-0451-4000-b000-000000000000");
+        }
+
+        /// <summary>
+        /// A logger's services: configuration (config register, current date-time, byte count,
+        /// discoverable interval), temperature (flash content, enable, interval) and water sensor
+        /// (enable), each taking writes. Reading the byte count asks the person for the records the
+        /// logger holds; the flash then hands them out one 8-byte record a read, then nothing.
+        /// </summary>
+        static Device Logger(Device device)
+        {
+            var config = device.AddService(Uuid("aa00"));
+            config.AddCharacteristic(Uuid("aa01"));
+            config.AddCharacteristic(Uuid("aa02"));
+            var count = config.AddCharacteristic(Uuid("aa03"));
+            config.AddCharacteristic(Uuid("aa04"));
+            var temperature = device.AddService(Uuid("aa20"));
+            var flash = temperature.AddCharacteristic(Uuid("aa21"));
+            temperature.AddCharacteristic(Uuid("aa22"));
+            temperature.AddCharacteristic(Uuid("aa23"));
+            device.AddService(Uuid("aa40")).AddCharacteristic(Uuid("aa42"));
+            var log = new Queue<byte[]>();
+            count.Reading = () =>
+            {
+                var answer = HostInput.Read("[bluetooth] the records logger " + device.Name + " holds, oldest first, each as: UTC time, °C, % humidity"
+                    + " (or the 8-byte record in hex), ';' between them (e.g. 2026-12-14T08:00 3.1 50; 2026-12-14T08:30 7.2 51; empty: none)");
+                log = new Queue<byte[]>((answer ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(record => Record(record.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))));
+                count.Feed(BitConverter.GetBytes(log.Count * 8));
+            };
+            flash.Reading = () => flash.Feed(log.Count > 0 ? log.Dequeue() : null);
+            return device;
+        }
+
+        /// <summary>A stored record as the person types it: the 8 bytes in hex, or time, °C and % humidity
+        /// (seconds since 1970, hundredths of a degree, hundredths of a percent).</summary>
+        static byte[] Record(string[] words)
+        {
+            if (words.Length == 1)
+            {
+                return Convert.FromHexString(words[0]);
+            }
+            var time = DateTimeOffset.Parse(words[0], CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+            var hundredths = words.Skip(1).Select(word => (int)Math.Round(double.Parse(word, CultureInfo.InvariantCulture) * 100)).ToArray();
+            return BitConverter.GetBytes((int)time.ToUnixTimeSeconds()).Concat(BitConverter.GetBytes((short)hundredths[0]))
+                .Concat(BitConverter.GetBytes((ushort)hundredths[1])).ToArray();
         }
 
         public void TakeOutOfRange(Device device)
@@ -119,16 +174,19 @@ namespace Plugin.BLE
         }
 
         /// <summary>
-        /// Asks the person at the host which sensors are in range and brings them in range, discovers
-        /// the sensors in range and then listens until ScanTimeout or a stop.
+        /// Asks the person at the host which sensors are in range now and brings them in range (the
+        /// others go out of range), discovers the sensors in range and then listens until ScanTimeout
+        /// or a stop.
         /// </summary>
         public async Task StartScanningForDevicesAsync()
         {
             var answer = HostInput.Read("[bluetooth] the sensors in range, each as: address name signal manufacturer-record-hex, ';' between them"
                 + " (e.g. C4:7C:8D:6A:00:01 Nordigi -60 59015E011027; empty: none)");
-            foreach (var sensor in (answer ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            var named = (answer ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(sensor => BringInRange(sensor.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))).ToList();
+            foreach (var device in DevicesInRange.Except(named))
             {
-                BringInRange(sensor.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+                TakeOutOfRange(device);
             }
             var cancellation = new CancellationTokenSource();
             scanCancellation = cancellation;
@@ -276,6 +334,9 @@ namespace Plugin.BLE
             get { lock (sync) { return written.ToList(); } }
         }
 
+        /// <summary>Runs before each read; it may feed the value read.</summary>
+        public Action Reading { get; set; }
+
         /// <summary>The host feeds values; each read hands out the next one, then the last value again.</summary>
         public void Feed(params byte[][] values)
         {
@@ -295,6 +356,7 @@ namespace Plugin.BLE
             {
                 throw new CharacteristicReadException("Device is not connected");
             }
+            Reading?.Invoke();
             lock (sync)
             {
                 if (pending.Count > 0)
