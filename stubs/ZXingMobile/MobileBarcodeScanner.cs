@@ -25,17 +25,28 @@ namespace ZXing.Mobile
             application = app;
         }
 
+        /// <summary>
+        /// The scanner is a screen of its own: the screen that asked pauses while the person types the
+        /// code, and resumes when the scanner closes, after the result is handed back on the UI loop.
+        /// </summary>
         public Task<Result> Scan(MobileBarcodeScanningOptions options)
         {
-            var formats = options?.PossibleFormats ?? new List<BarcodeFormat>();
-            var named = formats.Count == 0 ? "any code" : string.Join(", ", formats);
-            var text = HostInput.Read($"[barcode scanner] the camera reads ({named}); type the code (empty: cancel)");
-            if (string.IsNullOrEmpty(text))
+            var scanned = new TaskCompletionSource<Result>();
+            Task.Run(() =>
             {
-                return Task.FromResult<Result>(null);
-            }
-            var format = formats.Count > 0 ? formats.First() : BarcodeFormat.QR_CODE;
-            return Task.FromResult(new Result(text, Encoding.UTF8.GetBytes(text), new ResultPoint[0], format));
+                var close = AndroidSystem.Cover();
+                var formats = options?.PossibleFormats ?? new List<BarcodeFormat>();
+                var named = formats.Count == 0 ? "any code" : string.Join(", ", formats);
+                var text = HostInput.Read($"[barcode scanner] the camera reads ({named}); type the code (empty: cancel)");
+                var format = formats.Count > 0 ? formats.First() : BarcodeFormat.QR_CODE;
+                var result = string.IsNullOrEmpty(text) ? null : new Result(text, Encoding.UTF8.GetBytes(text), new ResultPoint[0], format);
+                AndroidSystem.RunOnUiThread(() =>
+                {
+                    scanned.SetResult(result);
+                    close();
+                });
+            });
+            return scanned.Task;
         }
     }
 }

@@ -191,28 +191,23 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
-        public void ReturningAfterAScanThatMatchedOneCheckShowsTheDrillDownList()
+        public void ScanOnTheDrillDownOpensItsOneMatchAtOnceAndReturningShowsTheList()
         {
             var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
             WaitFor(() => tab.Content != null);
             Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene")));
-            var scanning = Screen<FurtherViewModel>();
-            WaitFor(() => scanning.Content != null);
+            var further = Screen<FurtherViewModel>();
+            WaitFor(() => further.Content != null);
             Answers.Enqueue("QR-FRIDGE-1");
-            Tap(() => scanning.ScannerCommand.Execute());
-            WaitFor(() => scanning.State.AdvancedScannerResult != null);
-            // The scan is applied when the screen shows again.
-            AndroidSystem.Back();
-            Tap(() => tab.SelectionCommand.Execute(tab.Content.First(c => c.Name == "Daily hygiene")));
+
+            Tap(() => further.ScannerCommand.Execute());
+
             var question = Screen<DeviationEventQuestionViewModel>();
             WaitFor(() => question.Content != null);
             Assert.Equal("Report an issue", question.Title);
-
-            var further = (FurtherViewModel)AndroidSystem.Activities.OfType<Activities.FurtherActivity>().Single().ViewModel;
             var shown = further.Content;
             AndroidSystem.Back();
             WaitFor(() => further.Content != shown);
-
             Assert.IsType<Activities.FurtherActivity>(AndroidSystem.TopActivity);
             Assert.Equal(new[] { "Fridge 1", "Goods reception" }, Assert.Single(further.Content).InnerObjects.Select(o => o.Name));
         }

@@ -131,6 +131,24 @@ namespace Android.App
             RunOnUiThread(action);
         }
 
+        /// <summary>
+        /// A screen of another app (a barcode scanner's) comes in front: the top activity pauses. The
+        /// action handed back closes that screen; the activity then resumes once the UI loop's current
+        /// work is done, as Android resumes it after the message that closed the screen.
+        /// </summary>
+        public static Action Cover()
+        {
+            Activity covered = null;
+            RunOnUiThread(() => (covered = TopActivity)?.PerformPause());
+            return () => Post(() =>
+            {
+                if (covered != null && TopActivity == covered)
+                {
+                    covered.PerformResume();
+                }
+            });
+        }
+
         static void Launch(Type type, Intent intent, Tuple<Activity, int> resultTo)
         {
             var flags = intent.Flags;
