@@ -102,6 +102,21 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void TheChatTabOpensOnTheIssuesAssignedToTheUser()
+        {
+            var chat = OpenTab<ChatViewModel>(Resource.Id.chat_radioButton);
+            WaitFor(() => chat.Content?.Any() == true);
+
+            Assert.Equal(ChatIssueTypeEnum.AssignedToMe, chat.SelectedChatIssueType.Type);
+            lock (server.Requests)
+            {
+                var lists = server.Requests.Where(r => r.StartsWith("/casetransaction")).ToList();
+                Assert.NotEmpty(lists);
+                Assert.All(lists, r => Assert.Contains("assigned_user_id=1001", r));
+            }
+        }
+
+        [Fact]
         public void SearchingTheGroupsIssuesListsTheMatchingIssue()
         {
             var chat = OpenTab<ChatViewModel>(Resource.Id.chat_radioButton);

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using QuaneTo.DataAccess;
 
 namespace QuaneTo.Droid.Tests
@@ -33,12 +35,24 @@ namespace QuaneTo.Droid.Tests
             {
                 url = arguments[urls + 1].TrimEnd('/') + "/";
             }
-            app = QuaneToServer.Program.Start(new[] { "--urls", url.TrimEnd('/') }.Concat(arguments).ToArray());
+            app = QuaneToServer.Program.Build(new[] { "--urls", url.TrimEnd('/') }.Concat(arguments).ToArray());
+            app.Use((context, next) =>
+            {
+                lock (Requests)
+                {
+                    Requests.Add(context.Request.Path + context.Request.QueryString);
+                }
+                return next(context);
+            });
+            app.Start();
             DataAccess.Constants.ApiList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url, Key = "local", IdentityUrl = url, SensorReceiverUrl = url };
             DataAccess.Constants.ApiFunctionsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
             DataAccess.Constants.ApiLoggerList[ApiType.Local] = new Api { Type = ApiType.Local, Url = url };
             DataAccess.Constants.EventHubsList[ApiType.Local] = new Api { Type = ApiType.Local, Url = "Endpoint=" + url + ";EntityPath=sensors", Key = "sensors" };
         }
+
+        /// <summary>The path and query of each request the server got, in order.</summary>
+        public List<string> Requests { get; } = new List<string>();
 
         /// <summary>What the server holds.</summary>
         public QuaneToServer.Store Store => app.Services.GetRequiredService<QuaneToServer.Store>();

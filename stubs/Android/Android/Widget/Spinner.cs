@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Widget.AbsSpinner/Spinner: the adapter's items with one selected
-// (the first once there are items, as Android selects on layout); choosing one (SetSelection, the host
-// picking it) raises ItemSelected.
+// (the first once there are items); choosing one (SetSelection) selects it at once and, as Android
+// reports a selection when the spinner lays itself out, raises ItemSelected for the position then
+// selected once the UI loop's current work is done.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -42,6 +43,7 @@ namespace Android.Widget
     {
         ISpinnerAdapter adapter;
         SelectionObserver observer;
+        int reported = InvalidPosition;
 
         protected AbsSpinner(Context context) : base(context) { }
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -79,10 +81,17 @@ namespace Android.Widget
                 return;
             }
             SelectedItemPosition = position;
-            if (position != InvalidPosition)
+            Android.App.AndroidSystem.Post(() =>
             {
-                RaiseItemSelected(position);
-            }
+                if (SelectedItemPosition != reported)
+                {
+                    reported = SelectedItemPosition;
+                    if (reported != InvalidPosition)
+                    {
+                        RaiseItemSelected(reported);
+                    }
+                }
+            });
         }
 
         sealed class SelectionObserver : Android.Database.DataSetObserver
