@@ -1,10 +1,11 @@
 // Stand-in for Mono.Android's Android.Views.LayoutInflater. A layout resource id is looked up by name in
 // the app's Resource.Layout class and its XML file read from Resources/layout beside the program: each
 // element becomes a view of its type (short names are Android widgets, dotted names .NET types matched
-// without regard to case), with its android:id, text and visibility set. A type that can't be made
-// becomes the nearest plainer kind. Unlike Android, every element goes through OnCreateView(parent,
-// name, attrs), so a subclass can handle each view made. A layout with no file becomes an empty frame
-// whose views are made when code looks them up by id.
+// without regard to case), with its android:id, text and visibility set, and layout params of its
+// parent's kind (sized by layout_width/layout_height). A type that can't be made becomes the nearest
+// plainer kind. Unlike Android, every element goes through OnCreateView(parent, name, attrs), so a
+// subclass can handle each view made. A layout with no file becomes an empty frame whose views are
+// made when code looks them up by id.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,6 +60,10 @@ namespace Android.Views
             {
                 var element = XDocument.Load(file).Root;
                 view = CreateViewFromElement(root, element);
+                if (root != null)
+                {
+                    view.LayoutParameters = LayoutParamsOf(root, element);
+                }
                 InflateChildren(view, element);
             }
             else
@@ -111,9 +116,37 @@ namespace Android.Views
                     continue;
                 }
                 var child = CreateViewFromElement(view, childElement);
+                child.LayoutParameters = LayoutParamsOf(group, childElement);
                 InflateChildren(child, childElement);
                 group.AddView(child);
             }
+        }
+
+        /// <summary>
+        /// The layout params a child of the parent gets, of the parent's kind, as Android's
+        /// generateLayoutParams makes them (the kinds the app uses: a relative layout's, else plain).
+        /// </summary>
+        static ViewGroup.LayoutParams LayoutParamsOf(ViewGroup parent, XElement element)
+        {
+            var width = Size((string)element.Attribute(XName.Get("layout_width", AndroidNamespace)));
+            var height = Size((string)element.Attribute(XName.Get("layout_height", AndroidNamespace)));
+            return parent is RelativeLayout ? new RelativeLayout.LayoutParams(width, height) : new ViewGroup.LayoutParams(width, height);
+        }
+
+        /// <summary>A layout size: match_parent, wrap_content or a number of dp.</summary>
+        static int Size(string value)
+        {
+            switch (value)
+            {
+                case "match_parent":
+                case "fill_parent":
+                    return ViewGroup.LayoutParams.MatchParent;
+                case "wrap_content":
+                    return ViewGroup.LayoutParams.WrapContent;
+            }
+            int size;
+            int.TryParse(new string((value ?? "").TakeWhile(char.IsDigit).ToArray()), out size);
+            return size;
         }
 
         View Construct(Type type, IAttributeSet attrs)
