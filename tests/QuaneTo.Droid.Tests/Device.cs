@@ -32,6 +32,8 @@ namespace QuaneTo.Droid.Tests
             AndroidSystem.Reset();
             AndroidSystem.StorageRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "quaneto-droid-" + Guid.NewGuid().ToString("N"))).FullName;
             HostInput.Ask = prompt => Answers.TryDequeue(out var answer) ? answer : null;
+            // A new process: no sync animation left running by an earlier test's app (a static of the app).
+            typeof(Core.ProjectBaseViewModel).GetField("isAnimating", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             App = new QuaneToApp();
             App.OnCreate();
 
@@ -85,13 +87,26 @@ namespace QuaneTo.Droid.Tests
             return (AndroidSystem.TopActivity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T;
         }
 
-        /// <summary>Waits for the app's background work to reach a state, at most 20 s.</summary>
+        /// <summary>Waits for the app's background work to reach a state, at most 20 s; a condition that
+        /// throws read a list the app was changing, which counts as not yet.</summary>
         public static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
+            while (!Holds(condition) && watch.Elapsed < TimeSpan.FromSeconds(20))
             {
                 Thread.Sleep(20);
+            }
+        }
+
+        static bool Holds(Func<bool> condition)
+        {
+            try
+            {
+                return condition();
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
             }
         }
 
