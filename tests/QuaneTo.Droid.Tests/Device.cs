@@ -110,6 +110,13 @@ namespace QuaneTo.Droid.Tests
             }
         }
 
+        /// <summary>A tap: the work runs on the UI loop, as a touch does, outside the test runner's
+        /// synchronization context, which would move the app's awaits off that loop.</summary>
+        public static void Tap(Action action)
+        {
+            System.Threading.Tasks.Task.Run(() => AndroidSystem.RunOnUiThread(action)).Wait();
+        }
+
         /// <summary>
         /// Taps the row that shows the item in a list of the screen on top, or the view with that id
         /// in the row, once the list shows it.

@@ -45,13 +45,6 @@ namespace QuaneTo.Droid.Tests
             return answer;
         }
 
-        /// <summary>A tap: the work runs on the UI loop, as a touch does, outside the test runner's
-        /// synchronization context, which would move the app's awaits off that loop.</summary>
-        static void Tap(Action action)
-        {
-            System.Threading.Tasks.Task.Run(() => AndroidSystem.RunOnUiThread(action)).Wait();
-        }
-
         [Fact]
         public void IssuesTabListsProcessesAndSearchNarrowsThem()
         {

@@ -66,16 +66,5 @@ namespace QuaneTo.Droid.Tests
             Assert.Contains((hour.AddMinutes(30), (float?)7.2f), readings);
             Assert.Contains((hour.AddMinutes(60), (float?)-0.5f), readings);
         }
-
-        static void Tap(Action action)
-        {
-            AndroidSystem.RunOnUiThread(action);
-        }
-
-        static TViewModel Screen<TViewModel>() where TViewModel : class
-        {
-            WaitFor(() => (AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel is TViewModel);
-            return (TViewModel)(AndroidSystem.TopActivity as MvvmCross.Droid.Views.IMvxAndroidView)?.ViewModel;
-        }
     }
 }
