@@ -1248,7 +1248,7 @@ namespace QuaneTo.Core
         /// repository task with .Result and passes the popup's cancellation token through. The item
         /// text matches the format built in OnAddIssue.
         /// </summary>
-        private Func<string, CancellationToken, List<ListPopupItem>> SearchIssueAction => (searchText, ct) => dhj.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, searchText, true, ct: ct).Result.Select(x => new ListPopupItem(x, $"(#{x.CaseTransactionID.Value}) {x.CaseWorker?.Name}", x.Note)).ToList();
+        private Func<string, CancellationToken, List<ListPopupItem>> SearchIssueAction => (searchText, ct) => dhj.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, searchText, true, ct: ct).Result.Where(x => x.CaseTransactionID.HasValue).Select(x => new ListPopupItem(x, $"(#{x.CaseTransactionID.Value}) {x.CaseWorker?.Name}", x.Note)).ToList();
 
         private MvxAsyncCommand addIssueCommand;
         public MvxAsyncCommand AddIssueCommand
@@ -1281,10 +1281,11 @@ namespace QuaneTo.Core
                 if (Issues != null && Issues.Any())
                 {
                     var selectedIssuesIds = SelectedIssues.Select(x => x.Item.CaseTransactionID).ToList();
-                    // The ordering reads CaseTransactionID.Value before the HasValue filter runs,
-                    // so every issue in the cached list is expected to have an ID.
-                    var dataToSelect = Issues.OrderByDescending(x => x.CaseTransactionID.Value).Where(x =>
+                    // The HasValue filter runs before the ordering reads CaseTransactionID.Value,
+                    // so issues in the cached list without an ID are skipped.
+                    var dataToSelect = Issues.Where(x =>
                             x.CaseTransactionID.HasValue && !selectedIssuesIds.Contains(x.CaseTransactionID.Value))
+                        .OrderByDescending(x => x.CaseTransactionID.Value)
                         .Select(x => new ListPopupItem(x, $"(#{x.CaseTransactionID.Value}) {x.CaseWorker?.Name}", x.Note)).ToList();
                     if (dataToSelect != null && dataToSelect.Any())
                     {
