@@ -69,7 +69,7 @@ namespace QuaneTo.Core
         /// </summary>
         public void Init(int commentIndex)
         {
-            commentItem = State.SelectedAudit.Comments.FirstOrDefault(x => x.Item.ID.Equals(commentIndex));
+            commentItem = State.SelectedAudit.Comments?.FirstOrDefault(x => x.Item.ID.Equals(commentIndex));
             
             if (commentItem != null)
             {
