@@ -446,7 +446,7 @@ namespace QuaneTo.Core
                     categories.AddRange(itemTypesContent.AuditCreationItemModels.Where(x => x.IsChecked && !categories.Any(c => c.Code.StartsWith(x.CategoryItem.Code))).Select(x => x.CategoryItem));
                 }
 
-                var auditSuppliersHeader = Content.FirstOrDefault(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.Suppliers);
+                var auditSuppliersHeader = suppliersHeader;
                 if (auditSuppliersHeader != null)
                 {
                     supplierIds = auditSuppliersHeader.AuditCreationItemModels.Where(x => x.IsChecked).Select(x => x.SupplierItem.SupplierExternalId).ToList();

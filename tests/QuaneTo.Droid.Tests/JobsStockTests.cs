@@ -203,6 +203,24 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void ASupplierCheckedBeforeASearchHidesItIsSentWithTheNewAudit()
+        {
+            OpenFromMenu<AuditViewModel>("inventory_icon_app").AddNewAuditCommand.Execute();
+            var creation = Screen<AuditCreationViewModel>();
+            WaitFor(() => creation.Content?.Any(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.ItemType) == true);
+
+            creation.Content.Single(x => x.AuditCreationItemType == AuditCreationItemTypeEnum.Suppliers)
+                .AuditCreationItemModels.Single(x => x.SupplierItem.SupplierName == "Acme Foods").SelectionCommand.Execute();
+            creation.SearchText = "Nordic";
+            creation.AddNewAuditCommand.Execute();
+            Enter("Acme count", "Create");
+
+            var details = Screen<AuditDetailsViewModel>();
+            WaitFor(() => details.Audit?.Item.BlockedForUser != null);
+            Assert.Equal(new[] { "Vanilla ice cream" }, details.Audit.AuditItems.Select(x => x.ItemName).Distinct());
+        }
+
+        [Fact]
         public void ACountedQuantityIsReportedAndTheAuditClosedOnTheServer()
         {
             var details = OpenWeeklyCount();
