@@ -394,6 +394,10 @@ namespace QuaneTo.Core
           isAuditItemsUpdated = false;
 
           await this.SendAudit();
+          if (isAuditItemsUpdated)
+          {
+            return;
+          }
         }
 
         State.SelectedAudit = Audit;
@@ -436,6 +440,7 @@ namespace QuaneTo.Core
       }
       catch (Exception ex)
       {
+        isAuditItemsUpdated = true;
         ExceptionHandler(ex);
       }
       finally
@@ -595,9 +600,10 @@ namespace QuaneTo.Core
         }
         catch (Exception ex)
         {
+          isAuditItemsUpdated = true;
           ExceptionHandler(ex);
-          // On failure the screen stays open with the change flag already cleared, so saving again
-          // without a new edit only goes back.
+          // On failure the screen stays open with the change flag set again, so saving again
+          // sends the counts once more.
           Notificator.ShowAlert(Translate.GetText("InventorySaveConnectionError"));
         }
         finally
