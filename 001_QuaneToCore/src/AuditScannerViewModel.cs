@@ -250,18 +250,17 @@ namespace QuaneTo.Core
                             // In grouping mode, a repeat scan raises the existing entry's count
                             // instead of adding a row.
                             item.IncreaseCountCommand.Execute();
-                            // This return ends the whole batch, so any later results in the same
-                            // scanner list are not processed.
-                            return;
+                            // Moves on to the next result in the same scanner list.
+                            continue;
                         }
                     }
                     else
                     {
                         if (invetoryItems.Any(x => x.GTINs.Any(y => y.ClearLeadingZeros() == barcode.Data.FirstOrDefault().Value.ClearLeadingZeros())))
                         {
-                            // With grouping off, a code already in the list is ignored and, as
-                            // above, the rest of the batch is dropped.
-                            return;
+                            // With grouping off, a code already in the list is ignored and the
+                            // next result in the batch is processed.
+                            continue;
                        }
                     }
                 }

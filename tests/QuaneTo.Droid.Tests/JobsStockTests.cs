@@ -257,11 +257,16 @@ namespace QuaneTo.Droid.Tests
             var cream = new PremiumScannerResult { Code = "0107038010000225", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "01", "07038010000225" } } };
             scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { cream });
             WaitFor(() => scanner.InvetoryItems.Any());
+            // A code already listed doesn't end the batch: the milk after it is still counted.
+            var milk = new PremiumScannerResult { Code = "0107038010000218", IsGS1 = true, Data = new System.Collections.Generic.Dictionary<string, string> { { "01", "07038010000218" } } };
+            scanner.AddBarcodeCommand.Execute(new System.Collections.Generic.List<PremiumScannerResult> { cream, milk });
+            WaitFor(() => scanner.InvetoryItems.Count == 2);
             scanner.FinishScanningCommand.Execute();
 
             Assert.Same(details, Screen<AuditDetailsViewModel>());
             WaitFor(() => details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY != null);
             Assert.Equal(1, details.Audit.AuditItems.Single(x => x.ItemName == "Cream 0.5L").InventoryQTY);
+            Assert.Equal(1, details.Audit.AuditItems.Single(x => x.ItemName == "Milk 1L").InventoryQTY);
         }
 
         [Fact]
