@@ -405,6 +405,7 @@ namespace QuaneTo.Core
         {
             try
             {
+                var targetList = AuditList;
                 // Held until the finally block, so ProgressView and HasNextPage are never changed
                 // by two loads at the same time.
                 loadingSemaphore.WaitOne();
@@ -442,13 +443,17 @@ namespace QuaneTo.Core
                     // AuditList is bound to the UI, so it is changed only on the main thread.
                     RunOnMainThread(() =>
                     {
+                        if (targetList != AuditList)
+                        {
+                            return;
+                        }
                         foreach (var auditModel in newData)
                         {
                             try
                             {
                                 // An audit whose model can't be built is skipped, so one bad row
                                 // doesn't stop the rest of the list.
-                                AuditList.Add(new AuditModel(auditModel, userId));
+                                targetList.Add(new AuditModel(auditModel, userId));
                             }
                             catch (Exception)
                             {
