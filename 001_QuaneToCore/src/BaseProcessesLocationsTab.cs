@@ -590,9 +590,8 @@ namespace QuaneTo.Core
                 else
                 if (controls[0].Controls[0].SubControls.Count == 1)
                 {
-                    // The zero test uses the control's ParentControlId, but the value is taken
-                    // from its sub-control.
-                    var parentControlId = (controls[0].Controls[0].ParentControlId != 0 ? controls[0].Controls[0].SubControls[0].ParentControlId : controls[0].Controls[0].SubControls[0].ControlId);
+                    // Both the zero test and the value are taken from the sub-control.
+                    var parentControlId = (controls[0].Controls[0].SubControls[0].ParentControlId != 0 ? controls[0].Controls[0].SubControls[0].ParentControlId : controls[0].Controls[0].SubControls[0].ControlId);
                     if (controls[0].Controls[0].SubControls[0].Questions.Count == 1)
                     {
                         ShowQuestionScreen(
@@ -1135,7 +1134,7 @@ namespace QuaneTo.Core
                         else
                         if (locations[0].Controls[0].SubControls.Count == 1)
                         {
-                            var parentSubControlId = locations[0].Controls[0].ParentControlId != 0 ? locations[0].Controls[0].SubControls[0].ParentControlId : locations[0].Controls[0].SubControls[0].ControlId;
+                            var parentSubControlId = locations[0].Controls[0].SubControls[0].ParentControlId != 0 ? locations[0].Controls[0].SubControls[0].ParentControlId : locations[0].Controls[0].SubControls[0].ControlId;
                             if (locations[0].Controls[0].SubControls[0].Objects.Count == 1)
                             {
                                 GalnolioShowViewModel<ObjectViewModel>(new
