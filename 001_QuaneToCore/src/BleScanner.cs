@@ -159,9 +159,11 @@ namespace QuaneTo.Core
                     deviceAddress = BleScannerService.GetAdressFromDevice(deviceToConnect);
                     var ct = cts != null ? cts.Token : default(System.Threading.CancellationToken);
 
-                    // This token comes from a source that is never cancelled, so the check at 142
-                    // never throws and the connect call gets no working timeout from it.
-                    var ctTimeout = new System.Threading.CancellationTokenSource().Token;
+                    // This token is cancelled by the caller or after CONNECTING_TIMEOUT, which
+                    // stops the connect call.
+                    var ctsTimeout = System.Threading.CancellationTokenSource.CreateLinkedTokenSource(ct);
+                    ctsTimeout.CancelAfter(CONNECTING_TIMEOUT);
+                    var ctTimeout = ctsTimeout.Token;
                     var tokenTask = Task.Run(async () =>
                     {
                         await Task.Delay(CONNECTING_TIMEOUT);
