@@ -655,9 +655,9 @@ namespace QuaneTo.Core
                 List<EventItemHeader> expandedHeaders = null;
 
                 // The previous selection is captured before allEvents is replaced so the same day
-                // and its expanded headers can be restored after the rebuild. This assumes
-                // SelectedDay is set whenever events were loaded before.
-                if (allEvents != null && allEvents.Any())
+                // and its expanded headers can be restored after the rebuild. This runs only
+                // when a day is selected.
+                if (allEvents != null && allEvents.Any() && SelectedDay != null)
                 {
                     selectedDay = SelectedDay.Day;
                     selectedMonth = SelectedDay.Month;
@@ -723,10 +723,11 @@ namespace QuaneTo.Core
                 if (selectedYear != null && selectedMonth != null && selectedDay != null)
                 {
                     // The previous day is looked up only inside the current week, so a day chosen
-                    // in another week becomes null after a refresh.
-                    SelectedDay = SelectedWeek.Days.Where(mn => mn.Day == selectedDay && mn.Month == selectedMonth && mn.Year == selectedYear).FirstOrDefault();
+                    // in another week falls back to today after a refresh.
+                    SelectedDay = SelectedWeek.Days.Where(mn => mn.Day == selectedDay && mn.Month == selectedMonth && mn.Year == selectedYear).FirstOrDefault()
+                        ?? SelectedWeek.Days.Where(mn => mn.Day == DateTime.Today.Day && mn.Month == DateTime.Today.Month && mn.Year == DateTime.Today.Year).FirstOrDefault();
 
-                    if (expandedHeaders != null && expandedHeaders.Any())
+                    if (SelectedDay != null && expandedHeaders != null && expandedHeaders.Any())
                     {
                         foreach (var expandedHeader in expandedHeaders)
                         {
