@@ -231,18 +231,18 @@ namespace QuaneTo.Core
             else
             {
                 DateTime dateCast;
-                // The culture-aware parse is tried first. The exact formats below are only a
-                // fallback for day.month.year strings it rejects.
-                if (DateTime.TryParse(defValue, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dateCast))
+                // "HH" is the 24-hour specifier, so these patterns accept hour values 00 to 23.
+                var dateFormats = new[] { "dd.MM.yyyy HH.mm.ss", "dd.MM.yyyy HH:mm:ss", "dd.MM.yyyy HH.mm", "dd.MM.yyyy HH:mm" };
+                // Day.month.year strings are left to the exact formats below; every other string
+                // goes to the culture-aware parse.
+                if (!DateTime.TryParseExact(defValue, dateFormats, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dateCast)
+                    && DateTime.TryParse(defValue, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dateCast))
                 {
                     Date = dateCast;
                     Time = dateCast;
                 }
                 else
                 {
-                    // "hh" is the 12-hour specifier, so these patterns accept hour values 01 to 12
-                    // only.
-                    var dateFormats = new[] { "dd.MM.yyyy hh.mm.ss", "dd.MM.yyyy hh:mm:ss", "dd.MM.yyyy hh.mm", "dd.MM.yyyy hh:mm" };
                     if (DateTime.TryParseExact(defValue, dateFormats, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dateCast))
                     {
                         Date = dateCast;
