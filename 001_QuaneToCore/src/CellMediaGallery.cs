@@ -194,7 +194,11 @@ namespace QuaneTo.Core
             {
                 Items = new ObservableCollection<CellMedia>(files.Select(x =>
                 {
-                    return new CellMedia(x);
+                    return new CellMedia(x)
+                    {
+                        Remove = OnRemove,
+                        Edit = OnEditMediaElelement
+                    };
                 }));
 
                 UpdateBtns();
