@@ -23,7 +23,7 @@ namespace QuaneTo.Core
 		/// </summary>
 		INotificator notificator;
         /// <summary>
-        /// Hash of the Selected collection taken at the end of construction. It is the baseline for
+        /// Hash of the Selected contents taken at the end of construction. It is the baseline for
         /// HasValueChanged.
         /// </summary>
         int? selectedHashCode;
@@ -219,10 +219,9 @@ namespace QuaneTo.Core
             }
 		 
 			Completed = IsValid();
-			// ObservableCollection does not override GetHashCode, so this hash stays the same
-			// while items are added or removed. It changes only when Selected is replaced, for
-			// example when it is first created.
-			selectedHashCode = Selected?.GetHashCode();
+			// The hash is taken from the selected texts in order, so a null or empty Selected
+			// gives the same baseline.
+			selectedHashCode = GetSelectedContentHash();
 		}
 
 		#endregion
@@ -263,7 +262,17 @@ namespace QuaneTo.Core
 		/// <returns><c>true</c> if this instance has value changed; otherwise, <c>false</c>.</returns>
 		public override bool HasValueChanged()
 		{
-			return selectedHashCode != Selected?.GetHashCode();
+			return selectedHashCode != GetSelectedContentHash();
+		}
+
+		private int? GetSelectedContentHash()
+		{
+			if (Selected == null || Selected.Count == 0)
+			{
+				return null;
+			}
+
+			return string.Join("\n", Selected.Select(x => x?.Item?.Text)).GetHashCode();
 		}
 
 		public void AddSelected(string defVal)
