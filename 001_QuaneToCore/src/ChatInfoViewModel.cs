@@ -405,7 +405,7 @@ namespace QuaneTo.Core
 				{
 					SelectedGroupMember = GroupMembers.FirstOrDefault(x => x.ID != null && x.ID.Value == State.SelectedChatIssue.Item.CaseWorker.ID.Value);
 				}
-				else if (GroupMembers != null)
+				else if (GroupMembers != null && GroupMembers.Any())
 				{
 					// With no case worker on the case, pre-select the first entry, which is the
 					// blank placeholder member SelectedGroup inserts at index 0, so the picker
@@ -428,11 +428,13 @@ namespace QuaneTo.Core
 			{
 				var saveIssue = false;
 
-				// SelectedStatus must be set before saving; this line reads its ID
-				// unconditionally, and any exception lands in the catch below, which skips OnBack.
-				if (selectedStatus.ID.Value != selectedChatIssue.CaseStatus.ID)
+				// With no status selected the case status is left as it is; a case without a status
+				// gets one when a status is chosen. Any exception lands in the catch below, which
+				// skips OnBack.
+				if (selectedStatus != null && selectedStatus.ID.Value != selectedChatIssue.CaseStatus?.ID)
 				{
 					saveIssue = true;
+					selectedChatIssue.CaseStatus = selectedChatIssue.CaseStatus ?? new BaseIdentity();
 					selectedChatIssue.CaseStatus.ID = selectedStatus.ID.Value;
 					selectedChatIssue.CaseStatus.Name = selectedStatus.StatusDefinition;
 					selectedChatIssue.CaseStatus.Definition = selectedStatus.StatusDefinition;
@@ -452,15 +454,15 @@ namespace QuaneTo.Core
 					};
 				}
 
-				// A null member or the blank placeholder clears the case worker, and only counts
-				// as a change if the case had one.
+				// With a group selected, a null member or the blank placeholder clears the case
+				// worker, and only counts as a change if the case had one.
 				if (selectedGroupMember == null || selectedGroupMember.ID == null)
 				{
-					if (selectedChatIssue.CaseWorker != null)
+					if (selectedGroup != null && selectedChatIssue.CaseWorker != null)
 					{
 						saveIssue = true;
+						selectedChatIssue.CaseWorker = null;
 					}
-					selectedChatIssue.CaseWorker = null;
 				}
 				else if ((selectedChatIssue.CaseWorker != null && selectedGroupMember.ID.Value != selectedChatIssue.CaseWorker.ID)
 				         || (selectedChatIssue.CaseWorker == null))

@@ -179,6 +179,24 @@ namespace QuaneTo.Droid.Tests
             Assert.All(issue.Categories.Single(c => c.DimName == "TaskList").GridContent, row => Assert.Equal("true", row["Done"].Content.ToString()));
         }
 
+        [Fact]
+        public void AStatusPickedForAnIssueWithoutOneIsSaved()
+        {
+            lock (server.Store.Sync)
+            {
+                server.Store.List("cases").Single(c => (long)c["CaseTransactionID"] == 3001)["CaseStatus"] = null;
+            }
+            OpenIssue("Broken seal on fridge door").InfoCommand.Execute();
+            var info = (ChatInfoViewModel)((Activities.ChatInfoActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => info.Statuses != null);
+
+            info.SelectedStatus = info.Statuses.Single(s => s.StatusDefinition == "In progress");
+            info.SaveCommand.Execute();
+            WaitFor(() => AndroidSystem.TopActivity is Activities.ChatDetailsActivity);
+
+            Assert.Equal("In progress", Mvx.Resolve<IChatRepository>().GetMessage("1.0", 3001, 10005).Result.CaseStatus?.Name);
+        }
+
         /// <summary>Opens the menu's procedures of the seed's one report type.</summary>
         ProceduresViewModel OpenRoutines()
         {
