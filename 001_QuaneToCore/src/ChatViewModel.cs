@@ -58,19 +58,18 @@ namespace QuaneTo.Core {
                 this.OnNextPageLoad();
             });
 
-            // Refresh resets to page one and rebuilds the type list; if a type is already selected
-            // the cached issues are shown rather than reloaded.
+            // Refresh rebuilds the type list; if a type is already selected the cached issues are
+            // shown rather than reloaded, and paging goes on from the page they reached.
             if (refreshDataMessageToken != null && this.Messenger.HasSubscriptionsFor<RefreshDataMessage>()) {
                 this.Messenger.Unsubscribe<RefreshDataMessage>(refreshDataMessageToken);
             }
 
             refreshDataMessageToken = this.Messenger.Subscribe<RefreshDataMessage>((RefreshDataMessage message) => {
-                this.currentPage = 1;
                 this.InitChatIssueTypes();
             });
 
-            // The chat refresh handler is removed in OnSuspend and added again here, so it only
-            // fires while this screen is active.
+            // The chat refresh handler is removed in OnSuspend and added again here and in
+            // OnResume, so it only fires while this screen is active.
             if (chatRefreshMessageToken != null && this.Messenger.HasSubscriptionsFor<ChatRefreshMessage>()) {
                 this.Messenger.Unsubscribe<ChatRefreshMessage>(chatRefreshMessageToken);
             }
@@ -82,6 +81,14 @@ namespace QuaneTo.Core {
 
         public override void OnResume() {
             base.OnResume();
+
+            if (chatRefreshMessageToken != null && this.Messenger.HasSubscriptionsFor<ChatRefreshMessage>()) {
+                this.Messenger.Unsubscribe<ChatRefreshMessage>(chatRefreshMessageToken);
+            }
+
+            chatRefreshMessageToken = this.Messenger.Subscribe<ChatRefreshMessage>((ChatRefreshMessage message) => {
+                this.RefreshIssuesCommand.Execute();
+            });
 
             this.InitChatIssueTypes();
         }
@@ -371,6 +378,12 @@ namespace QuaneTo.Core {
 
                         this.Content[this.content.Count - 1].HasNextPage = this.hasNextPage;
                     }
+                } else if (this.currentPage > 1) {
+                    // An empty later page ends paging and keeps the list already shown.
+                    this.HasNextPage = false;
+                    if (this.content != null && this.content.Count > 0) {
+                        this.Content[this.content.Count - 1].HasNextPage = false;
+                    }
                 } else if (this.content != null && this.content.Count > 0) {
                     this.Content = null;
                 }
@@ -406,25 +419,29 @@ namespace QuaneTo.Core {
                 statuses.SuggestionType = this.Translate.GetText(ChatSuggestionType.Statuses.ToString());
                 statuses.Suggestions = new List<ChatSearchSuggestion>();
 
-                // Throws if ChatGroups or ChatStatuses was stored as null, so the cache stays an
-                // empty list and suggestions never appear.
-                foreach (var group in State.ChatGroups) {
-                    groups.Suggestions.Add(new ChatSearchSuggestion {
-                        Name = group.Name
-                    });
-
-                    // Members are added per group, so someone in two groups is listed twice.
-                    foreach (var member in group.Members) {
-                        users.Suggestions.Add(new ChatSearchSuggestion {
-                            Name = member.Name
+                // ChatGroups or ChatStatuses stored as null leave the matching suggestion groups
+                // empty.
+                if (State.ChatGroups != null) {
+                    foreach (var group in State.ChatGroups) {
+                        groups.Suggestions.Add(new ChatSearchSuggestion {
+                            Name = group.Name
                         });
+
+                        // Members are added per group, so someone in two groups is listed twice.
+                        foreach (var member in group.Members) {
+                            users.Suggestions.Add(new ChatSearchSuggestion {
+                                Name = member.Name
+                            });
+                        }
                     }
                 }
 
-                foreach (var status in State.ChatStatuses) {
-                    statuses.Suggestions.Add(new ChatSearchSuggestion {
-                        Name = status.StatusDefinition
-                    });
+                if (State.ChatStatuses != null) {
+                    foreach (var status in State.ChatStatuses) {
+                        statuses.Suggestions.Add(new ChatSearchSuggestion {
+                            Name = status.StatusDefinition
+                        });
+                    }
                 }
 
                 // Group order here sets display order: users, groups, then statuses.
@@ -460,6 +477,7 @@ namespace QuaneTo.Core {
         public void Search() {
             if (this.searchTextChanged) {
                 this.searchTextChanged = false;
+                this.currentPage = 1;
 
                 this.RunInAsync(() => this.LoadData(true));
             }
