@@ -98,8 +98,11 @@ namespace QuaneTo.Core
                 // the repository returning them in insertion order.
                 CellEntry cellEntry = new CellEntry((await entryRepository.GetEntries(questionId, locationId, objectId, controlId, categoryId)).LastOrDefault());
                 // Inserted at the top to match the newest-first order built by LoadData.
-                Content.Insert(0, cellEntry);
-                SelectCommand.Execute(cellEntry);
+                InvokeOnMainThread(() =>
+                {
+                    Content.Insert(0, cellEntry);
+                    SelectCommand.Execute(cellEntry);
+                });
             }
             catch (Exception e)
             {
