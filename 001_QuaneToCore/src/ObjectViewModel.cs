@@ -220,7 +220,8 @@ namespace QuaneTo.Core
 							RaisePropertyChanged(() => Content);
 							// Recomputed because the cleared cell is no longer locked and drops
 							// out of the ready count.
-							TransactionNumber = Content.Count(x => x.Item.CompletedElements == x.Item.RequiredElements && x.Item.IsLocked);
+							TransactionNumber = Content.Count(x => x.Item.CompletedElements == x.Item.RequiredElements && x.Item.IsLocked)
+								+ (fullChecklistDoneRequired ? checklistRepository.MarkedRequiredChecklists(locationId, parentControlId).Sum(x => x.Transactions) : 0);
 						}
 					}
 					catch (Exception ex)
@@ -294,9 +295,9 @@ namespace QuaneTo.Core
 					{
 						foreach (var cell in Content)
 						{
-							// The first completed cell decides the result. A locked one means
-							// there is something to send, and a blocked one ends the loop without
-							// checking later cells.
+							// A completed locked cell means there is something to send and ends
+							// the loop. A completed blocked cell is noted and later cells are
+							// still checked.
 							if (cell.Item.CompletedElements == cell.Item.RequiredElements && cell.Item.IsLocked)
 							{
 								found = true;
@@ -305,7 +306,7 @@ namespace QuaneTo.Core
 							else if (cell.Item.CompletedElements == cell.Item.RequiredElements && cell.Item.IsBlocked)
 							{
 								isBlockedForAll = true;
-								break;
+								continue;
 							}
 						}
 					}
