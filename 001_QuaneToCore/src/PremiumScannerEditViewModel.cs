@@ -253,11 +253,13 @@ namespace QuaneTo.Core
                                             // own key, so a second DetailsToEdit entry whose key
                                             // matches the item's DimName is logged as a duplicate
                                             // and never reaches this Add. If a DetailsToEdit key
-                                            // is itself "NoOfRPacks" and comes earlier, this
-                                            // second Add throws, and the catch shows
-                                            // RelatedIssueMissing.
+                                            // is itself "NoOfRPacks" and comes earlier, or an
+                                            // ignored field uses it, that existing value is kept.
                                             State.QuickIssueElements.Add(scannerInfoDetail.Key, message.IssueValue);
-                                            State.QuickIssueElements.Add("NoOfRPacks", message.IssueValue);
+                                            if (!State.QuickIssueElements.ContainsKey("NoOfRPacks"))
+                                            {
+                                                State.QuickIssueElements.Add("NoOfRPacks", message.IssueValue);
+                                            }
                                         }
                                     }
                                     else
