@@ -735,6 +735,8 @@ namespace QuaneTo.Core
 		/// </summary>
 		protected async void ShowQuestionScreen(string type, long id, long controlId, long locationId, long objectId, long parentControlId, bool isSaveButtonVisible = true, bool fullChecklistDoneRequired = false)
 		{
+			try
+			{
 			Type viewModel = null;
 			QuestionType questionType = (QuestionType)Enum.Parse(typeof(QuestionType), type);
 			switch (questionType)
@@ -803,6 +805,11 @@ namespace QuaneTo.Core
 
 				GalnolioShowViewModel(viewModel, new { questionId = id, controlId = controlId, locationId = locationId, objectId = objectId, parentControlId = parentControlId, isSaveButtonVisible = isSaveButtonVisible, fullChecklistDoneRequired = fullChecklistDoneRequired });
 			}
+			}
+			catch (Exception ex)
+			{
+				ExceptionHandler(ex);
+			}
 		}
 
 		protected void UpdateTransactionsToSync()
@@ -854,6 +861,7 @@ namespace QuaneTo.Core
 					if (!isAccessToMobileApplication)
 					{
 						NoAccessToMobileApp();
+						State.IsRefreshDataInProgress = false;
 						return;
 					}
 					else
