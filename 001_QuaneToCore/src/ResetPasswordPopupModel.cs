@@ -118,8 +118,15 @@ namespace QuaneTo.Core
         {
             if (EmailValid())
             {
-                await resetPassword.Invoke(email);
-                IsShown = false;
+                try
+                {
+                    await resetPassword.Invoke(email);
+                    IsShown = false;
+                }
+                catch (Exception)
+                {
+                    ErrorMessage = Translate.GetText("ResetPasswordError");
+                }
             }
         }
 
