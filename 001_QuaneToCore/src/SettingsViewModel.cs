@@ -402,11 +402,8 @@ namespace QuaneTo.Core
                     // navigate back.
                     if (!cellWarehouse.Selected)
                     {
-                        // Content[2] is taken to be the location section. That only holds when
-                        // both the organisation and display-mode headers were added before it.
-                        // When display mode is omitted, index 2 can be another header, and the
-                        // cast to CellWarehouse then throws into the catch.
-                        foreach (CellWarehouse w in Content[2].Content)
+                        // The location section is the header that holds the tapped cell.
+                        foreach (CellWarehouse w in Content.First(h => h.Content.Contains(cellWarehouse)).Content)
                         {
                             w.Selected = false;
                         }
