@@ -589,15 +589,14 @@ namespace QuaneTo.Core
 
             humidityChartModel.Series.Add(humidityTouchLine);
 
-            // The hit index refers to a point in the series that was touched. It is used as an
-            // index into Content, which matches only when every row has a date and a value for
-            // that series.
+            // The hit index counts only the touched series' own points, which skip rows lacking
+            // that value, so the reading shown is the Content row nearest the touched time.
             chartModel.TrackerChanged += (object sender, OxyPlot.TrackerEventArgs e) =>
             {
                 if(e.HitResult != null)
                 {
-                    ShowTouchLine((int)e.HitResult.Index);
-                    ShowTouchPointChartDetails((int)e.HitResult.Index);
+                    ShowTouchLine(ContentIndexAt(e.HitResult));
+                    ShowTouchPointChartDetails(ContentIndexAt(e.HitResult));
                     // false is assigned when a point is picked; by its use here, false means the
                     // detail panel is shown.
                     TouchPointChartDetailsVisibility = false;
@@ -607,8 +606,8 @@ namespace QuaneTo.Core
             {
                 if (e.HitResult != null)
                 {
-                    ShowTouchLine((int)e.HitResult.Index);
-                    ShowTouchPointChartDetails((int)e.HitResult.Index);
+                    ShowTouchLine(ContentIndexAt(e.HitResult));
+                    ShowTouchPointChartDetails(ContentIndexAt(e.HitResult));
                     TouchPointChartDetailsVisibility = false;
                 }
             };
@@ -626,6 +625,23 @@ namespace QuaneTo.Core
         private void ChartModel_Updated(object sender, EventArgs e)
         {
             loadDataResetEvent.Set();
+        }
+
+        private int ContentIndexAt(TrackerHitResult hit)
+        {
+            int best = 0;
+            double bestDistance = double.MaxValue;
+            for (int i = 0; i < Content.Count; i++)
+            {
+                if (Content[i].CreatedDate == null) continue;
+                var distance = Math.Abs(DateTimeAxis.ToDouble(Content[i].CreatedDate.Value) - hit.DataPoint.X);
+                if (distance < bestDistance)
+                {
+                    bestDistance = distance;
+                    best = i;
+                }
+            }
+            return best;
         }
 
         /// <summary>
@@ -891,9 +907,9 @@ namespace QuaneTo.Core
                 else
                 {
                     ISensorRepository repo = Mvx.Resolve<ISensorRepository>();
-                    // .Value throws when a row lacks a date, temperature or humidity, and that
-                    // failure lands in the catch below.
-                    var measurements = Content.Select(x => new Tuple<DateTime,string, string>(x.CreatedDate.Value, x.Temperature.Value.ToString(), x.Humidity.Value.ToString())).ToList();
+                    // .Value throws when a row lacks a date, and that failure lands in the catch
+                    // below. A missing temperature or humidity is sent as null.
+                    var measurements = Content.Select(x => new Tuple<DateTime,string, string>(x.CreatedDate.Value, x.Temperature?.ToString(), x.Humidity?.ToString())).ToList();
                     // The earliest time is taken by sorting, not from the first row, so the order
                     // of the rows does not matter.
                     var earliestTime = measurements.OrderBy(x => x.Item1.Ticks).FirstOrDefault().Item1;
