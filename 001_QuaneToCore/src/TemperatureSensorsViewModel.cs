@@ -96,8 +96,7 @@ namespace QuaneTo.Core
                     State.SelectedObjectFilter = value;
                     RaisePropertyChanged(() => this.SelectedObjectFilter);
 
-                    // Paging restarts on a filter change, and LoadData resets the page to 1 as
-                    // well.
+                    // Paging restarts on a filter change.
                     this.currentPage = 1;
                     ObjectFilterIsSelecting = false;
                     RunInAsync(() => this.LoadData());
@@ -453,9 +452,7 @@ namespace QuaneTo.Core
             this.RunOnMainThread(() => ProgressView.Show());
             try
             {
-                // This line forces page 1 on every call, so the append branch below never runs.
-                // LoadNextPageCommand therefore reloads the first page.
-                this.currentPage = 1;
+                // Callers set currentPage before loading. Pages after the first are appended below.
                 var responseModel = await this.sensorRepository.GetCurrentTemperatures(appVersion, organisationId, SelectedLocationFilter?.ID,
                                                                                        SelectedObjectFilter?.ObjectID, filterName,
                                                                                        false, currentPage, pageSize,
@@ -478,9 +475,7 @@ namespace QuaneTo.Core
                     {
                         foreach (var item in TemperatureSensor.MapList(finalResult))
                         {
-                            // Inserting at Count - 1 keeps the current last element at the end of
-                            // the list, which throws on an empty collection.
-                            Content.Insert(Content.Count - 1, item);
+                            Content.Add(item);
                         }
                         RaisePropertyChanged(() => Content);
                     }
@@ -540,11 +535,11 @@ namespace QuaneTo.Core
             try
             {
                 // The search is debounced by waiting pageSize milliseconds before loading. The
-                // token only prevents a start that has not happened yet, and exceptions inside the
+                // token cancels a search still waiting on its delay, and exceptions inside the
                 // task never reach this catch block.
                 Task.Run(async () =>
                 {
-                    await Task.Delay(pageSize);
+                    await Task.Delay(pageSize, cancellationToken);
                     currentPage = 1;
                     await LoadData();
                 }, cancellationToken);
