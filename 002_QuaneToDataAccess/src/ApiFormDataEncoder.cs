@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -23,8 +24,8 @@ namespace QuaneTo.DataAccess
         }
 
         /// <summary>
-        /// Joins pairs as key=value with "&amp;", for example {a:1, b:2} gives "a=1&amp;b=2"; keys
-        /// and values are not URL-encoded.
+        /// Joins pairs as key=value with "&amp;", for example {a:1, b:2} gives "a=1&amp;b=2"; values
+        /// are URL-encoded, keys are not.
         /// </summary>
         public string EncodeParameters(Dictionary<string, string> parameters)
         {
@@ -35,7 +36,7 @@ namespace QuaneTo.DataAccess
                 int i = 0;
                 foreach (var item in parameters)
                 {
-					arrayOfParams[i] = $"{item.Key}={item.Value}";
+					arrayOfParams[i] = $"{item.Key}={Uri.EscapeDataString(item.Value ?? string.Empty)}";
                     i++;
                 }
 
