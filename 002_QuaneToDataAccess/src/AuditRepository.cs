@@ -17,7 +17,7 @@ namespace QuaneTo.DataAccess
         /// Static, so the report and comment senders across all instances never upload at the same
         /// time and never take the same queued row twice.
         /// </summary>
-        private static Semaphore postTransactionObj = new Semaphore(1, 1);
+        private static SemaphoreSlim postTransactionObj = new SemaphoreSlim(1, 1);
         private AuditWebRepository webRepository;
         private AuditDbRepository auditDbRepository;
         private AuditItemDbRepository auditItemDbRepository;
@@ -233,7 +233,7 @@ namespace QuaneTo.DataAccess
         /// </summary>
         public async Task SendAuditReportTransactions(string appVersion)
         {
-            if (postTransactionObj.WaitOne())
+            if (await postTransactionObj.WaitAsync(Timeout.Infinite))
             {
                 try
                 {
@@ -241,6 +241,7 @@ namespace QuaneTo.DataAccess
                     List<AuditReportTransaction> auditTransactions = auditReportTransactionDbRepository.GetAll();
                     if (auditTransactions == null)
                         return;
+                    HashSet<long> failedReportAudits = new HashSet<long>();
                     List<AuditReportTransaction> reportTransactions = auditTransactions.Where(x => x.AuditTransactionType == AuditTransactionType.Report).ToList();
                     if(reportTransactions != null && reportTransactions.Any())
                     {
@@ -257,6 +258,7 @@ namespace QuaneTo.DataAccess
                             }
                             catch(Exception ex)
                             {
+                                failedReportAudits.Add(reportsGroup.Key);
                             }
                         }
                     }
@@ -267,6 +269,8 @@ namespace QuaneTo.DataAccess
                     {
                         foreach(AuditReportTransaction auditClosure in closeTransactions)
                         {
+                            if (failedReportAudits.Contains(auditClosure.LIRID))
+                                continue;
                             try
                             {
                                 // Close rows always carry LIRILID, set in CloseAudit below.
@@ -465,7 +469,7 @@ namespace QuaneTo.DataAccess
         /// </summary>
         public async Task SendAuditCommentTransactions(string appVersion)
         {
-            if (postTransactionObj.WaitOne())
+            if (await postTransactionObj.WaitAsync(Timeout.Infinite))
             {
                 try
                 {
