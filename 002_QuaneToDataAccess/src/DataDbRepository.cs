@@ -685,7 +685,7 @@ namespace QuaneTo.DataAccess
                 Constants.DbLock.WaitOne();
                 foreach (long controlId in controls)
                 {
-                    controlList = this.Connection.Table<Control>().Where(x => x.ControlId == controlId).ToList();
+                    controlList.AddRange(this.Connection.Table<Control>().Where(x => x.ControlId == controlId).ToList());
                 }
             }
             finally
@@ -876,10 +876,10 @@ namespace QuaneTo.DataAccess
                     + "AND ControlId = o.ControlId AND QuestionType IN " + types;
 
                 var completedSubQuery = $"SELECT SUM(CompletedElements) FROM Temporary WHERE ObjectId = o.ObjectID AND LocationId = {locationId} " 
-                    + $"AND ControlId = {processId} AND QuestionType IN {types}";
+                    + $"AND ControlId = o.ControlId AND QuestionType IN {types}";
 
                 var requiredSubQuery = $"SELECT SUM(RequiredElements) FROM Question WHERE ObjectId = o.ObjectID AND LocalizationId = {locationId} " 
-                    + $"AND ControlId = {processId} AND QuestionType IN {types}";
+                    + $"AND ControlId = o.ControlId AND QuestionType IN {types}";
 
                 string query = @"SELECT * FROM Control as c " +
                                         $"WHERE c.ParentControlId = {processId} AND c.ControlId IN " +
@@ -890,7 +890,7 @@ namespace QuaneTo.DataAccess
                 foreach (var ctr in resultList)
                 {
                     // The saved count is built per control because it uses the sub-process id. The
-                    // completed and required sums above use processId.
+                    // completed and required sums above use the object's control id.
                     var savedCount = $"SELECT COUNT(*) FROM Temporary WHERE ObjectId = o.ObjectID AND LocationId = {locationId} "
                                      + $"AND ControlId = {ctr.ControlId} AND QuestionType IN {types}";
 
@@ -1032,6 +1032,11 @@ namespace QuaneTo.DataAccess
                                         + @" Order By ControlName COLLATE NOCASE";
 
                 var result = this.Connection.Query<ControlObjectFacade>(query).FirstOrDefault();
+
+                if (result == null)
+                {
+                    return null;
+                }
 
                 var query1 = "SELECT o.*, (" + questionSubQuery + ") as QuestionCount FROM Object as o WHERE " + $"ControlId = {result.ControlId} AND LocationId = {locationId} AND ObjectID IN " +
                                                                                       @"(SELECT ObjectId FROM Question WHERE ObjectId = o.ObjectID AND QuestionType IN " + types + " AND QuestionsId IN " +
@@ -1497,7 +1502,7 @@ namespace QuaneTo.DataAccess
                                 {
                                     subcontrol.OneQuestion = subcontrol.Questions.FirstOrDefault();
                                 }
-                                else if (c.ObjectsCount == 1)
+                                else if (subcontrol.ObjectsCount == 1)
                                 {
                                     subcontrol.OneObject = subObjectList.FirstOrDefault();
                                 }
@@ -1662,7 +1667,7 @@ namespace QuaneTo.DataAccess
                                 {
                                     subcontrol.OneQuestion = subQuestionList.FirstOrDefault();
                                 }
-                                else if (c.ObjectsCount == 1)
+                                else if (subcontrol.ObjectsCount == 1)
                                 {
                                     subcontrol.OneObject = subObjectList.FirstOrDefault();
                                 }
@@ -1821,7 +1826,7 @@ namespace QuaneTo.DataAccess
                                 {
                                     subcontrol.OneQuestion = subQuestionList.FirstOrDefault();
                                 }
-                                else if (c.ObjectsCount == 1)
+                                else if (subcontrol.ObjectsCount == 1)
                                 {
                                     subcontrol.OneObject = subObjectList.FirstOrDefault();
                                 }
@@ -2167,6 +2172,10 @@ namespace QuaneTo.DataAccess
                 Constants.DbLock.WaitOne();
                 var types = GetTypesString(typesList);
                 var controlIds = controls.Select(x => x.ControlId).ToList();
+                if (controlIds.Count == 0)
+                {
+                    return new List<Object>();
+                }
                 // Scopes the object query to the controls that survived the type filter. An empty
                 // control list would give no valid IN list here.
                 var controlIdsString = GetTypesLongs(controlIds);
@@ -2384,7 +2393,7 @@ namespace QuaneTo.DataAccess
 
                     if (processId != 0)
                     {
-                        loqIdList = loqIdList.Where(x => x.ControlId == processId).ToList();
+                        loqIdList = (loqIdList ?? qstList).Where(x => x.ControlId == processId).ToList();
                     }
                 }
 

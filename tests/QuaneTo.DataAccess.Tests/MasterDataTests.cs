@@ -31,5 +31,20 @@ namespace QuaneTo.DataAccess.Tests
             Assert.Equal("Kitchen", control.ControlName);
             Assert.Equal(11, control.OneQuestion.QuestionsID);
         }
+
+        [Fact]
+        public async Task QuestionsAreFoundByTheirProcessAlone()
+        {
+            new SettingsDbRepositoy(Connection).SaveSettings(SettingsKeys.OrganizationId.ToString(), "10005");
+            Connection.InsertAll(new[]
+            {
+                new Question { QuestionsID = 11, QuestionName = "Any issue?", QuestionType = "Issue", ControlId = 1, OrganisationId = 10005 },
+                new Question { QuestionsID = 12, QuestionName = "Clean?", QuestionType = "YesNo", ControlId = 2, OrganisationId = 10005 }
+            });
+
+            var questions = await new DataRepository(Connection, null).GetQuestions(0, 0, 2);
+
+            Assert.Equal(12, Assert.Single(questions).QuestionsID);
+        }
     }
 }
