@@ -673,7 +673,7 @@ namespace QuaneTo.DataAccess
         {
             var organisationId = await GetOrganizationId();
 
-            var config = (await configDbRepository.GetDesAdvHeaderDataLines())
+            var config = (await configDbRepository.GetDesAdvDetailDataLines())
                 .Where(x => x.OrganisationId == organisationId)
                 .FirstOrDefault();
 
