@@ -198,9 +198,9 @@ namespace QuaneTo.DataAccess
 
                     if (filterOutKeywords != null && filterOutKeywords.Any())
                     {
-                        // This removes the "!" keywords from the caller's own list, so the list
-                        // passed in is changed after the call.
-                        keywords.RemoveAll(x => filterOutKeywords.Contains(x));
+                        // This drops the "!" keywords from a local copy, so the list passed in
+                        // is left as it was.
+                        keywords = keywords.Where(x => !filterOutKeywords.Contains(x)).ToList();
                     }
 
                     for (int i = 0; i < keywords.Count; i++)
