@@ -17,7 +17,7 @@ namespace QuaneTo.DataAccess
 
         /// <summary>
         /// Parses a token reply. Any failure, including the AuthExceptions raised inside, is
-        /// wrapped again as an Unexpected response that includes the raw reply text.
+        /// wrapped again as an Unexpected response, with the original failure as inner exception.
         /// </summary>
         public static LoginResponse Parse(string response)
         {
@@ -48,7 +48,7 @@ namespace QuaneTo.DataAccess
             }
             catch (Exception e)
             {
-                throw new AuthException($"Unexpected response {response}", e);
+                throw new AuthException("Unexpected response", e);
             }
         }
 
