@@ -33,13 +33,21 @@ namespace QuaneTo.DataAccess
             {
                 Connection.BeginTransaction();
 
-                Connection.Table<Report>()
-                    .Where(x => x.ReportTypeId == reportTypeId)
-                    .Delete();
+                try
+                {
+                    Connection.Table<Report>()
+                        .Where(x => x.ReportTypeId == reportTypeId)
+                        .Delete();
 
-                Connection.InsertAll(entities, true);
+                    Connection.InsertAll(entities, true);
 
-                Connection.Commit();
+                    Connection.Commit();
+                }
+                catch
+                {
+                    Connection.Rollback();
+                    throw;
+                }
             }
 
             var reportCategories = entities.SelectMany(x => x.Categories).ToList();
