@@ -199,6 +199,8 @@ namespace QuaneTo.DataAccess
                 var transactions = Connection.Table<Transaction>().Where(x => x.IsWorkInProgressTransaction == isWorkInProgress).ToList();
                 var eventTransactions = Connection.Table<EventTransaction>().Where(x => x.IsWorkInProgressTransaction == isWorkInProgress).ToList();
                 transactions.AddRange(eventTransactions);
+                if (guids != null)
+                    transactions = transactions.Where(x => guids.Contains(x.Guid)).ToList();
 
                 if (transactions != null && transactions.Count > 0)
                 {
@@ -236,15 +238,14 @@ namespace QuaneTo.DataAccess
                 {
                     foreach (var transaction in transactions)
                     {
-                        // This method links children by ParentId, while the other readers link
-                        // them by ParentGuid, so a child is found here only if its ParentId was
-                        // set by a save.
-                        transaction.Files = Connection.Table<TransactionFile>().Where(x => x.ParentId == transaction.Id && !x.IsTemporary).ToList();
-                        transaction.Categories = Connection.Table<TransactionCategory>().Where(x => x.ParentId == transaction.Id && !x.IsTemporary).ToList();
+                        // Like the other readers, this method links children by ParentGuid,
+                        // because regular and event answers may share the same Id.
+                        transaction.Files = Connection.Table<TransactionFile>().Where(x => x.ParentGuid == transaction.Guid && !x.IsTemporary).ToList();
+                        transaction.Categories = Connection.Table<TransactionCategory>().Where(x => x.ParentGuid == transaction.Guid && !x.IsTemporary).ToList();
 
                         foreach (var transactionCat in transaction.Categories)
                         {
-                            transactionCat.GridCategories = Connection.Table<GridCategories>().FirstOrDefault(x => x.ParentId == transaction.Id && x.CategoryId == transactionCat.CategoryID && !x.IsTemporary);
+                            transactionCat.GridCategories = Connection.Table<GridCategories>().FirstOrDefault(x => x.ParentGuid == transaction.Guid && x.CategoryId == transactionCat.CategoryID && !x.IsTemporary);
                         }
                     }
                 }
