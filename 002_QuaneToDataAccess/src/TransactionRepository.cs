@@ -323,10 +323,10 @@ namespace QuaneTo.DataAccess {
                             transactions.AddRange(transactionsWithoutDuplicatedCategories);
                         }
                     }
-                    // Categories are assumed non-null here for every transaction that reaches this
-                    // point.
+                    // Categories may still be null here; such a transaction is sent without
+                    // expanding any grid answers.
                     foreach (var transaction in transactions) {
-                        foreach (var category in transaction.Categories) {
+                        foreach (var category in transaction.Categories ?? Enumerable.Empty<TransactionCategory>()) {
                             if (category.GridCategories != null) {
                                 if (!string.IsNullOrEmpty(category.GridCategories.JsonElements)) {
                                     // Grid answers are kept as a JSON string locally and expanded
