@@ -479,9 +479,6 @@ namespace QuaneTo.Droid.Activities
                     Galnolio.MvvmCross.Logger.Logger.Instance.Warning("Evsanix: Invalid AI " + barCode);
                     Core.Utils.Logger.Instance.SendLog("Evsanix: Invalid AI " + barCode);
                     isGS1Flag = false;
-                }
-                finally
-                {
                     var data = new Dictionary<string, string>();
                     data.Add(barCode, barCode);
 
@@ -692,9 +689,6 @@ namespace QuaneTo.Droid.Activities
                         {
                             Galnolio.MvvmCross.Logger.Logger.Instance.Warning("Evsanix: Invalid AI " + barcode.Data);
                             Core.Utils.Logger.Instance.SendLog("Evsanix: Invalid AI " + barcode.Data);
-                        }
-                        finally
-                        {
                             var data1 = new Dictionary<string, string>();
                             data1.Add(barcode.Data, barcode.Data);
 
