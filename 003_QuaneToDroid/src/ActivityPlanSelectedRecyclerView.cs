@@ -49,10 +49,13 @@ namespace QuaneTo.Droid
         protected override void OnMeasure(int widthSpec, int heightSpec)
         {
             base.OnMeasure(widthSpec, heightSpec);
-            // A new two-column grid manager is set on every measure pass, so any manager set from
-            // outside is replaced.
-            GridLayoutManager gridLayoutManager =  new GridLayoutManager(Context, 2);
-            this.SetLayoutManager(gridLayoutManager);
+            // A two-column grid manager is set whenever no such manager is in place, so any other
+            // manager set from outside is replaced.
+            if (!(GetLayoutManager() is GridLayoutManager current && current.SpanCount == 2))
+            {
+                GridLayoutManager gridLayoutManager =  new GridLayoutManager(Context, 2);
+                this.SetLayoutManager(gridLayoutManager);
+            }
         }
 
         public override void OnDraw(Android.Graphics.Canvas canvas)
