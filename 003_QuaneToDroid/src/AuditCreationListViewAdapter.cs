@@ -95,15 +95,17 @@ namespace QuaneTo.Droid
             {
                 // Reads the source at the old index after the removal, so this is the entry that
                 // now sits there, not the one removed.
-                object item = (sender as IList)[e.OldStartingIndex];
-                if (item != null)
+                IList source = sender as IList;
+                bool atEnd = e.OldStartingIndex >= source.Count;
+                object item = atEnd ? null : source[e.OldStartingIndex];
+                if (item != null || atEnd)
                 {
-                    int index = (ItemsSource as IList).IndexOf(item);
+                    int index = atEnd ? (ItemsSource as IList).Count : (ItemsSource as IList).IndexOf(item);
                     if (index > -1)
                     {
-                        // With a header that was expanded, only the removed count is passed, not
-                        // the child rows that went with it.
-                        base.NotifyItemRangeRemoved(index, e.OldItems.Count);
+                        // With a header that was expanded, the child rows that went with it are
+                        // counted along with the removed entries.
+                        base.NotifyItemRangeRemoved(index, CountRemovedRows(e.OldItems));
                     }
                     else
                     {
@@ -115,6 +117,19 @@ namespace QuaneTo.Droid
             {
                 NotifyDataSetChanged(e);
             }
+        }
+
+        private static int CountRemovedRows(IList oldItems)
+        {
+            int rows = 0;
+            foreach (object old in oldItems)
+            {
+                rows++;
+                AuditCreationHeaderModel header = old as AuditCreationHeaderModel;
+                if (header != null && header.Expanded)
+                    rows += header.AuditCreationItemModels.Count;
+            }
+            return rows;
         }
 
 
