@@ -63,8 +63,8 @@ namespace QuaneTo.Droid
 
             if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                // A remove with a negative index, a null sender or an emptied list sends no
-                // notification at all.
+                // A remove with a negative index, a null sender or an emptied list falls back to
+                // the event's own positions.
                 if (e.OldStartingIndex >= 0 && sender != null && (sender as IList).Count > 0)
                 {
                     // The old index is now past the end of the shrunken list, so the item at that
@@ -92,6 +92,7 @@ namespace QuaneTo.Droid
                         return;
                     }
                 }
+                this.NotifyDataSetChanged(e);
             }
             else
             {
@@ -109,13 +110,13 @@ namespace QuaneTo.Droid
                         base.NotifyItemRangeInserted(e.NewStartingIndex, e.NewItems.Count);
                         break;
                     case NotifyCollectionChangedAction.Move:
-                        // Each moved item's index is looked up in ItemsSource after the change, so
-                        // old and new positions come from the current list.
+                        // Old and new positions come from the event's starting indices, since the
+                        // current list holds each moved item at its new position only.
                         for (int i = 0; i < e.NewItems.Count; i++)
                         {
                             var oldItem = e.OldItems[i];
                             var newItem = e.NewItems[i];
-                            base.NotifyItemMoved((this.ItemsSource as IList).IndexOf(oldItem), (this.ItemsSource as IList).IndexOf(newItem));
+                            base.NotifyItemMoved(e.OldStartingIndex + i, e.NewStartingIndex + i);
                         }
                         break;
                     case NotifyCollectionChangedAction.Replace:
