@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using Android.Content;
 using Android.Views;
 using Android.Views.Animations;
@@ -16,6 +18,7 @@ namespace QuaneTo.Droid
     public class CustomMvxRecyclerAdapter : MvxRecyclerAdapter
     {
         Context context;
+        private readonly Dictionary<AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder, Action> highlightUnsubscribers = new Dictionary<AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder, Action>();
         public CustomMvxRecyclerAdapter(Context context)
         {
             this.context = context;
@@ -92,21 +95,28 @@ namespace QuaneTo.Droid
             // The base bind runs first so bindings are attached before the highlight animation
             // starts on the same view.
             base.OnBindViewHolder(holder, position);
+            Action unsubscribe;
+            if (highlightUnsubscribers.TryGetValue(holder, out unsubscribe))
+            {
+                unsubscribe();
+                highlightUnsubscribers.Remove(holder);
+            }
             var item = GetItem(position);
             if (item is EventItemHeader headerItem)
             {
                 if (headerItem.IsHightlighted)
                 {
-                    // A handler is added on every bind of a highlighted item and never removed, so
-                    // rebinding the same item stacks handlers that all clear whichever holder they
-                    // captured.
-                    headerItem.PropertyChanged += (s, e) => 
+                    // A handler is added on every bind of a highlighted item and removed when the
+                    // holder is bound again, so only the current item can clear this holder.
+                    PropertyChangedEventHandler headerHandler = (s, e) => 
                     {
                         if(e.PropertyName == "IsHightlighted" && !headerItem.IsHightlighted)
                         {
                             holder.ItemView.ClearAnimation();
                         }
                     };
+                    headerItem.PropertyChanged += headerHandler;
+                    highlightUnsubscribers[holder] = () => headerItem.PropertyChanged -= headerHandler;
                     var highlightAnimation = AnimationUtils.LoadAnimation(context, Resource.Animation.item_header_highlight);
                     holder.ItemView.StartAnimation(highlightAnimation);
                 }
@@ -115,13 +125,15 @@ namespace QuaneTo.Droid
             {
                 if(item is EventItem eventItem && eventItem.IsHightlighted)
                 {
-                    eventItem.PropertyChanged += (s, e) =>
+                    PropertyChangedEventHandler eventHandler = (s, e) =>
                     {
                         if (e.PropertyName == "IsHightlighted" && !eventItem.IsHightlighted)
                         {
                             holder.ItemView.ClearAnimation();
                         }
                     };
+                    eventItem.PropertyChanged += eventHandler;
+                    highlightUnsubscribers[holder] = () => eventItem.PropertyChanged -= eventHandler;
                     var highlightAnimation = AnimationUtils.LoadAnimation(context, Resource.Animation.item_header_highlight);
                     holder.ItemView.StartAnimation(highlightAnimation);
                 }
