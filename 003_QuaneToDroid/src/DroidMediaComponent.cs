@@ -413,13 +413,24 @@ namespace QuaneTo.Droid
 
         private SKBitmap RotateImage(SKBitmap bitmap, float angle)
         {
-            // Width and height are swapped, which fits 90 and 270 degree turns; the
-            // translate-then-rotate below maps 90 degrees into this box.
-            var rotatedBitmap = new SKBitmap(bitmap.Height, bitmap.Width);
+            // Width and height are swapped for 90 and 270 degree turns and kept for 180; the
+            // translate-then-rotate below maps each angle into this box.
+            var rotatedBitmap = angle == 180 ? new SKBitmap(bitmap.Width, bitmap.Height) : new SKBitmap(bitmap.Height, bitmap.Width);
 
             using (var surface = new SKCanvas(rotatedBitmap))
             {
-                surface.Translate(rotatedBitmap.Width, 0);
+                if (angle == 180)
+                {
+                    surface.Translate(rotatedBitmap.Width, rotatedBitmap.Height);
+                }
+                else if (angle == 270)
+                {
+                    surface.Translate(0, rotatedBitmap.Height);
+                }
+                else
+                {
+                    surface.Translate(rotatedBitmap.Width, 0);
+                }
                 surface.RotateDegrees(angle);
                 surface.DrawBitmap(bitmap, 0, 0);
             }

@@ -170,6 +170,32 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void PhotoTakenUpsideDownIsTurnedUpright()
+        {
+            var question = OpenFridgeIssue();
+            var gallery = question.Content.OfType<CellMediaGallery>().Single();
+            var seen = System.IO.Path.Combine(App.FilesDir.AbsolutePath, "upside-down.jpg");
+            using (var bitmap = new SkiaSharp.SKBitmap(40, 30))
+            {
+                bitmap.Erase(SkiaSharp.SKColors.Orange);
+                var jpeg = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 100).ToArray();
+                // An Exif segment after the start marker whose one entry is the orientation 3 (turned 180 degrees).
+                var exif = new byte[] { 0xFF, 0xE1, 0, 34, 69, 120, 105, 102, 0, 0, 73, 73, 42, 0, 8, 0, 0, 0, 1, 0, 0x12, 1, 3, 0, 1, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 };
+                System.IO.File.WriteAllBytes(seen, jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
+            }
+            Answers.Enqueue(seen);
+
+            Tap(() => gallery.TakePictureCommand.Execute());
+            WaitFor(() => gallery.Items.Any(i => !i.IsEmpty));
+
+            var camera = System.IO.Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDcim).AbsolutePath, "Camera");
+            using (var photo = SkiaSharp.SKBitmap.Decode(System.IO.Path.Combine(camera, gallery.Items.First(i => !i.IsEmpty).File.Name)))
+            {
+                Assert.InRange(photo.GetPixel(photo.Width / 2, photo.Height / 2).Green, 140, 190);
+            }
+        }
+
+        [Fact]
         public void ScannedObjectCodeOpensItsCheckFromTheTab()
         {
             var tab = OpenTab<IssuesViewModel>(Resource.Id.main_tab_issues);
