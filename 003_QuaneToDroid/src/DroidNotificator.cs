@@ -47,7 +47,8 @@ namespace QuaneTo.Droid
             alertStack.Add(alertModel);
             TopActivity.RunOnUiThread(() =>
             {
-                alertModel.Alert.Show();
+                var dialog = alertModel.Alert.Show();
+                dialog.CancelEvent += (sender, e) => ClosePopup(alertModel);
             });
         }
 
@@ -232,15 +233,15 @@ namespace QuaneTo.Droid
         }
 
         /// <summary>
-        /// Not cancelable, so it closes only through its buttons and ClosePopup always runs; with
-        /// no button text it cannot be closed.
+        /// Cancelable only when it has no button text, so it can always be closed; ClosePopup runs
+        /// on every button and on cancel.
         /// </summary>
         void ShowDialog(string title = null, string message = null, string btnCancel = null, string btnAccept = null, Action cancelAction = null, Action acceptAction = null)
         {
             var alert = new Android.App.AlertDialog.Builder(TopActivity);
             AlertDialogModel alertModel = new AlertDialogModel(alert, title, message);
 
-            alert.SetCancelable(false);
+            alert.SetCancelable(string.IsNullOrEmpty(btnCancel) && string.IsNullOrEmpty(btnAccept));
             if (!string.IsNullOrEmpty(title))
                 alert.SetTitle(title);
 
