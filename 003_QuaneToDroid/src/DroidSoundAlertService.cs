@@ -12,6 +12,8 @@ namespace QuaneTo.Droid
     /// </summary>
     public class DroidSoundAlertService : ISoundAlertService
     {
+        private ToneGenerator _tone;
+
         public void Beep()
         {
             // Failures are swallowed so an alert can never break the caller.
@@ -20,8 +22,9 @@ namespace QuaneTo.Droid
                 var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
                 var vibrator = (Vibrator)activity.Activity.GetSystemService(Context.VibratorService);
                 vibrator.Vibrate(200);
-                var tone = new ToneGenerator(Stream.Alarm, 100);
-                tone.StartTone(Tone.CdmaAlertCallGuard, 200);
+                if (_tone == null)
+                    _tone = new ToneGenerator(Stream.Alarm, 100);
+                _tone.StartTone(Tone.CdmaAlertCallGuard, 200);
             }
             catch (System.Exception ex)
             {
