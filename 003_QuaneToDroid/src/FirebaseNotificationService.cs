@@ -49,9 +49,9 @@ namespace QuaneTo.Droid
             var intent = new Intent(this, typeof(MainActivity));
             // ClearTop reuses an existing MainActivity instead of stacking another on top of it.
             intent.AddFlags(ActivityFlags.ClearTop);
-            var pendingIntent = PendingIntent.GetActivity(this, requestCode, intent, PendingIntentFlags.CancelCurrent);
+            var pendingIntent = PendingIntent.GetActivity(this, requestCode, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
 
-            var notificationBuilder = new NotificationCompat.Builder(this)
+            var notificationBuilder = new NotificationCompat.Builder(this, Constants.NOTIFICATION_CHANNEL_ID)
               .SetSmallIcon(Resource.Drawable.icon)
               .SetContentTitle(messageData.Title)
               .SetContentText(messageData.Body)
