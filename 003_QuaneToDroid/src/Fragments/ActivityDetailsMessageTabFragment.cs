@@ -85,6 +85,7 @@ namespace QuaneTo.Droid.Fragments
             
             View view = this.BindingInflate(Resource.Layout.page_fragment_activity_details_message_tab, null);
             viewContext = view;
+            messageEditText = null; messageAddButton = null; messageTabBottomActionBar = null;
             // Callbacks are plain assignments rather than events, so they are not removed in
             // OnDestroyView.
             MessageEditText.OnEnterPressed = OnMessageEditTextEnterPressed;
