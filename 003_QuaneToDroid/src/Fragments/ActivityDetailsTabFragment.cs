@@ -117,6 +117,9 @@ namespace QuaneTo.Droid.Fragments
             EndDateLayout.Click -= EndDateLayout_Click;
             RemoveEndDateLayout.Click -= RemoveEndDateLayout_Click;
 
+            startDateLayout = null;
+            endDateLayout = null;
+            removeEndDateLayout = null;
         }
         #endregion
         #region Events
@@ -130,6 +133,11 @@ namespace QuaneTo.Droid.Fragments
 
                 // The picker months count from zero, for example March is passed as 2.
                 startDatePickerDialog.Initialize(this, dateTime.Year, dateTime.Month - 1, dateTime.Day);
+            }
+            else
+            {
+                DateTime today = DateTime.Today;
+                startDatePickerDialog.Initialize(this, today.Year, today.Month - 1, today.Day);
             }
 
             startDatePickerDialog.Show(Activity.SupportFragmentManager, "startDatePickerDialog");
