@@ -17,6 +17,7 @@ namespace QuaneTo.Droid
             base.OnCreateView(inflater, container, savedInstanceState);
             (Activity as MainActivity).SearchButton.Visibility = ViewStates.Gone;
             (Activity as MainActivity).BarcodeButton.Visibility = ViewStates.Gone;
+            (Activity as MainActivity).SyncButton.Click -= SyncButtonOnClick;
             (Activity as MainActivity).SyncButton.Click += SyncButtonOnClick;
             return this.BindingInflate(Resource.Layout.fragment_procedures_tab_layout, null);
         }
