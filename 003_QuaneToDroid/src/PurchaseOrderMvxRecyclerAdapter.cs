@@ -42,7 +42,7 @@ namespace QuaneTo.Droid
             get
             {
                 var bookings = new List<IPurchaseOrder>();
-                foreach (var item in base.ItemsSource)
+                foreach (var item in base.ItemsSource ?? new object[0])
                 {
                     var purchaseOrder = item as PurchaseOrderModel;
                     if (purchaseOrder != null)
