@@ -82,6 +82,10 @@ namespace QuaneTo.Droid
                 RightArrowRelativeLayout.Visibility = Android.Views.ViewStates.Gone;
                 DateTextView.Visibility = Android.Views.ViewStates.Gone;
             }
+            else if (CurrentViewModel.TableContent.Any())
+            {
+                InitializeTable();
+            }
 
             NavigationLinearLayout.LayoutChange += NavigationLinearLayout_LayoutChange;
         }
