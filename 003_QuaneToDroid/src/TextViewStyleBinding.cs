@@ -29,7 +29,7 @@ namespace QuaneTo.Droid
             }
             else
             {
-                textView.SetTypeface(textView.Typeface, TypefaceStyle.Normal);
+                textView.SetTypeface(Typeface.Create(textView.Typeface, TypefaceStyle.Normal), TypefaceStyle.Normal);
             }            
         }
     }
