@@ -111,6 +111,8 @@ namespace QuaneTo.Droid
             }
             catch (Exception e)
             {
+                Android.Util.Log.Error("ZebraScanner", e.ToString());
+                DeinitScanner();
             }
         }
 
