@@ -32,9 +32,17 @@ namespace Galnolio.DataAccess
                     // Delete and insert run in one transaction so readers never see the table
                     // empty unless the commit fails.
                     Connection.BeginTransaction();
-                    Connection.DeleteAll<T>();
-                    Connection.InsertAll(entities);
-                    Connection.Commit();
+                    try
+                    {
+                        Connection.DeleteAll<T>();
+                        Connection.InsertAll(entities);
+                        Connection.Commit();
+                    }
+                    catch (Exception)
+                    {
+                        Connection.Rollback();
+                        throw;
+                    }
                 }
                 // Any exception, including one from the commit, is reported as false instead of
                 // being thrown.
