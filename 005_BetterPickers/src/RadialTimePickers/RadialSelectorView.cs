@@ -435,9 +435,12 @@ namespace BetterPickers.RadialTimePickers {
 				if (id_onAnimationUpdate_Lcom_nineoldandroids_animation_ValueAnimator_ == IntPtr.Zero)
 					id_onAnimationUpdate_Lcom_nineoldandroids_animation_ValueAnimator_ = JNIEnv.GetMethodID (class_ref, "onAnimationUpdate", "(Lcom/nineoldandroids/animation/ValueAnimator;)V");
 				try {
-					// Unlike the outer members, this call always uses virtual dispatch, whatever
-					// the runtime type.
-					JNIEnv.CallVoidMethod (Handle, id_onAnimationUpdate_Lcom_nineoldandroids_animation_ValueAnimator_, new JValue (p0));
+					// Like the outer members, a managed subclass uses nonvirtual dispatch so that
+					// the Java call does not land back in its override.
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_onAnimationUpdate_Lcom_nineoldandroids_animation_ValueAnimator_, new JValue (p0));
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, id_onAnimationUpdate_Lcom_nineoldandroids_animation_ValueAnimator_, new JValue (p0));
 				} finally {
 				}
 			}
