@@ -184,9 +184,15 @@ namespace Galnolio.MvvmCross.TranslatePlugin
             // ChangeLanguage combines from the original folder each time.
             path = Path.Combine(path, relativePath);
             String json;
-            // The folder source has no fallback to the default language. A missing file gives an
-            // empty table.
+            // The folder source falls back to the default language. If neither file exists, an
+            // empty table is installed.
             if (fileStore.Exists(path) && fileStore.TryReadTextFile(path, out json))
+            {
+                dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+                return;
+            }
+            var defaultFilePath = Path.Combine(this.path, GetRelativePath(defaultLanguage));
+            if (defaultFilePath != path && fileStore.Exists(defaultFilePath) && fileStore.TryReadTextFile(defaultFilePath, out json))
             {
                 dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
                 return;

@@ -45,9 +45,9 @@ namespace Galnolio.Tests
             Assert.Equal(string.Empty, plugin.GetText("Count"));
             Assert.Equal("Count", plugin.GetText("Count", 1, 2));
 
-            // The folder source has no fallback: an unknown language gives an empty table.
+            // The folder source falls back to the default language when the file is missing.
             plugin.ChangeLanguage("de");
-            Assert.Equal(string.Empty, plugin.GetText("Hello"));
+            Assert.Equal("Hello", plugin.GetText("Hello"));
         }
 
         [Fact]
