@@ -1,6 +1,7 @@
 namespace Galnolio.MvvmCross.Logger
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Net;
     using System.Text;
@@ -11,6 +12,7 @@ namespace Galnolio.MvvmCross.Logger
         private string contentType;
         private Action<Exception> whenError;
         private Action whenFinish;
+        private readonly Dictionary<HttpWebRequest, Tuple<Action, Action<Exception>>> pending = new Dictionary<HttpWebRequest, Tuple<Action, Action<Exception>>>();
 
         public WebHandler(Uri url, string contentType)
         {
@@ -24,12 +26,14 @@ namespace Galnolio.MvvmCross.Logger
         /// </summary>
         public void Send(string message, Action whenFinish, Action<Exception> whenError)
         {
-            // The callbacks are kept in fields for the later response callback, and another Send
-            // before then replaces them.
+            // The latest callbacks are kept in fields; each request's own callbacks are kept by
+            // request for its later response callback, so another Send does not replace them.
             this.whenFinish = whenFinish;
             this.whenError = whenError;
             byte[] data = Encoding.UTF8.GetBytes(message);
             var request = (HttpWebRequest)WebRequest.Create(this.url);
+            lock (this.pending)
+                this.pending[request] = Tuple.Create(whenFinish, whenError);
             request.ContentType = this.contentType;
             request.Method = "POST";
             // Accept is fixed to XML whatever contentType says.
@@ -44,7 +48,9 @@ namespace Galnolio.MvvmCross.Logger
                     }
                     catch (Exception ex)
                     {
-                        this.OnError(ex);
+                        var callbacks = this.TakeCallbacks(request);
+                        if (callbacks != null && callbacks.Item2 != null)
+                            callbacks.Item2(ex);
                     }
                 }, request);
         }
@@ -56,6 +62,19 @@ namespace Galnolio.MvvmCross.Logger
         {
             this.whenFinish = null;
             this.whenError = null;
+            lock (this.pending)
+                this.pending.Clear();
+        }
+
+        private Tuple<Action, Action<Exception>> TakeCallbacks(HttpWebRequest request)
+        {
+            lock (this.pending)
+            {
+                Tuple<Action, Action<Exception>> callbacks;
+                this.pending.TryGetValue(request, out callbacks);
+                this.pending.Remove(request);
+                return callbacks;
+            }
         }
 
         private void TryToBeginGetResponse(HttpWebRequest request, byte[] data, IAsyncResult result)
@@ -75,14 +94,17 @@ namespace Galnolio.MvvmCross.Logger
         /// </summary>
         private void TryToGetResponseStreamCallback(IAsyncResult result)
         {
+            var callbacks = this.TakeCallbacks((HttpWebRequest)result.AsyncState);
             try
             {
                 this.GetResponseStreamCallback(result);
-                this.OnFinish();
+                if (callbacks != null && callbacks.Item1 != null)
+                    callbacks.Item1();
             }
             catch (Exception ex)
             {
-                this.OnError(ex);
+                if (callbacks != null && callbacks.Item2 != null)
+                    callbacks.Item2(ex);
             }
         }
 
