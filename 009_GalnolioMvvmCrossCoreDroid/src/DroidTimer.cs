@@ -33,11 +33,12 @@ namespace Galnolio.MvvmCross.Core.Droid
         public Action OnTick { get; set; }
 
         /// <summary>
-        /// This hides Timer.Dispose with an empty body, so a call through this type or ITimer does
-        /// not release the underlying timer.
+        /// This hides Timer.Dispose and passes through to it, so a call through this type or ITimer
+        /// releases the underlying timer.
         /// </summary>
         public void Dispose()
         {
+            base.Dispose();
         }
 
         void OnTimerTick(Object sender, object e)
