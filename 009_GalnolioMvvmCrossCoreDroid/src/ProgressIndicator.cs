@@ -14,9 +14,16 @@ namespace Galnolio.MvvmCross.Core.Droid
         /// </summary>
         static Dialog progressDialog;
 
+        static Activity progressOwner;
+
         public bool IsVisible
         {
             get {
+                if (progressOwner != null && (progressOwner.IsFinishing || progressOwner.IsDestroyed))
+                {
+                    progressDialog = null;
+                    progressOwner = null;
+                }
                 return progressDialog != null;
             }
             set
@@ -34,12 +41,14 @@ namespace Galnolio.MvvmCross.Core.Droid
                         // Non-cancelable, so only setting IsVisible to false removes the overlay.
                         progressDialog.SetCancelable(false);
                         progressDialog.SetContentView(Resource.Layout.view_progress_dialog);
+                        progressOwner = context as Activity;
                         progressDialog.Show();
                     }
                     else
                     {
                         progressDialog.Dismiss();
                         progressDialog= null;
+                        progressOwner = null;
                     }
                 }
             }

@@ -41,5 +41,20 @@ namespace Galnolio.Droid.Tests
             Assert.True(AndroidSystem.Dialogs.Single().IsShowing);
             indicator.IsVisible = false;
         }
+
+        [Fact]
+        public void ScreenClosedWhileItsOverlayShowsLeavesTheNextOverlayFree()
+        {
+            Setup.Start();
+            var first = Setup.Show<ScreenViewModel>();
+            var second = Setup.Show<ScreenViewModel>();
+            second.ProgressView.Show();
+
+            AndroidSystem.TopActivity.Finish();
+            first.ProgressView.Show();
+
+            Assert.Same(AndroidSystem.TopActivity, Assert.Single(AndroidSystem.Dialogs).Context);
+            first.ProgressView.Hide();
+        }
     }
 }
