@@ -222,11 +222,11 @@ namespace QuaneTo.DataAccess
                 {
                     var numericKeywords = new List<string>();
 
-                    // These keywords still carry their "!" and are removed from the keywords list,
-                    // which also changes the list the caller passed in.
+                    // These keywords still carry their "!" and are dropped from a local copy of the
+                    // keywords list, so the list the caller passed in is left as it was.
                     var filterOutKeywords = keywords.Where(x => x.StartsWith("!")).ToList();
                     if (filterOutKeywords != null && filterOutKeywords.Any())
-                        keywords.RemoveAll(x => filterOutKeywords.Contains(x));
+                        keywords = keywords.Where(x => !filterOutKeywords.Contains(x)).ToList();
 
                     for (int i = 0; i < keywords.Count; i++)
                     {
