@@ -25,14 +25,22 @@ namespace QuaneTo.DataAccess
                 {
                     Connection.BeginTransaction();
 
-                    Connection.Table<ReportCategories>().Where(x => parentsIds.Contains(x.ParentReportDocumentId)).Delete();
-
-                    foreach (var entity in entities)
+                    try
                     {
-                        Connection.InsertOrReplace(entity);
-                    }
+                        Connection.Table<ReportCategories>().Where(x => parentsIds.Contains(x.ParentReportDocumentId)).Delete();
 
-                    Connection.Commit();
+                        foreach (var entity in entities)
+                        {
+                            Connection.InsertOrReplace(entity);
+                        }
+
+                        Connection.Commit();
+                    }
+                    catch
+                    {
+                        Connection.Rollback();
+                        throw;
+                    }
                 }
             }
             catch (Exception e)
