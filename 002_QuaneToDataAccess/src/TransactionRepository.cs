@@ -12,7 +12,7 @@ namespace QuaneTo.DataAccess {
         /// <summary>
         /// Shared by all instances, so only one upload runs at a time.
         /// </summary>
-        private static Semaphore postTransactionObj = new Semaphore(1, 1);
+        private static SemaphoreSlim postTransactionObj = new SemaphoreSlim(1, 1);
         private TransactionDbRepository dbRepository;
         private TransactionWebRepository webRepository;
         private TemporaryRepository tmpRepository;
@@ -277,9 +277,9 @@ namespace QuaneTo.DataAccess {
         public async Task PostTransactions(string appVersion, List<Transaction> transactions, Action<string> onLogWarning = null) {
 
             // The semaphore is static, so only one upload runs at a time across every repository
-            // instance; WaitOne blocks the calling thread until the previous upload releases it in
-            // the finally block, which also runs when an exception is thrown.
-            if (postTransactionObj.WaitOne()) {
+            // instance; WaitAsync waits without blocking the calling thread until the previous
+            // upload releases it in the finally block, which also runs when an exception is thrown.
+            if (await postTransactionObj.WaitAsync(Timeout.Infinite)) {
                 try {
                     // Each upload replaces the shared token source. A CancelTransactions call
                     // therefore only affects the upload in progress, and it is only checked in the
