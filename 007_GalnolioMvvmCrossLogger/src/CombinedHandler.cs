@@ -32,13 +32,13 @@ namespace Galnolio.MvvmCross.Logger
 
         public void Send(string message, Action whenFinish, Action<Exception> whenError)
         {
-            // Only the latest message and callbacks are stored, so the error path resends whatever
-            // the last Send passed.
+            // Only the latest message and callbacks are stored; each primary send carries its own,
+            // so the error path resends the message that failed, with its callbacks.
             this.message = message;
             this.whenError = whenError;
             this.whenFinish = whenFinish;
 
-            this.primaryHandler.Send(this.message, this.OnPrimaryHandlerFinish, this.OnPrimaryHandlerError);
+            this.primaryHandler.Send(message, () => this.OnPrimaryHandlerFinish(whenFinish), ex => this.OnPrimaryHandlerError(message, whenFinish, whenError));
         }
         
         public void Dispose()
@@ -101,25 +101,25 @@ namespace Galnolio.MvvmCross.Logger
             }
         }
         
-        private void OnPrimaryHandlerFinish()
+        private void OnPrimaryHandlerFinish(Action whenFinish)
         {
             this.TrySynchronise();
-            this.OnFinish();
+            this.OnFinish(whenFinish);
         }
         
         /// <summary>
         /// The caller's callbacks go to the secondary handler, so its result is what the caller
         /// sees.
         /// </summary>
-        private void OnPrimaryHandlerError(Exception ex)
+        private void OnPrimaryHandlerError(string message, Action whenFinish, Action<Exception> whenError)
         {
-            this.secondaryHandler.Send(this.message, this.whenFinish, this.whenError);
+            this.secondaryHandler.Send(message, whenFinish, whenError);
         }
         
-        private void OnFinish()
+        private void OnFinish(Action whenFinish)
         {
-            if (this.whenFinish != null)
-                this.whenFinish();
+            if (whenFinish != null)
+                whenFinish();
         }
     }
 }
