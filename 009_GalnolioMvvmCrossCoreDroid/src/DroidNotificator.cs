@@ -164,9 +164,9 @@ namespace Galnolio.MvvmCross.Core.Droid
         private void ShowDialog(string title = null, string message = null, string btnCancel = null, string btnAccept = null, Action cancelAction = null, Action acceptAction = null)
         {
             AlertDialog.Builder alert = new AlertDialog.Builder(TopActivity);
-            // Non-cancelable, so back or an outside tap cannot close it; only a button can. If
-            // neither button label is given, the dialog cannot be closed by the user.
-            alert.SetCancelable(false);
+            // Non-cancelable when it has a button, so back or an outside tap cannot close it;
+            // only a button can. With neither button label, back or an outside tap closes it.
+            alert.SetCancelable(string.IsNullOrEmpty(btnCancel) && string.IsNullOrEmpty(btnAccept));
 
             if (!string.IsNullOrEmpty(title))
             {

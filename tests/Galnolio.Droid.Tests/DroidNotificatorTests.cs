@@ -86,6 +86,16 @@ namespace Galnolio.Droid.Tests
         }
 
         [Fact]
+        public void AlertWithoutButtonsClosesOnBack()
+        {
+            notificator.ShowAlert("Sync", "Upload done");
+
+            Assert.NotNull(AndroidSystem.TopDialog);
+            AndroidSystem.Back();
+            Assert.Empty(AndroidSystem.Dialogs);
+        }
+
+        [Fact]
         public void MessageAloneIsAToast()
         {
             notificator.ShowAlert("Saved");
