@@ -288,6 +288,7 @@ namespace QuaneTo.Droid.Fragments
 
             View view = this.BindingInflate(Resource.Layout.page_fragment_activity_details_attachment_tab, null);
             viewContext = view;
+            addAttachmentLayout = null;
 
             AddAttachmentLayout.Click += AddAttachmentLayout_Click;
 
