@@ -344,11 +344,11 @@ namespace QuaneTo.Core
             {
                 ProgressView.Show();
 
-                organisation = await dhg.GetOrganization();
+                organisation = await organizationRepository.GetOrganization();
                 // If the setting is missing or not numeric, userId stays 0. In that case no user
                 // matches on create, and no comment is attributed to the current user.
                 Int64.TryParse(
-                    dhh.GetSettingsValue(SettingsKeys.AdminUserId.ToString()),
+                    settingsRepository.GetSettingsValue(SettingsKeys.AdminUserId.ToString()),
                     out userId
                 );
                 Priorities = activityRepository.GetPriorities(organisation.OrganisationId);
@@ -379,7 +379,7 @@ namespace QuaneTo.Core
                 // empty server reply leaves State.ActivityUsers unchanged, so Users may be null.
                 if ((State.ActivityUsers == null || !State.ActivityUsers.Any()))
                 {
-                    var usersResponse = await dhc.GetUsers(GetAppVersion(), organisation.OrganisationId.ToString());
+                    var usersResponse = await userRepository.GetUsers(GetAppVersion(), organisation.OrganisationId.ToString());
                     if (usersResponse != null && usersResponse.Any())
                     {
                         State.ActivityUsers = usersResponse.Select(x => new ActivityUser()
@@ -773,7 +773,7 @@ namespace QuaneTo.Core
                 // must follow the create/update step.
                 var temporaryAttachmentsSuccess = await SendTemporaryAttachments();
 
-                string settingsValue = dhh.GetSettingsValue(SettingsKeys.AdminUserId.ToString());
+                string settingsValue = settingsRepository.GetSettingsValue(SettingsKeys.AdminUserId.ToString());
                 // The activity list is refetched for the admin user from settings, so the list
                 // screens show the saved values.
                 await activityRepository.FetchActivities(GetAppVersion(), organisation.OrganisationId, settingsValue);
@@ -1248,7 +1248,7 @@ namespace QuaneTo.Core
         /// repository task with .Result and passes the popup's cancellation token through. The item
         /// text matches the format built in OnAddIssue.
         /// </summary>
-        private Func<string, CancellationToken, List<ListPopupItem>> SearchIssueAction => (searchText, ct) => dhj.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, searchText, true, ct: ct).Result.Where(x => x.CaseTransactionID.HasValue).Select(x => new ListPopupItem(x, $"(#{x.CaseTransactionID.Value}) {x.CaseWorker?.Name}", x.Note)).ToList();
+        private Func<string, CancellationToken, List<ListPopupItem>> SearchIssueAction => (searchText, ct) => chatRepository.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, searchText, true, ct: ct).Result.Where(x => x.CaseTransactionID.HasValue).Select(x => new ListPopupItem(x, $"(#{x.CaseTransactionID.Value}) {x.CaseWorker?.Name}", x.Note)).ToList();
 
         private MvxAsyncCommand addIssueCommand;
         public MvxAsyncCommand AddIssueCommand
@@ -1271,7 +1271,7 @@ namespace QuaneTo.Core
                 if (Issues == null || !Issues.Any())
                 {
                     ProgressView.Show();
-                    Issues = await dhj.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, null, true);
+                    Issues = await chatRepository.GetAllIssues(GetAppVersion(), false, (int)organisation.OrganisationId, null, null, true, null, true);
                     // The progress view is hidden here rather than in a finally block, so an
                     // exception during this fetch leaves the hiding to ExceptionHandler or to
                     // other code.

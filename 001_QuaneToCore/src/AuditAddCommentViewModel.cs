@@ -84,13 +84,13 @@ namespace QuaneTo.Core
         {
             base.OnCreate();
             
-            var orgIdSettings = dhh.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.OrganizationId.ToString());
+            var orgIdSettings = settingsRepository.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.OrganizationId.ToString());
             if (!String.IsNullOrEmpty(orgIdSettings))
             {
                 long.TryParse(orgIdSettings , out organizationId);
             }
             
-            var userIdString = dhh.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
+            var userIdString = settingsRepository.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
             if (!String.IsNullOrEmpty(userIdString))
             {
                 long.TryParse(userIdString , out userId);

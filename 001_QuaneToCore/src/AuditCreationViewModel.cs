@@ -114,13 +114,13 @@ namespace QuaneTo.Core
             IsSearch = true;
 
             // UserId stays 0 when the setting is missing or does not parse.
-            var userSettingsValue = dhh.GetSettingsValue(SettingsKeys.UserId.ToString());
+            var userSettingsValue = settingsRepository.GetSettingsValue(SettingsKeys.UserId.ToString());
             if (!string.IsNullOrEmpty(userSettingsValue))
             {
                 long.TryParse(userSettingsValue, out userId);
             }
 
-            var organisation = await dhg.GetOrganization();
+            var organisation = await organizationRepository.GetOrganization();
             if (organisation != null)
             {
                 // OrganizationId stays 0 if no organisation is returned. The repository calls
@@ -128,7 +128,7 @@ namespace QuaneTo.Core
                 organizationId = (int)organisation.OrganisationId;
             }
 
-            warehouse = dhf.GetWarehouse(organizationId);
+            warehouse = dataRepository.GetWarehouse(organizationId);
 
             if ((auditCreationItemModelSelectedMessageToken != null) && (Messenger.HasSubscriptionsFor<AuditCreationItemModelSelectedMessage>()))
             {

@@ -183,13 +183,13 @@ namespace QuaneTo.Core
 
       // userId stays 0 when the setting is missing or cannot be parsed, and that 0 is then sent as
       // the lock owner.
-      var userIdString = dhh.GetSettingsValue(SettingsKeys.USER_ID.ToString());
+      var userIdString = settingsRepository.GetSettingsValue(SettingsKeys.USER_ID.ToString());
       if (!string.IsNullOrEmpty(userIdString))
       {
         long.TryParse(userIdString, out userId);
       }
 
-      var org = await dhg.GetOrganization();
+      var org = await organizationRepository.GetOrganization();
 
       if (org != null)
       {
@@ -198,7 +198,7 @@ namespace QuaneTo.Core
         organizationId = (int)org.OrganisationId;
       }
 
-      warehouse = dhf.GetWarehouse(organizationId);
+      warehouse = dataRepository.GetWarehouse(organizationId);
 
       if (auditDetailsType == AuditDetailsTypeEnum.Details)
       {

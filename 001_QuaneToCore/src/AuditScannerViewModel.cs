@@ -139,7 +139,7 @@ namespace QuaneTo.Core
         {
             base.OnCreate();
 
-            var tmp = dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString());
+            var tmp = settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString());
             if (!string.IsNullOrEmpty(tmp))
             {
                 // If parsing fails, organizationId stays 0, and that 0 is what AddItemToList
@@ -335,8 +335,8 @@ namespace QuaneTo.Core
 
         private async Task GetProdutDetails(string GTIN, AuditScannerItem invnetoryScannerItem)
         {
-            var organizationId = long.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
-            var warehouse = dhf.GetWarehouse(organizationId)?.Id;
+            var organizationId = long.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+            var warehouse = dataRepository.GetWarehouse(organizationId)?.Id;
 
             #region Temp
             warehouse = 21866;
@@ -465,7 +465,7 @@ namespace QuaneTo.Core
             try
             {
                 ProgressView.Show();
-                var warehouse = dhf.GetWarehouse(organizationId);
+                var warehouse = dataRepository.GetWarehouse(organizationId);
                 var response = await auditRepository.ExtendAudit(organizationId, GetAppVersion(), State.SelectedAudit.Item.LIRID, gtin, warehouse.LocationId);
                 if (response != null)
                 {

@@ -308,13 +308,13 @@ namespace QuaneTo.Core
         {
             base.OnCreate();
 
-            var userIdString = dhh.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
+            var userIdString = settingsRepository.GetSettingsValue(QuaneTo.DataAccess.SettingsKeys.UserId.ToString());
             if (!String.IsNullOrEmpty(userIdString))
             {
                 long.TryParse(userIdString , out userId);
             }
             
-            var organization = await dhg.GetOrganization();
+            var organization = await organizationRepository.GetOrganization();
 
             if (organization != null)
             {

@@ -386,7 +386,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                organisationId = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
+                organisationId = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
                 var requiredProcesses = (await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId))
                         .Where(x => x.FullChecklistDoneRequired).ToList();
                 // The cast is lazy, so each FirstOrDefault in the loop runs the cast again over
@@ -423,7 +423,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                organisationId = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
+                organisationId = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
                 var required = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId);
                 required = required.Where(x => x.FullChecklistDoneRequired).ToList();
                 var requiredProcessesId = required.Select(x => x.ParentProcessId).ToList();
@@ -444,7 +444,7 @@ namespace QuaneTo.Core
                             // fails when its ControlItem is read, and the catch below ends the
                             // pass for all remaining processes.
                             var subProcess = innerObject as CellProcess;
-                            var locations = await dhf.GetLocations(subProcess.ControlItem.ControlId, TypesList);
+                            var locations = await dataRepository.GetLocations(subProcess.ControlItem.ControlId, TypesList);
                             var requiredLocationsId = required.Where(x => x.ParentProcessId == process.Item.ControlId).Select(x => x.LocationId).ToList();
                             foreach (var location in locations.Where(x => requiredLocationsId.Contains(x.LocationID.Value)))
                             {
@@ -1038,7 +1038,7 @@ namespace QuaneTo.Core
                                     // result would throw here and be caught below.
                                     if (!String.IsNullOrEmpty(retVal.GTIN))
                                     {
-                                        organisationId = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
+                                        organisationId = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
                                         var tradeItem = await barcodeRepo.GetTradeItem(organisationId, appVersion, retVal.GTIN.ClearLeadingZeros());
                                         if (tradeItem != null && tradeItem.Count > 0)
                                         {
@@ -1173,7 +1173,7 @@ namespace QuaneTo.Core
                                     var retVal = await barcodeRepo.GetGTIN(scannerCode);
                                     if (!string.IsNullOrEmpty(retVal.GTIN))
                                     {
-                                        organisationId = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
+                                        organisationId = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString()));
                                         var tradeItem = await barcodeRepo.GetTradeItem(organisationId, appVersion, retVal.GTIN.ClearLeadingZeros());
                                         if (tradeItem != null && tradeItem.Count > 0)
                                         {

@@ -130,7 +130,7 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				question = await dhf.GetQuestion(questionId, locationId, objectId, controlId, parentControlId);
+				question = await dataRepository.GetQuestion(questionId, locationId, objectId, controlId, parentControlId);
 				if (question == null)
 				{
 					return;
@@ -222,7 +222,7 @@ namespace QuaneTo.Core
 				return cells;
 			}
 
-			var isPremiumScanner = (await dhg.GetOrganization())?.PremiumScanner ?? false;
+			var isPremiumScanner = (await organizationRepository.GetOrganization())?.PremiumScanner ?? false;
 			foreach (var category in categories)
 			{
 				var cell = CreateCategoryCell(category, valueOf(category), categories, isPremiumScanner, GetTradeItems);
@@ -301,7 +301,7 @@ namespace QuaneTo.Core
 				return new List<TradeItemResponse>();
 			}
 
-			var organisation = dhg.GetOrganization().Result;
+			var organisation = organizationRepository.GetOrganization().Result;
 			return Mvx.Resolve<IBarcodeRepository>().SearchProducts(organisation.OrganisationId, GetAppVersion(),
 				GetStateValue(values, "GTIN"), GetStateValue(values, "ExternalTradeItemNo"), GetStateValue(values, "TradeItemName"),
 				GetStateValue(values, "PackagingLevel"), GetStateValue(values, "Supplier")).Result;
@@ -384,7 +384,7 @@ namespace QuaneTo.Core
 				FillAdditionalItems(temporary);
 				temporary.CalculateCompletedElements(question);
 				temporary.IsLocked = !onlySave;
-				dhl.SaveTemporary(temporary);
+				temporaryRepository.SaveTemporary(temporary);
 
 				if (!onlySave && !isOpenedFromObject)
 				{
@@ -425,7 +425,7 @@ namespace QuaneTo.Core
 					var entries = await entryRepository.GetEntries(questionId, locationId, objectId, controlId, cell.Category.CategoryId.Value);
 					foreach (var entry in entries.Where(x => x.IsAccepted))
 					{
-						foreach (var entryTemporary in dhl.GetTemporaries(objectId, locationId, controlId, entry.Guid))
+						foreach (var entryTemporary in temporaryRepository.GetTemporaries(objectId, locationId, controlId, entry.Guid))
 						{
 							foreach (var column in entryTemporary.Categories ?? new List<TransactionCategory>())
 							{
@@ -433,7 +433,7 @@ namespace QuaneTo.Core
 							}
 							if (isLocked)
 							{
-								dhl.ClearTemporary(entryTemporary.Guid);
+								temporaryRepository.ClearTemporary(entryTemporary.Guid);
 							}
 						}
 					}
@@ -470,7 +470,7 @@ namespace QuaneTo.Core
 			if (selectedEvent != null && selectedEvent.Item.EventInstanceID.HasValue)
 			{
 				var workInProgress = Content.OfType<CellWorkInProgress>().FirstOrDefault()?.Value ?? false;
-				dhd.TryCreateEventTransactionsFromTemporary(objectId, locationId, controlId, deviceId, selectedEvent.Item.EventInstanceID.Value,
+				transactionRepository.TryCreateEventTransactionsFromTemporary(objectId, locationId, controlId, deviceId, selectedEvent.Item.EventInstanceID.Value,
 					question.QuestionType, workInProgress, selectedEvent.IsWorkInProgress);
 				if (selectedEvent.Item.ID.HasValue)
 				{
@@ -480,7 +480,7 @@ namespace QuaneTo.Core
 			}
 			else
 			{
-				dhd.TryCreateTransactionsFromTemporary(objectId, locationId, controlId, deviceId, question.QuestionType);
+				transactionRepository.TryCreateTransactionsFromTemporary(objectId, locationId, controlId, deviceId, question.QuestionType);
 			}
 			UpdateTransactionsToSync();
 		}

@@ -208,7 +208,7 @@ namespace QuaneTo.Core
                         if (objectsCount > 1)
                         {
                             int locationOrControlId = 0;
-                            var showLocationAsQuestionLevelString = dhh.GetSettingsValue(SettingsKeys.SHOW_LOCATION_AS_QUESTION_LEVEL.ToString());
+                            var showLocationAsQuestionLevelString = settingsRepository.GetSettingsValue(SettingsKeys.SHOW_LOCATION_AS_QUESTION_LEVEL.ToString());
                             // The setting is 1 to use the location as the level; empty counts as
                             // 0, and a non-numeric value throws.
                             int showLocationAsQuestionLevel = IsNullOrEmpty(showLocationAsQuestionLevelString) ? 0 : int.Parse(showLocationAsQuestionLevelString);
@@ -222,7 +222,7 @@ namespace QuaneTo.Core
                                 if(item.Item.SubControlID != null &&
                                     item.Item.SubControlID.HasValue)
                                 {
-                                    var control = dhf.GetControl(item.Item.ControlID.Value, new List<string> { item.Item.QuestionType }); 
+                                    var control = dataRepository.GetControl(item.Item.ControlID.Value, new List<string> { item.Item.QuestionType }); 
                                     if (control != null) {
                                         locationOrControlId = control.Id;
                                     }
@@ -632,7 +632,7 @@ namespace QuaneTo.Core
 
             try
             {
-                organization = await dhg.GetOrganization();
+                organization = await organizationRepository.GetOrganization();
                 if (organization != null)
                 {
                     if (organization.NoDaysForBackLogs.HasValue)
@@ -856,7 +856,7 @@ namespace QuaneTo.Core
                                 {
                                     // The organisation ID setting is parsed here without a
                                     // fallback; a missing value throws and is caught below.
-                                    organisationId = int.Parse(dhh.GetSettingsValue(SettingsKeys.MyOrganisationID.ToString()));
+                                    organisationId = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.MyOrganisationID.ToString()));
                                     List<TradeItemResponse> tradeItem = await barcodeRepo.GetTradeItem(organisationId, appVersion, barcodeResponse.GTIN);
                                     if (tradeItem != null && tradeItem.Count > 0)
                                     {

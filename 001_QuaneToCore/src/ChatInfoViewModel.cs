@@ -390,7 +390,7 @@ namespace QuaneTo.Core
 					}
 				}
 
-				var organizatinKey = long.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+				var organizatinKey = long.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
 
 				this.Groups = State.ChatGroups?.OrderBy(x => x.Name).ToList();
 				if (Groups != null && State.SelectedChatIssue.Item.CaseWorkerGroup != null)
@@ -480,7 +480,7 @@ namespace QuaneTo.Core
 				{
 					await chatRepository.PutMessage(appVersion, selectedChatIssue);
 					State.SelectedChatIssue.Item = selectedChatIssue;
-					var organizatinKey = int.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationKey.ToString()));
+					var organizatinKey = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationKey.ToString()));
 					var myTransaction = State.SelectedChatIssueType.Type == ChatIssueTypeEnum.MyIssues;
 					var assignedToGroup = false;
 
@@ -598,7 +598,7 @@ namespace QuaneTo.Core
 		/// </summary>
 		private void OnTaskListSelected(CheckTask chatTaskList)
 		{
-			var organizatinKey = dhh.GetSettingsValue(SettingsKeys.OrganizationKey.ToString());
+			var organizatinKey = settingsRepository.GetSettingsValue(SettingsKeys.OrganizationKey.ToString());
 
 			var putTaskListRequest = new PutTaskListRequest();
 			putTaskListRequest.Organization = organizatinKey;

@@ -101,7 +101,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                organization = await dhg.GetOrganization();
+                organization = await organizationRepository.GetOrganization();
                 var filters = await contactsFilterRepository.GetContactsFilters(organization.OrganisationId);
                 var contacts = await contactsRepository.GetContacts(null, null);
                 if (contacts != null && contacts.Any())

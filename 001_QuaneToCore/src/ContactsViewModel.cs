@@ -163,7 +163,7 @@ namespace QuaneTo.Core
                 // The organisation is loaded once for each instance and then reused on later
                 // reloads.
                 if (organisation == null)
-                    organisation = await dhg.GetOrganization();
+                    organisation = await organizationRepository.GetOrganization();
 
                 await LoadContacts();
             }

@@ -57,7 +57,7 @@ namespace QuaneTo.Core
             {
                 try
                 {
-                    var selectedApi = dhg.GetSelectedApi();
+                    var selectedApi = organizationRepository.GetSelectedApi();
                     if (selectedApi != ApiType.API1)
                     {
                         return selectedApi.ToString();
@@ -234,7 +234,7 @@ namespace QuaneTo.Core
                     SetProperty(ref selectedSortType, value);
                     DespatchAdviceList = new ObservableCollection<DespatchAdviceModel>();
                     RunInAsync(LoadData);
-                    dhh.SaveSettings(SettingsKeys.DespatchAdvicesSortType.ToString(), ((int)selectedSortType.SortType).ToString());
+                    settingsRepository.SaveSettings(SettingsKeys.DespatchAdvicesSortType.ToString(), ((int)selectedSortType.SortType).ToString());
                 }
 
                 IsSortSelecting = false;
@@ -295,7 +295,7 @@ namespace QuaneTo.Core
                     SetProperty(ref selectedStatusType, value);
                     DespatchAdviceList = new ObservableCollection<DespatchAdviceModel>();
                     RunInAsync(LoadData);
-                    dhh.SaveSettings(SettingsKeys.DespatchAdvicesStatusFilterType.ToString(), ((int)selectedStatusType.StatusType).ToString());
+                    settingsRepository.SaveSettings(SettingsKeys.DespatchAdvicesStatusFilterType.ToString(), ((int)selectedStatusType.StatusType).ToString());
                 }
 
                 IsStatusTypeSelecting = false;
@@ -328,14 +328,14 @@ namespace QuaneTo.Core
             base.OnCreate();
 
             //get selected organization
-            var organization = await dhg.GetOrganization();
+            var organization = await organizationRepository.GetOrganization();
             if (organization != null)
             {
                 organizationId = (int)organization.OrganisationId;
             }
 
             //get warehouse
-            var selectedWarehouse = dhf.GetWarehouse(organizationId);
+            var selectedWarehouse = dataRepository.GetWarehouse(organizationId);
             if (selectedWarehouse != null)
             {
                 warehouse = selectedWarehouse.ExternalId;
@@ -424,7 +424,7 @@ namespace QuaneTo.Core
                 new DespatchAdviceSortModel(DespatchAdviceSortType.DeliveryDateAscend, Translate.GetText("SortTypeDeliveryDateAscend")),
                 new DespatchAdviceSortModel(DespatchAdviceSortType.DeliveryDateDescend, Translate.GetText("SortTypeDeliveryDateDescend"))
             };
-            var sortValue = dhh.GetSettingsValue(SettingsKeys.DespatchAdvicesSortType.ToString());
+            var sortValue = settingsRepository.GetSettingsValue(SettingsKeys.DespatchAdvicesSortType.ToString());
             if (!string.IsNullOrEmpty(sortValue))
             {
                 try
@@ -462,7 +462,7 @@ namespace QuaneTo.Core
                 new OrderStatusTypeModel(OrderStatusTypeEnum.Open, Translate.GetText("Open")),
                 new OrderStatusTypeModel(OrderStatusTypeEnum.All, Translate.GetText("All"))
             };
-            var statusFilterValue = dhh.GetSettingsValue(SettingsKeys.DespatchAdvicesStatusFilterType.ToString());
+            var statusFilterValue = settingsRepository.GetSettingsValue(SettingsKeys.DespatchAdvicesStatusFilterType.ToString());
             if (!string.IsNullOrEmpty(statusFilterValue))
             {
                 if(int.TryParse(statusFilterValue, out int despatchAdviceStatusFilterType))
@@ -616,11 +616,11 @@ namespace QuaneTo.Core
             try
             {
                 ProgressView.Show();
-                var organisation = await dhg.GetOrganization();
+                var organisation = await organizationRepository.GetOrganization();
                 var warehouse = await CheckWarehouseSettings(organisation);
                 DateTime updateDate = DateTime.Now;
                 await desadvRepository.FetchDespatchAdvice(organisation.OrganisationId.ToString(), GetAppVersion(), warehouse?.ExternalId.ToString());
-                dhg.SaveOrganisationLastUpdate(organisation.OrganisationId, updateDate, LastUpdateType.DespAdv);
+                organizationRepository.SaveOrganisationLastUpdate(organisation.OrganisationId, updateDate, LastUpdateType.DespAdv);
             }
             catch (Exception ex)
             {
@@ -724,7 +724,7 @@ namespace QuaneTo.Core
                 // newData is dereferenced here without a null check, so GetAll returning null
                 // outside the "Today" branch ends in the catch block.
                 List<string> poNumbers = newData.SelectMany(x => x.Select(y => y.PurchaseOrder)).Distinct().ToList();
-                List<PurchaseOrder> purchaseOrders = dhi.GetPurchaseOrders(poNumbers, warehouse);
+                List<PurchaseOrder> purchaseOrders = purchaseOrderRepository.GetPurchaseOrders(poNumbers, warehouse);
 
                 RunOnMainThread(() =>
                 {
@@ -777,7 +777,7 @@ namespace QuaneTo.Core
                             //first try issue loq
                             if (configValue.IssueLoqId != 0)
                             {
-                                if (await dhf.GetQuestion(configValue.IssueLoqId) != null)
+                                if (await dataRepository.GetQuestion(configValue.IssueLoqId) != null)
                                 {
                                     return true;
                                 }
@@ -785,7 +785,7 @@ namespace QuaneTo.Core
                             }
 
                             //then try loq
-                            var questions = await dhf.GetQuestions(configValue.LoqId, configValue.QuestionId, configValue.ProcessId);
+                            var questions = await dataRepository.GetQuestions(configValue.LoqId, configValue.QuestionId, configValue.ProcessId);
                             if (questions != null && questions.Any())
                             {
                                 return true;
@@ -807,13 +807,13 @@ namespace QuaneTo.Core
         {
             try
             {
-                goodsReceiptCreationConfigs = await dhf.GetGoodsReceiptFromDesAdv();
-                confirmDespatchAdviceConfigs = await dhf.GetConfirmFromDesAdv();
-                issueCreationConfigs = await dhf.GetIssueCreationFromDesAdv();
-                headerDataLinesConfig = await dhf.GetDesAdvHeaderDataLines();
-                detailDataLinesConfig = await dhf.GetDesAdvDetailDataLines();
-                defaultScannerType = await dhf.GetDefaultScanType();
-                filterOutConfigs = await dhf.GetFilterOutPO();
+                goodsReceiptCreationConfigs = await dataRepository.GetGoodsReceiptFromDesAdv();
+                confirmDespatchAdviceConfigs = await dataRepository.GetConfirmFromDesAdv();
+                issueCreationConfigs = await dataRepository.GetIssueCreationFromDesAdv();
+                headerDataLinesConfig = await dataRepository.GetDesAdvHeaderDataLines();
+                detailDataLinesConfig = await dataRepository.GetDesAdvDetailDataLines();
+                defaultScannerType = await dataRepository.GetDefaultScanType();
+                filterOutConfigs = await dataRepository.GetFilterOutPO();
             }
             catch (Exception exception)
             {
@@ -850,7 +850,7 @@ namespace QuaneTo.Core
                     logIdEditable = config.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                         if (relatedQuestion != null)
                         {
@@ -942,7 +942,7 @@ namespace QuaneTo.Core
                                                         logIdEditable = config.GetValue<LoqIdEditableModel>();
                                                         if (logIdEditable != null)
                                                         {
-                                                            var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                                                            var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                                                             if (questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId) != null)
                                                             {
                                                                 break;
@@ -1043,7 +1043,7 @@ namespace QuaneTo.Core
                     logIdEditable = config.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                         if (relatedQuestion != null)
                         {
@@ -1204,7 +1204,7 @@ namespace QuaneTo.Core
 
                         if (loqid != 0)
                         {
-                            var question = await dhf.GetQuestion(loqid);
+                            var question = await dataRepository.GetQuestion(loqid);
                             if (question != null)
                             {
                                 questions.Add(question);
@@ -1213,7 +1213,7 @@ namespace QuaneTo.Core
                         if (!questions.Any())
                         {
                             var loqIdConfigs = issueCreation.GetValue<LoqIdEditableModel>();
-                            var loqQuestions = await dhf.GetQuestions(loqIdConfigs.LoqId, loqIdConfigs.QuestionId, loqIdConfigs.ProcessId);
+                            var loqQuestions = await dataRepository.GetQuestions(loqIdConfigs.LoqId, loqIdConfigs.QuestionId, loqIdConfigs.ProcessId);
                             if (loqQuestions != null && loqQuestions.Any())
                             {
                                 questions.AddRange(loqQuestions);
@@ -1228,7 +1228,7 @@ namespace QuaneTo.Core
                                 // name is taken from the matching control, or from the sub-control
                                 // under a parent, or from the parent itself, and falls back to an
                                 // empty string.
-                                var location = await dhf.GetLocation(question.LocalizationId, new List<string>() { question.QuestionType });
+                                var location = await dataRepository.GetLocation(question.LocalizationId, new List<string>() { question.QuestionType });
 
                                 relatedQuestions.Add(question);
                                 relatedLocationsName.Add(location.LocationName);
@@ -1320,7 +1320,7 @@ namespace QuaneTo.Core
 
                     if (logIdEditable.Editable || !transactionSuccess)
                     {
-                        var detailsQuestion = await dhf.GetQuestion(logIdEditable.LoqId);
+                        var detailsQuestion = await dataRepository.GetQuestion(logIdEditable.LoqId);
 
                         var dims = despatchAdvice.Item.GetDims();
                         if (despatchAdvice is DespatchAdviceDetailsModel despatchAdviceDetailsModel && despatchAdviceDetailsModel.PurchaseOrder != null)
@@ -1392,7 +1392,7 @@ namespace QuaneTo.Core
                     }
                 }
 
-                var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                 var relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
                 if (relatedQuestion == null)
                 {
@@ -1401,8 +1401,8 @@ namespace QuaneTo.Core
                     throw new Exception($"Automatic Transaction Error: Missing config - Contact Ellevo Support");
                 }
 
-                var relatedControl = await dhf.GetControl(new List<string>() { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
-                var details = await dhf.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
+                var relatedControl = await dataRepository.GetControl(new List<string>() { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
+                var details = await dataRepository.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
                 details.CalculateRequired();
 
                 var temporary = new Temporary();
@@ -1454,7 +1454,7 @@ namespace QuaneTo.Core
                         {
                             Logger.Instance.SendLog(loggerMessage, "DespatchAdviceViewModel.SendTransaction()", LogType.Warning);
                         });
-                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) =>
+                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) =>
                         {
                             Logger.Instance.SendLog(loggerMessage, "DespatchAdviceViewModel.SendTransaction()", LogType.Warning);
                         });
@@ -1462,7 +1462,7 @@ namespace QuaneTo.Core
                     else
                     {
                         temporaryRepository.SaveTemporary(temporary);
-                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", null);
+                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", null);
                     }
                     UpdateTransactionsToSync();
                     if (purchaseOrder != null)
@@ -1528,7 +1528,7 @@ namespace QuaneTo.Core
                             }
                         }
 
-                        dhi.UpdatePurchaseOrder(purchaseOrder);
+                        purchaseOrderRepository.UpdatePurchaseOrder(purchaseOrder);
                     }
 
                     desadvRepository.MarkDespatchAdviceAsReceived(despatchAdvice.Item.ID, organizationId.ToString(), answer ? DespatchAdviceStatus.Completed : DespatchAdviceStatus.Uncompleted);
@@ -1775,7 +1775,7 @@ namespace QuaneTo.Core
 
         private async void OnBarCode(bool isASNScan = false)
         {
-            bool customScanning = (await dhg.GetOrganization()).PremiumScanner;
+            bool customScanning = (await organizationRepository.GetOrganization()).PremiumScanner;
             if (customScanning)
             {
                 State.PremiumScannerCategories = null;

@@ -115,7 +115,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                Organisation organization = await dhg.GetOrganization();
+                Organisation organization = await organizationRepository.GetOrganization();
                 organizationId = organization.OrganisationId.ToString();
             }
             catch (Exception e)

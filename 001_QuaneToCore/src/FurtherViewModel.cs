@@ -203,7 +203,7 @@ namespace QuaneTo.Core
         /// </summary>
         async void OnBarCode()
         {
-            if ((await dhg.GetOrganization()).PremiumScanner)
+            if ((await organizationRepository.GetOrganization()).PremiumScanner)
             {
                 State.PremiumScannerCategories = null;
                 ShowViewModel<PremiumScannerViewModel>();
@@ -274,11 +274,11 @@ namespace QuaneTo.Core
             IOrganizationRepository organizationRepository,
             IChecklistRepository checklistRepository) : base(true)
         {
-            this.dhh = settingsRepository;
-            this.dhf = dataRepository;
+            this.settingsRepository = settingsRepository;
+            this.dataRepository = dataRepository;
             this.scanner = scanner;
             this.barcodeRepository = barcodeRepository;
-            this.dhg = organizationRepository;
+            this.organizationRepository = organizationRepository;
             this.checklistRepository = checklistRepository;
 
             ProgressModel = new ProgressPopupModel(false);
@@ -471,7 +471,7 @@ namespace QuaneTo.Core
                         }
                     }
                 }
-                string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                 // A missing setting means display mode 0. A non-numeric value throws and is
                 // handled by the catch below.
                 displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
@@ -553,7 +553,7 @@ namespace QuaneTo.Core
                     List<EventItem> localEvents = State.SelectedGroupedEventItems.Where(x => !x.IsNotSubmited).ToList();
                     List<long> objectsIDs = State.SelectedGroupedEventItems.Select(x => x.objectID).Distinct().ToList();
 
-                    string setting = dhh.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
+                    string setting = settingsRepository.GetSettingsValue(SettingsKeys.DisplayMode.ToString());
                     DisplayMode displayMode = (DisplayMode)(string.IsNullOrEmpty(setting) ? 0 : Int32.Parse(setting));
 
                     if (displayMode == DisplayMode.Process)
@@ -638,7 +638,7 @@ namespace QuaneTo.Core
                     // This assumes every cell is a CellLocation, which holds because LoadByProcess
                     // built them that way.
                     List<CellLocation> locations = allControls.Cast<CellLocation>().ToList();
-                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> requiredProcessSettingsValues = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, null, parentControlId);
                     requiredProcessSettingsValues = requiredProcessSettingsValues.Where(x => x.FullChecklistDoneRequired).ToList();
 
@@ -717,7 +717,7 @@ namespace QuaneTo.Core
             {
                 if (id != 0)
                 {
-                    organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                    organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                     List<RequiredProcessSettings> required = await requiredProcessSettingsRepository.GetRequiredProcessSettings(organisationId, parentId, id);
                     if (required != null && required.Any())
                     {
@@ -770,7 +770,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dhf.GetLocations(id, typesList, dimList);
+            var controls = await dataRepository.GetLocations(id, typesList, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -834,7 +834,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -934,7 +934,7 @@ namespace QuaneTo.Core
             ValidateTypesList();
 
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var controls = await dhf.GetControls(typesList, id, parentId, dimList);
+            var controls = await dataRepository.GetControls(typesList, id, parentId, dimList);
 
             if (dimList != null && !controls.Any())
             {
@@ -992,7 +992,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(gtinResponse.GTIN))
                             {
-                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, gtinResponse.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {
@@ -1084,7 +1084,7 @@ namespace QuaneTo.Core
         {
             ValidateTypesList();
             List<string> dimList = State.TradeItemElements != null ? State.TradeItemElements.Keys.ToList() : null;
-            var control = await dhf.GetControl(typesList, id, parentId, dimList);
+            var control = await dataRepository.GetControl(typesList, id, parentId, dimList);
 
             if (dimList != null && control == null)
             {
@@ -1128,7 +1128,7 @@ namespace QuaneTo.Core
                             ProgressView.Hide();
                             if (!string.IsNullOrEmpty(response.GTIN))
                             {
-                                organisationId = Int32.Parse(dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
+                                organisationId = Int32.Parse(settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString()));
                                 var tradeItem = await barcodeRepository.GetTradeItem(organisationId, appVersion, response.GTIN);
                                 if (tradeItem != null && tradeItem.Count > 0)
                                 {

@@ -72,13 +72,13 @@ namespace QuaneTo.Core
         {
             try
             {
-                var category = await dhf.GetCategory(questionId, locationId, objectId, controlId, categoryId, parentControlId);
+                var category = await dataRepository.GetCategory(questionId, locationId, objectId, controlId, categoryId, parentControlId);
                 // Entries are listed newest first, so the first one shown is row 1.
                 Title = category.CategoryName + " " + (gridIndex + 1);
-                temporary = dhl.GetTemporaries(objectId, locationId, controlId, guid).FirstOrDefault();
+                temporary = temporaryRepository.GetTemporaries(objectId, locationId, controlId, guid).FirstOrDefault();
 
                 var columns = (category.GridElementList ?? new List<GridElement>()).OrderBy(x => x.SortPriority ?? long.MaxValue).Select(ToCategory).ToList();
-                var isPremiumScanner = (await dhg.GetOrganization())?.PremiumScanner ?? false;
+                var isPremiumScanner = (await organizationRepository.GetOrganization())?.PremiumScanner ?? false;
                 var cells = new List<object>();
                 foreach (var column in columns)
                 {
@@ -154,7 +154,7 @@ namespace QuaneTo.Core
                 row.CalculateCompletedElementsForGrid();
                 // Locked, so the row is never taken for the question's own unlocked draft.
                 row.IsLocked = true;
-                dhl.SaveTemporary(row);
+                temporaryRepository.SaveTemporary(row);
 
                 var entry = await entryRepository.GetEntry(guid);
                 if (entry != null)

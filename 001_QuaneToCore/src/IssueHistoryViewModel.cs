@@ -57,8 +57,8 @@ namespace QuaneTo.Core
             ProgressView.Show();
             try
             {
-                var organisation = await dhg.GetOrganization();
-                var history = await dhd.GetHistoryTransactions(GetAppVersion(), (int)organisation.OrganisationId, ToFilter(locationId), null,
+                var organisation = await organizationRepository.GetOrganization();
+                var history = await transactionRepository.GetHistoryTransactions(GetAppVersion(), (int)organisation.OrganisationId, ToFilter(locationId), null,
                     ToFilter(controlId), ToFilter(objectId), ToFilter(questionId), DateTime.Now.Date.AddDays(-HistoryDays), State.TypesList?.FirstOrDefault());
                 var issues = ChatIssue.MapList(history?.OrderByDescending(x => x.CreatedDate).ToList(), Translate, false);
                 InvokeOnMainThread(() => Content = issues);

@@ -488,7 +488,7 @@ namespace QuaneTo.Core
                     {
                         // When the demo registration succeeds, the method returns true and the
                         // caller goes on to load data as for a normal user.
-                        await dhc.RegisterDemoUser(GetAppVersion(), true);
+                        await userRepository.RegisterDemoUser(GetAppVersion(), true);
                     }
                     catch (Exception exRegisterUser)
                     {
@@ -526,7 +526,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                var organisationName = dhh.GetSettingsValue(SettingsKeys.OrganizationName.ToString());
+                var organisationName = settingsRepository.GetSettingsValue(SettingsKeys.OrganizationName.ToString());
                 var brandingService = Mvx.Resolve<IBrandingService>();
 
                 // The branding service is called on the main thread, and the after-branding action
@@ -545,8 +545,8 @@ namespace QuaneTo.Core
 
         private void OnSubsribeNotifications()
         {
-            var OrganizationType = dhh.GetSettingsValue(SettingsKeys.OrganizationId.ToString());
-            var MyOrganizationId = dhh.GetSettingsValue(SettingsKeys.UserId.ToString());
+            var OrganizationType = settingsRepository.GetSettingsValue(SettingsKeys.OrganizationId.ToString());
+            var MyOrganizationId = settingsRepository.GetSettingsValue(SettingsKeys.UserId.ToString());
 
             // Detaching the handler here means environment changes no longer refresh
             // EnvironmentInfo after a successful sign-in, until OnResume attaches it again.
@@ -565,7 +565,7 @@ namespace QuaneTo.Core
         {
             if (!isAccessToMobileApplication)
             {
-                var organizations = await dhg.GetOrganizations();
+                var organizations = await organizationRepository.GetOrganizations();
 
                 if (organizations != null && organizations.Any())
                 {
@@ -581,7 +581,7 @@ namespace QuaneTo.Core
 
         public void ShowEnvironmentPopup()
         {
-            var selectedApi = dhc.GetSelectedApi();
+            var selectedApi = userRepository.GetSelectedApi();
             ChangeApiModel.ChangeSelectedApi(selectedApi);
             ChangeApiModel.IsShown = true;
         }

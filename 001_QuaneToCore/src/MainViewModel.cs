@@ -374,7 +374,7 @@ namespace QuaneTo.Core
 				{
 					checkedForData = true;
 
-					hasData = await dhf.HasData();
+					hasData = await dataRepository.HasData();
 				}
 
 				// Fetches when no local data exists, when a manual sync finds nothing pending, or
@@ -424,7 +424,7 @@ namespace QuaneTo.Core
 					var FingerprintRepository = Mvx.Resolve<IFingerprintRepository>();
 					var fingerprintService = Mvx.Resolve<IFingerprintService>();
 
-					var fingerprintFromConfigString = dhh.GetSettingsValue(SettingsKeys.Username.ToString());
+					var fingerprintFromConfigString = settingsRepository.GetSettingsValue(SettingsKeys.Username.ToString());
 					var result = fingerprintService.IsAvailable();
 					var isFingerprintRegistered = FingerprintRepository.IsRegistered();
 
@@ -508,7 +508,7 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				var organizationString = dhh.GetSettingsValue(SettingsKeys.Organization.ToString());
+				var organizationString = settingsRepository.GetSettingsValue(SettingsKeys.Organization.ToString());
 				if (string.IsNullOrEmpty(organizationString))
 				{
 					LoggerInstance.Error("MainViewModel.LoadChatIssues(): missing organization");
@@ -624,7 +624,7 @@ namespace QuaneTo.Core
 
 			try
 			{
-				var menuItems = await dhf.GetMenuItems();
+				var menuItems = await dataRepository.GetMenuItems();
 				if (menuItems != null)
 				{
 					var value = menuItems.GetValue<MenuItemsValue>();
@@ -675,7 +675,7 @@ namespace QuaneTo.Core
 
 			try
 			{
-				var tabs = await dhf.GetTabs();
+				var tabs = await dataRepository.GetTabs();
 				if (tabs != null)
 				{
 					var value = tabs.GetValue<TabsValue>();
@@ -828,13 +828,13 @@ namespace QuaneTo.Core
 			{
 				// Refreshes only when no user id is stored: by access token first, then by stored
 				// username; with neither the session is treated as expired.
-				if (string.IsNullOrEmpty(dhh.GetSettingsValue(SettingsKeys.UserId.ToString())))
+				if (string.IsNullOrEmpty(settingsRepository.GetSettingsValue(SettingsKeys.UserId.ToString())))
 				{
 					LoggerInstance.Warning("MainViewModel.RefreshUserInfo()");
 					QuaneTo.Core.Utils.Logger.Instance.SendLog("MainViewModel.RefreshUserInfo()", null, LogType.Warning);
 
 					var appVersion = GetAppVersion();
-					var username = dhh.GetSettingsValue(SettingsKeys.Username.ToString());
+					var username = settingsRepository.GetSettingsValue(SettingsKeys.Username.ToString());
 
 					if (!string.IsNullOrEmpty(userRepository.GetAccessToken()))
 					{

@@ -118,10 +118,10 @@ namespace QuaneTo.Core
 
 		public ObjectViewModel(IDataRepository dataRepository, ITemporaryRepository temporaryRepository, IEntryRepository entryRepository, ITransactionRepository transactionRepository, IChecklistRepository checklistRepository) : base(false)
 		{
-			this.dhf = dataRepository;
+			this.dataRepository = dataRepository;
 			this.temporaryRepository = temporaryRepository;
 			this.entryRepository = entryRepository;
-			this.dhd = transactionRepository;
+			this.transactionRepository = transactionRepository;
 			this.checklistRepository = checklistRepository;
 			// The tokens are static so a new instance can drop the previous instance's
 			// subscription. Otherwise a selection or clear message would run on every instance
@@ -175,12 +175,12 @@ namespace QuaneTo.Core
 				{
 					try
 					{
-						var question = await dhf.GetQuestion(item.Item.QuestionsID, locationId, objectId, controlId, parentControlId);
+						var question = await dataRepository.GetQuestion(item.Item.QuestionsID, locationId, objectId, controlId, parentControlId);
 						// Without a temporary, the answers may already exist as a transaction, so
 						// its temporary data and media files are removed instead.
 						if (question != null && question.Temporary == null)
 						{
-							var transaction = dhd.GetTransaction(locationId, controlId, objectId, item.Item.QuestionsID);
+							var transaction = transactionRepository.GetTransaction(locationId, controlId, objectId, item.Item.QuestionsID);
 							if (transaction != null)
 							{
 								temporaryRepository.ClearTemporary(transaction.Guid);
@@ -266,7 +266,7 @@ namespace QuaneTo.Core
 						Transactions = lockedQuestionCount
 					};
 					checklistRepository.MarkRequiredChecklist(checklist);
-					var clearAllByDefaultKey = dhh.GetSettingsValue(SettingsKeys.ClearAllByDefaultKey.ToString());
+					var clearAllByDefaultKey = settingsRepository.GetSettingsValue(SettingsKeys.ClearAllByDefaultKey.ToString());
 					// An empty setting counts as 0. Any other value must parse as an integer or
 					// the catch below handles the exception.
 					var clearAllByDefault = string.IsNullOrEmpty(clearAllByDefaultKey) ? 0 : int.Parse(clearAllByDefaultKey);
@@ -351,7 +351,7 @@ namespace QuaneTo.Core
 					// then reset for the next round.
 					transactionRepository.TryCreateTransactionsFromTemporary(locationId, parentControlId, deviceInformation.ID, typesList);
 					checklistRepository.ClearMarkedRequiredChecklists(locationId, parentControlId);
-					var requiredProcessSettingsKey = int.Parse(dhh.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
+					var requiredProcessSettingsKey = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
 					await requiredProcessSettingsRepository.ClearSharedCategoriesValue(requiredProcessSettingsKey, locationId, parentControlId);
 				}
 				else
@@ -526,7 +526,7 @@ namespace QuaneTo.Core
 			// is none.
 			if (parentControlId != 0)
 			{
-				var requiredProcessSettingsKey = int.Parse(dhh.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
+				var requiredProcessSettingsKey = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
 				var requiredProcessSettings = await requiredProcessSettingsRepository.GetRequiredProcessSettings(requiredProcessSettingsKey, locationId, parentControlId);
 				requiredProcessSettings = requiredProcessSettings.Where(x => x.FullChecklistDoneRequired).ToList();
 				if (requiredProcessSettings != null && requiredProcessSettings.Any())
@@ -536,7 +536,7 @@ namespace QuaneTo.Core
 					// twice in the sum and comparison below.
 					checklistRepository.ClearMarkedRequiredChecklist(locationId, parentControlId, controlId, objectId);
 					var markedChecklists = checklistRepository.MarkedRequiredChecklists(locationId, parentControlId);
-					var allChecklists = await dhf.GetObjects(locationId, parentControlId, typesList);
+					var allChecklists = await dataRepository.GetObjects(locationId, parentControlId, typesList);
 					// The current object is not yet among the marked checklists, since its own
 					// mark was cleared above, so "+ 1" counts it. Example: 4 objects with 3 marked
 					// means this is the last one, so sending is allowed; with 2 marked it is not.
@@ -573,7 +573,7 @@ namespace QuaneTo.Core
 				// marked checklist.
 				if (checklistRepository.MarkedRequiredChecklistsCount(locationId, parentControlId) == 0)
 				{
-					var requiredProcessSettingsKey = int.Parse(dhh.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
+					var requiredProcessSettingsKey = int.Parse(settingsRepository.GetSettingsValue(SettingsKeys.RequiredProcessSettingsKey.ToString()));
 					await requiredProcessSettingsRepository.ClearSharedCategoriesValue(requiredProcessSettingsKey, locationId, parentControlId);
 				}
 				base.OnBack();

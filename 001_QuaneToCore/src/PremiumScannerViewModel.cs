@@ -829,7 +829,7 @@ namespace QuaneTo.Core
                 else
                 {
                     // organisation is set at the end of LoadScannerInfo, after several awaits.
-                    string externalId = dhf.GetWarehouse(organisation.OrganisationId)?.ExternalId;
+                    string externalId = dataRepository.GetWarehouse(organisation.OrganisationId)?.ExternalId;
                     var allPurchaseOrderLines = purchaseOrderRepository.GetAll(organisation.OrganisationId.ToString())
                           .SelectMany(x => x.ToList());
                     if (!string.IsNullOrEmpty(externalId))
@@ -949,9 +949,9 @@ namespace QuaneTo.Core
                         State.PremiumScannerCategories.Remove(newLabelCategoryLoaded);
                     }
 
-                    bestBeforeDateConfig = await dhf.GetBestBeforeDate();
+                    bestBeforeDateConfig = await dataRepository.GetBestBeforeDate();
 
-                    var isBufferScannerConfigVar = await dhf.GetBufferScannerConfig();
+                    var isBufferScannerConfigVar = await dataRepository.GetBufferScannerConfig();
                     if (isBufferScannerConfigVar != null)
                     {
                         if (isBufferScannerConfigVar.GetValue<BooleanAnswerModel>().Answer.Value)
@@ -998,7 +998,7 @@ namespace QuaneTo.Core
                     }
                 };
 
-                ScannerType scannerType = await dhf.GetScanTriggerType();
+                ScannerType scannerType = await dataRepository.GetScanTriggerType();
 
                 // Auto mode picks the trigger: a required SSCC, then a required GTIN, then any
                 // SSCC, then any GTIN, and SSCC otherwise.
@@ -1052,7 +1052,7 @@ namespace QuaneTo.Core
                     State.ScannerTriggerType = scannerType;
                 }
 
-                organisation = await dhg.GetOrganization();
+                organisation = await organizationRepository.GetOrganization();
             }
             catch (Exception e)
             {
@@ -1064,7 +1064,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                PODataLines poheaderdataLines = await dhf.GetPOHeaderDataLines();
+                PODataLines poheaderdataLines = await dataRepository.GetPOHeaderDataLines();
                 purchaseOrderCountType = poheaderdataLines.CountType;
             }
             catch (Exception e)
@@ -1084,7 +1084,7 @@ namespace QuaneTo.Core
             {
                 if (!string.IsNullOrEmpty(purchaseOrderCategory) && scannerInfoList != null && scannerInfoList.Any())
                 {
-                    var warehouse = dhf.GetWarehouse(organisation.OrganisationId);
+                    var warehouse = dataRepository.GetWarehouse(organisation.OrganisationId);
                     var scannerwarehouseExternalId = warehouse?.ExternalId;
                     var purchaseOrders = purchaseOrderRepository.GetPurchaseOrders(purchaseOrderCategory, scannerwarehouseExternalId);
                     if (purchaseOrders != null && purchaseOrders.Any())
@@ -1227,7 +1227,7 @@ namespace QuaneTo.Core
                             {
                                 var numberOfUnitsContained = scannerInfoList.Select(x => x.ScannerInfoDetails.FirstOrDefault(y => y.Key == "NumberOfUnitsContained") != null ? int.Parse(x.ScannerInfoDetails.FirstOrDefault(y => y.Key == "NumberOfUnitsContained").Value) : 0).ToList();
 
-                                Warehouse warehouse = dhf.GetWarehouse(organisation.OrganisationId);
+                                Warehouse warehouse = dataRepository.GetWarehouse(organisation.OrganisationId);
                                 var forStockTakingPurchaseOrders = purchaseOrderRepository.GetPurchaseOrders(scannerPurchaseOrder.Purchaseorder, warehouse?.ExternalId).Where(x => (!string.IsNullOrEmpty(x.GTIN) && !string.IsNullOrEmpty(scannerPurchaseOrder.GTIN) && (x.GTIN.ClearLeadingZeros() == scannerPurchaseOrder.GTIN.ClearLeadingZeros())) || x.ExternalTradeItemNo == scannerPurchaseOrder.ExternalTradeItemNo).ToList();
                                 List<PurchaseOrder> purchaseOrdersByGTIN = forStockTakingPurchaseOrders.OrderBy(x => x.LineNumber.ToInt()).OrderBy(x => x.SubLineNumber.ToInt()).ToList();
                                 // Joins the distinct despatch advice numbers of these labels; it
@@ -1472,7 +1472,7 @@ namespace QuaneTo.Core
                                     {
                                         temporary.IsLocked = true;
                                         temporaryRepository.SaveTemporary(temporary);
-                                        dhd.TryCreateTransactionsFromTemporary(temporary.ObjectId, temporary.LocationId, temporary.ControlId, deviceInfo.ID);
+                                        transactionRepository.TryCreateTransactionsFromTemporary(temporary.ObjectId, temporary.LocationId, temporary.ControlId, deviceInfo.ID);
                                         scannedForTransaction.IsSent = true;
                                         if (scannedForTransaction.DespatchAdvice != null)
                                         {
@@ -1556,7 +1556,7 @@ namespace QuaneTo.Core
         {
             try
             {
-                int count = dhd.GetTransactionCount(false);
+                int count = transactionRepository.GetTransactionCount(false);
 
                 SyncInfoVisible = count > 0;
                 SyncNumber = (count > 99) ? "99+" : count.ToString();

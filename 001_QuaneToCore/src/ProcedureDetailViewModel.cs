@@ -98,7 +98,7 @@ namespace QuaneTo.Core
                 try
                 {
                     ProgressView.Show();
-                    organisation = organisation ?? await dhg.GetOrganization();
+                    organisation = organisation ?? await organizationRepository.GetOrganization();
                     var attachments = await proceduresRepository.GetAttachmentsForProcedure(report.ReportDocumentId, GetAppVersion(), organisation.OrganisationId.ToString()).ConfigureAwait(false);
                     var listPopup = Mvx.Resolve<IListPopup>();
                     var listItem = new List<ListPopupItem>
@@ -121,7 +121,7 @@ namespace QuaneTo.Core
                     // any result that is not an attachment is taken as the PDF request.
                     if (result.Item is ProcedureAttachment procedureAttachment)
                     {
-                        dhe.OpenUrl(procedureAttachment.DownloadLink);
+                        fileService.OpenUrl(procedureAttachment.DownloadLink);
                     }
                     else
                     {
@@ -143,7 +143,7 @@ namespace QuaneTo.Core
             // Slashes are stripped from the title so it cannot add directory levels to the file
             // name.
             var fileName = $"{Title}_{report.ReportDocumentId}.pdf".Replace("/", "").Replace("\\", "");
-            organisation = organisation ?? await dhg.GetOrganization();
+            organisation = organisation ?? await organizationRepository.GetOrganization();
             var stream = await proceduresRepository.GetPdfFile(organisation?.OrganisationId.ToString(), report.ReportTypeId, report.ReportDocumentId, GetAppVersion());
             // Any earlier copy is removed so the new download replaces it.
             storeFile.RemoveFile(fileName, true);
@@ -151,7 +151,7 @@ namespace QuaneTo.Core
             await storeFile.SaveFile(stream, fileName, true);
 
             var filePath = storeFile.GetFilePath(fileName, true);
-            dhe.OpenFile(filePath);
+            fileService.OpenFile(filePath);
         }
 
         private void LoadProcessContent()

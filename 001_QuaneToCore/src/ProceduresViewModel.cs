@@ -132,7 +132,7 @@ namespace QuaneTo.Core
 			{
 				if (this.organisation == null)
 				{
-					this.organisation = await this.dhg.GetOrganization();
+					this.organisation = await this.organizationRepository.GetOrganization();
 				}
 
 				// True lets an empty local store start one server fetch; that fetch reloads with
@@ -211,7 +211,7 @@ namespace QuaneTo.Core
 
 					if (this.organisation == null)
 					{
-						this.organisation = await this.dhg.GetOrganization();
+						this.organisation = await this.organizationRepository.GetOrganization();
 					}
 					var file = await this.proceduresRepository.GetPdfFile(this.organisation?.OrganisationId.ToString(), report.ReportTypeId, report.ReportDocumentId, GetAppVersion());
 					// An older copy is removed before saving, so the file on disk is the one just
@@ -223,7 +223,7 @@ namespace QuaneTo.Core
 					await this.storeFile.SaveFile(file, fileName, true);
 
 					var path = this.storeFile.GetFilePath(fileName, true);
-					this.dhe.OpenFile(path);
+					this.fileService.OpenFile(path);
 				}
 				catch (Exception ex)
 				{

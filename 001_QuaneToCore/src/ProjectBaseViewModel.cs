@@ -35,25 +35,25 @@ namespace QuaneTo.Core
 		/// </summary>
 		private static object isBusyLock = new object();
 
-		protected IUserRepository dhc;
-		protected ITransactionRepository dhd;
-		protected IFileService dhe;
+		protected IUserRepository userRepository;
+		protected ITransactionRepository transactionRepository;
+		protected IFileService fileService;
 		protected IDeviceInformation deviceInfo;
-		protected IDataRepository dhf;
-		protected IOrganizationRepository dhg;
+		protected IDataRepository dataRepository;
+		protected IOrganizationRepository organizationRepository;
 		protected IEventRepository eventRepository;
-		protected ISettingsRepository dhh;
+		protected ISettingsRepository settingsRepository;
 		protected bool isAccessToMobileApplication;
 		protected IPushNotification pushNotificationService;
 		protected IShortcutBadger shortcutBadger;
-		protected IPurchaseOrderRepository dhi;
+		protected IPurchaseOrderRepository purchaseOrderRepository;
 		protected IContactsRepository contactsRepository;
 		protected IRequiredProcessSettingsRepository requiredProcessSettingsRepository;
-		protected IChatRepository dhj;
+		protected IChatRepository chatRepository;
 		protected IDespatchAdviceRepository desadvRepository;
-		protected IAuditRepository dhk;
+		protected IAuditRepository auditRepository;
 		protected IActivityRepository activityRepository;
-		protected ITemporaryRepository dhl;
+		protected ITemporaryRepository temporaryRepository;
 		protected IReportTypesRepository reportTypesRepository;
 		private MvxSubscriptionToken syncMessageToken;
 		/// <summary>
@@ -289,23 +289,23 @@ namespace QuaneTo.Core
 			Notificator = Mvx.Resolve<INotificator>();
 			Translate = Mvx.Resolve<ITranslatePlugin>();
 			State = Mvx.Resolve<ViewState>();
-			dhc = Mvx.Resolve<IUserRepository>();
-			dhd = Mvx.Resolve<ITransactionRepository>();
-			dhe = Mvx.Resolve<IFileService>();
+			userRepository = Mvx.Resolve<IUserRepository>();
+			transactionRepository = Mvx.Resolve<ITransactionRepository>();
+			fileService = Mvx.Resolve<IFileService>();
 			deviceInfo = Mvx.Resolve<IDeviceInformation>();
-			dhf = Mvx.Resolve<IDataRepository>();
-			dhg = Mvx.Resolve<IOrganizationRepository>();
+			dataRepository = Mvx.Resolve<IDataRepository>();
+			organizationRepository = Mvx.Resolve<IOrganizationRepository>();
 			eventRepository = Mvx.Resolve<IEventRepository>();
-			dhh = Mvx.Resolve<ISettingsRepository>();
+			settingsRepository = Mvx.Resolve<ISettingsRepository>();
 			shortcutBadger = Mvx.Resolve<IShortcutBadger>();
 			pushNotificationService = Mvx.Resolve<IPushNotification>();
 			requiredProcessSettingsRepository = Mvx.Resolve<IRequiredProcessSettingsRepository>();
-			dhj = Mvx.Resolve<IChatRepository>();
-			dhi = Mvx.Resolve<IPurchaseOrderRepository>();
+			chatRepository = Mvx.Resolve<IChatRepository>();
+			purchaseOrderRepository = Mvx.Resolve<IPurchaseOrderRepository>();
 			desadvRepository = Mvx.Resolve<IDespatchAdviceRepository>();
-			dhk = Mvx.Resolve<IAuditRepository>();
+			auditRepository = Mvx.Resolve<IAuditRepository>();
 			activityRepository = Mvx.Resolve<IActivityRepository>();
-			dhl = Mvx.Resolve<ITemporaryRepository>();
+			temporaryRepository = Mvx.Resolve<ITemporaryRepository>();
 			reportTypesRepository = Mvx.Resolve<IReportTypesRepository>();
 		}
 
@@ -318,7 +318,7 @@ namespace QuaneTo.Core
 			try
 			{
 				float helperValue = 0;
-				AppVersionResponse appVersion = await dhc.GetMinimalAppVersion(deviceInfo.ReleaseVersion);
+				AppVersionResponse appVersion = await userRepository.GetMinimalAppVersion(deviceInfo.ReleaseVersion);
 
 				string currentAppVersion = string.Empty;
 				// Only the first two parts are compared; for example "3.12.4" becomes "3.12" and
@@ -398,7 +398,7 @@ namespace QuaneTo.Core
 
 				// Work-in-progress transactions are posted first, in the same page size, without
 				// turning the spinner on.
-				List<Transaction> workInProgressTransactions = dhd.GetTransactionsByGuid(true);
+				List<Transaction> workInProgressTransactions = transactionRepository.GetTransactionsByGuid(true);
 				if (workInProgressTransactions != null && workInProgressTransactions.Any())
 				{
 					// Page count example: 120 transactions with a limit of 50 give 2.4, so three
@@ -409,14 +409,14 @@ namespace QuaneTo.Core
 						List<Transaction> transactionsList = workInProgressTransactions.Skip(i * DataAccess.Constants.CurrentTransactionLimit).Take(DataAccess.Constants.CurrentTransactionLimit).ToList();
 						if (transactionsList != null && transactionsList.Any())
 						{
-							await dhd.PostTransactions(appVersion, transactionsList, (log) => { OnLoggerWarning(log); });
+							await transactionRepository.PostTransactions(appVersion, transactionsList, (log) => { OnLoggerWarning(log); });
 						}
 					}
 				}
 
 				// Files are read from disk as Base64 just before sending, so only paths are stored
 				// with queued records.
-				List<Transaction> transactions = dhd.GetTransactionsByGuid();
+				List<Transaction> transactions = transactionRepository.GetTransactionsByGuid();
 				if (transactions != null && transactions.Any())
 				{
 					IsAnimating = true;
@@ -426,7 +426,7 @@ namespace QuaneTo.Core
 						{
 							foreach (var transactionFile in transaction.Files)
 							{
-								string base64File = await dhe.GetBase64FromPath(transactionFile.Path);
+								string base64File = await fileService.GetBase64FromPath(transactionFile.Path);
 								transactionFile.Base64File = base64File;
 							}
 						}
@@ -441,7 +441,7 @@ namespace QuaneTo.Core
 						List<Transaction> transactionsList = transactions.Skip(i * DataAccess.Constants.CurrentTransactionLimit).Take(DataAccess.Constants.CurrentTransactionLimit).ToList();
 						if (transactionsList != null && transactionsList.Any())
 						{
-							await dhd.PostTransactions(appVersion, transactionsList, (log) => { OnLoggerWarning(log); });
+							await transactionRepository.PostTransactions(appVersion, transactionsList, (log) => { OnLoggerWarning(log); });
 						}
 					}
 
@@ -449,14 +449,14 @@ namespace QuaneTo.Core
 					// Restores the full page size after a run in which every page was accepted.
 					DataAccess.Constants.CurrentTransactionLimit = 50;
 
-					var checkEnabled = await dhf.GetClearOutdatedTemporary();
+					var checkEnabled = await dataRepository.GetClearOutdatedTemporary();
 					if (checkEnabled != null)
 					{
 						if (checkEnabled.Enabled.HasValue)
 						{
 							if (checkEnabled.Enabled.Value)
 							{
-								dhl.ClearOutdatedTemporary((exceptionMessage) =>
+								temporaryRepository.ClearOutdatedTemporary((exceptionMessage) =>
 								{
 									Utils.Logger.Instance.SendLog("ProjectBaseViewModel.OnSychronization(): ClearOutdatedTemporary", exceptionMessage, LogType.Warning);
 								});
@@ -505,7 +505,7 @@ namespace QuaneTo.Core
 					// The alert is shown only if some rejected item is not also reported as
 					// successful and records are still queued.
 					bool all = unsentTransactionsIds.All(x => successTransIDs.Contains(x));
-					if (dhd.GetTransactionCount() > 0 && !all)
+					if (transactionRepository.GetTransactionCount() > 0 && !all)
 						Notificator.ShowAlert(Translate.GetText("UnableToFinishOperationContactSupport"), Translate.GetText("Ok"), null);
 				}
 				else
@@ -539,13 +539,13 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				var commentCount = dhk.GetAuditCommentTransactionsCount();
+				var commentCount = auditRepository.GetAuditCommentTransactionsCount();
 				if (commentCount > 0)
-					await dhk.SendAuditCommentTransactions(GetAppVersion());
+					await auditRepository.SendAuditCommentTransactions(GetAppVersion());
 
-				var reportsCount = dhk.GetAuditReportTransactionsCount();
+				var reportsCount = auditRepository.GetAuditReportTransactionsCount();
 				if (reportsCount > 0)
-					await dhk.SendAuditReportTransactions(GetAppVersion());
+					await auditRepository.SendAuditReportTransactions(GetAppVersion());
 			}
 			catch (Exception ex)
 			{
@@ -649,11 +649,11 @@ namespace QuaneTo.Core
 				{
 					version = appVersion.IOSVersion.ToString();
 				}
-				dhh.SaveSettings(SettingsKeys.DownloadedAppVersion.ToString(), version);
-				dhh.SaveSettings(SettingsKeys.IsForceUpdateNeeded.ToString(), true.ToString());
-				dhh.SaveSettings(SettingsKeys.IsDbUpgradeNeeded.ToString(), appVersion.IsDbUpgradeNeeded.ToString());
+				settingsRepository.SaveSettings(SettingsKeys.DownloadedAppVersion.ToString(), version);
+				settingsRepository.SaveSettings(SettingsKeys.IsForceUpdateNeeded.ToString(), true.ToString());
+				settingsRepository.SaveSettings(SettingsKeys.IsDbUpgradeNeeded.ToString(), appVersion.IsDbUpgradeNeeded.ToString());
 				State.ClearAll();
-				dhc.Logout();
+				userRepository.Logout();
 				ShowViewModel<LoginViewModel>(new { blocked = true });
 			}
 			else if ((ex as RefreshTokenException) != null)
@@ -765,7 +765,7 @@ namespace QuaneTo.Core
 					break;
 			}
 
-			var question = await dhf.GetQuestion(id, locationId, objectId, controlId, parentControlId);
+			var question = await dataRepository.GetQuestion(id, locationId, objectId, controlId, parentControlId);
 			if (question != null && question.OnlyCalendar)
 			{
 				// Calendar-only questions are not opened directly; today's matching events are
@@ -816,7 +816,7 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				int transactionsCount = dhd.GetTransactionCount();
+				int transactionsCount = transactionRepository.GetTransactionCount();
 				SyncInfoVisible = transactionsCount > 0;
 				// The badge text is capped so it fits: 150 queued shows "99+".
 				SyncNumber = transactionsCount > 99 ? "99+" : transactionsCount.ToString();
@@ -839,23 +839,23 @@ namespace QuaneTo.Core
 			try
 			{
 				// Resolved again here so a fetch uses the currently registered repositories.
-				dhg = Mvx.Resolve<IOrganizationRepository>();
-				dhf = Mvx.Resolve<IDataRepository>();
+				organizationRepository = Mvx.Resolve<IOrganizationRepository>();
+				dataRepository = Mvx.Resolve<IDataRepository>();
 				eventRepository = Mvx.Resolve<IEventRepository>();
-				dhi = Mvx.Resolve<IPurchaseOrderRepository>();
+				purchaseOrderRepository = Mvx.Resolve<IPurchaseOrderRepository>();
 				contactsRepository = Mvx.Resolve<IContactsRepository>();
 				desadvRepository = Mvx.Resolve<IDespatchAdviceRepository>();
 
 				string version = GetAppVersion();
 
 				bool checkFetchData = false;
-				Organisation organization = await dhg.GetOrganization();
+				Organisation organization = await organizationRepository.GetOrganization();
 
 				// With no organisation stored, it is fetched first; a denied access ends with a
 				// logout prompt and nothing else is fetched.
 				if (organization == null)
 				{
-					isAccessToMobileApplication = await dhg.FetchOrganization(version);
+					isAccessToMobileApplication = await organizationRepository.FetchOrganization(version);
 					checkFetchData = true;
 
 					if (!isAccessToMobileApplication)
@@ -866,7 +866,7 @@ namespace QuaneTo.Core
 					}
 					else
 					{
-						organization = await dhg.GetOrganization();
+						organization = await organizationRepository.GetOrganization();
 					}
 				}
 
@@ -874,7 +874,7 @@ namespace QuaneTo.Core
 				{
 					Galnolio.MvvmCross.Logger.Logger.Instance.Error("FetchAllData() Organisation missing in db!");
 					Utils.Logger.Instance.SendLog("FetchAllData() Organisation missing in db!", null, LogType.Error);
-					if (string.IsNullOrEmpty(dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString())))
+					if (string.IsNullOrEmpty(settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString())))
 					{
 						Galnolio.MvvmCross.Logger.Logger.Instance.Error("FetchAllData() Organisation missing in settings!");
 						Utils.Logger.Instance.SendLog("FetchAllData() Organisation missing in settings!", null, LogType.Error);
@@ -884,31 +884,31 @@ namespace QuaneTo.Core
 					throw new SessionExpireException(new Exception("Organisation missing"));
 				}
 
-				if (await dhg.IsFetchDataNeeded(version, organization?.OrganisationId.ToString()))
+				if (await organizationRepository.IsFetchDataNeeded(version, organization?.OrganisationId.ToString()))
 				{
 					// The timestamp is taken before the fetch, so changes made on the server
 					// during the download are caught by the next check.
 					DateTime updateDate = DateTime.Now;
-					await dhf.FetchData(version, organization?.OrganisationId.ToString());
-					dhg.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.MasterData);
+					await dataRepository.FetchData(version, organization?.OrganisationId.ToString());
+					organizationRepository.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.MasterData);
 				}
 
-				if (await dhg.IsFetchRequiredProcessSettingsNeeded(version, organization?.OrganisationId.ToString()))
+				if (await organizationRepository.IsFetchRequiredProcessSettingsNeeded(version, organization?.OrganisationId.ToString()))
 				{
 					DateTime updateDate = DateTime.Now;
 					requiredProcessSettingsRepository = Mvx.Resolve<IRequiredProcessSettingsRepository>();
 					await requiredProcessSettingsRepository.FetchRequiredProcessSettings(version, organization?.OrganisationId.ToString());
-					dhg.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.SettingsMasterData);
+					organizationRepository.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.SettingsMasterData);
 				}
 				
-				await dhf.FetchConfigs(version, organization?.OrganisationId.ToString());
+				await dataRepository.FetchConfigs(version, organization?.OrganisationId.ToString());
 				await LoadBranding();
 				// The organisation is fetched again only if it was not already fetched above in
 				// this call, which refreshes the scanner flags.
 				if (withOrganization && checkFetchData == false)
 				{
-					await dhg.FetchOrganization(version);
-					organization = await dhg.GetOrganization();
+					await organizationRepository.FetchOrganization(version);
+					organization = await organizationRepository.GetOrganization();
 					State.IsPremiumScannerEnabled = organization.PremiumScanner;
 					State.IsMatrixPremiumScannerEnabled = organization.PremiumMatrixScanner;
 				}
@@ -929,14 +929,14 @@ namespace QuaneTo.Core
 				// Activity data is optional; failures are logged and the fetch goes on.
 				try
 				{
-					string userID = dhh.GetSettingsValue(SettingsKeys.UserID.ToString());
+					string userID = settingsRepository.GetSettingsValue(SettingsKeys.UserID.ToString());
 					if (organization.Activity && !string.IsNullOrEmpty(userID))
 					{
 						await activityRepository.FetchActivities(GetAppVersion(), organization.OrganisationId, userID);
 						await activityRepository.FetchPriorities(GetAppVersion(), organization.OrganisationId);
 						await activityRepository.FetchStatuses(GetAppVersion(), organization.OrganisationId);
 						await activityRepository.FetchTypes(GetAppVersion(), organization.OrganisationId);
-						List<UserResponse> users = await dhc.GetUsers(GetAppVersion(), organization.OrganisationId.ToString());
+						List<UserResponse> users = await userRepository.GetUsers(GetAppVersion(), organization.OrganisationId.ToString());
 						if (users != null && users.Any())
 						{
 							State.ActivityUsers = users.Select(x => new QuaneTo.DataAccess.ActivityUser() { UserID = x.UserID, UserName = x.UserName }).ToList();
@@ -983,7 +983,7 @@ namespace QuaneTo.Core
 						DateTime updateDate = DateTime.Now;
 
 						await desadvRepository.FetchDespatchAdvice(organization.OrganisationId.ToString(), GetAppVersion(), warehouse?.ExternalId);
-						dhg.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.DespAdv);
+						organizationRepository.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.DespAdv);
 					}
 					catch (Exception ex)
 					{
@@ -993,7 +993,7 @@ namespace QuaneTo.Core
 
 				DateTime updateDate2 = DateTime.Now;
 				string date = updateDate2.ToString("dd.MM.yyyy HH:mm");
-				dhh.SaveSettings(SettingsKeys.DateOfLastMasterDataUpdate.ToString(), date);
+				settingsRepository.SaveSettings(SettingsKeys.DateOfLastMasterDataUpdate.ToString(), date);
 
 				Messenger.Publish(new ChatRefreshMessage(this));
 				// Push topic resubscription runs in the background so the refresh does not wait on
@@ -1017,15 +1017,15 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				Organisation organization = await dhg.GetOrganization();
+				Organisation organization = await organizationRepository.GetOrganization();
 				Warehouse warehouse = await CheckWarehouseSettings(organization);
 
 				if (organization.MasterData)
 				{
 					ProgressView.Show();
 					string version = GetAppVersion();
-					bool isPOUpdateNeeded = await dhg.IsPurchaseOrderFetchNeeded(version, organization.OrganisationId.ToString(), warehouse?.LocationId.ToString());
-					bool isDesAdvUpdateNeeded = await dhg.IsDespatchAdviceFetchNeeded(version, organization.OrganisationId.ToString(), warehouse?.LocationId.ToString());
+					bool isPOUpdateNeeded = await organizationRepository.IsPurchaseOrderFetchNeeded(version, organization.OrganisationId.ToString(), warehouse?.LocationId.ToString());
+					bool isDesAdvUpdateNeeded = await organizationRepository.IsDespatchAdviceFetchNeeded(version, organization.OrganisationId.ToString(), warehouse?.LocationId.ToString());
 					ProgressView.Hide();
 
 					if (isPOUpdateNeeded || isDesAdvUpdateNeeded)
@@ -1044,7 +1044,7 @@ namespace QuaneTo.Core
 									{
 										DateTime updateDate = DateTime.Now;
 										await desadvRepository.FetchDespatchAdvice(organization.OrganisationId.ToString(), GetAppVersion(), warehouse?.ExternalId.ToString());
-										dhg.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.DespAdv);
+										organizationRepository.SaveOrganisationLastUpdate(organization.OrganisationId, updateDate, LastUpdateType.DespAdv);
 									}
 
 								}
@@ -1079,7 +1079,7 @@ namespace QuaneTo.Core
 		{
 			try
 			{
-				Brand brand = await dhf.GetBranding();
+				Brand brand = await dataRepository.GetBranding();
 				if (brand != null)
 				{
 					Branding = new BrandingModel(brand);
@@ -1109,15 +1109,15 @@ namespace QuaneTo.Core
 					{
 						List<PurchaseOrder> updatedItems = new List<PurchaseOrder>();
 						List<PurchaseOrder> poItemsToUpdate = new List<PurchaseOrder>();
-						Organisation organisation = await dhg.GetOrganization();
-						Warehouse warehouse = dhf.GetWarehouse(organisation.OrganisationId);
+						Organisation organisation = await organizationRepository.GetOrganization();
+						Warehouse warehouse = dataRepository.GetWarehouse(organisation.OrganisationId);
 						if (report.PurchaseOrders != null && report.PurchaseOrders.Any())
 						{
-							poItemsToUpdate = dhi.GetPurchaseOrders(report.PurchaseOrders, warehouse?.ExternalId);
+							poItemsToUpdate = purchaseOrderRepository.GetPurchaseOrders(report.PurchaseOrders, warehouse?.ExternalId);
 						}
 						else
 						{
-							poItemsToUpdate = dhi.GetPurchaseOrders(report.PurchaseOrder, warehouse?.ExternalId);
+							poItemsToUpdate = purchaseOrderRepository.GetPurchaseOrders(report.PurchaseOrder, warehouse?.ExternalId);
 						}
 
 						foreach (PurchaseOrderReportItemModel reportItem in report.PurchaseOrderReportItems)
@@ -1268,7 +1268,7 @@ namespace QuaneTo.Core
 								}
 
 							}
-							dhi.UpdatePurchaseOrder(updatedItems);
+							purchaseOrderRepository.UpdatePurchaseOrder(updatedItems);
 						}
 
 						updatedItems = null;
@@ -1286,8 +1286,8 @@ namespace QuaneTo.Core
 			try
 			{
 				DateTime updateDate = DateTime.Now;
-				await dhi.FetchPurchaseOrders(organisation.OrganisationId.ToString(), null, appVersion, warehouse);
-				dhg.SaveOrganisationLastUpdate(organisation.OrganisationId, updateDate, LastUpdateType.PurchaseOrder);
+				await purchaseOrderRepository.FetchPurchaseOrders(organisation.OrganisationId.ToString(), null, appVersion, warehouse);
+				organizationRepository.SaveOrganisationLastUpdate(organisation.OrganisationId, updateDate, LastUpdateType.PurchaseOrder);
 			}
 			catch (Exception ex)
 			{
@@ -1305,11 +1305,11 @@ namespace QuaneTo.Core
 			try
 			{
 				Warehouse warehouseSettings;
-				warehouseSettings =  dhf.GetWarehouse(organisation.OrganisationId);
+				warehouseSettings =  dataRepository.GetWarehouse(organisation.OrganisationId);
 
 				if (warehouseSettings == null)
 				{
-					List<Warehouse> warehouses = await dhf.GetWarehouses();
+					List<Warehouse> warehouses = await dataRepository.GetWarehouses();
 
 					if (warehouses != null && warehouses.Any())
 					{
@@ -1322,7 +1322,7 @@ namespace QuaneTo.Core
 
 								if (warehouseSettings != null)
 								{
-									dhf.SetWarehouse(warehouseSettings);
+									dataRepository.SetWarehouse(warehouseSettings);
 									return warehouseSettings;
 								}
 							}
@@ -1330,7 +1330,7 @@ namespace QuaneTo.Core
 						else
 						{
 							warehouseSettings = warehouses.FirstOrDefault();
-							dhf.SetWarehouse(warehouseSettings);
+							dataRepository.SetWarehouse(warehouseSettings);
 
 							return warehouseSettings;
 						}
@@ -1406,7 +1406,7 @@ namespace QuaneTo.Core
 			{
 				return;
 			}
-			ChatGroupsResponse response = await dhj.GetMessageGroups(version, int.Parse(organisationId), false);
+			ChatGroupsResponse response = await chatRepository.GetMessageGroups(version, int.Parse(organisationId), false);
 			if (response != null && response.Results != null && response.Results.Count > 0)
 				State.ChatGroups = response.Results?.OrderBy(x => x.Name).ToList();
 			else
@@ -1415,8 +1415,8 @@ namespace QuaneTo.Core
 
 		protected void NoAccessToMobileApp()
 		{
-			string name = dhh.GetSettingsValue(SettingsKeys.UserName.ToString());
-			string id = dhh.GetSettingsValue(SettingsKeys.UserID.ToString());
+			string name = settingsRepository.GetSettingsValue(SettingsKeys.UserName.ToString());
+			string id = settingsRepository.GetSettingsValue(SettingsKeys.UserID.ToString());
 			SessionExpireHelper.HandleSessionExpire(() =>
 			{
 				Notificator.ShowAlert(Translate.GetText("NoAccessToMobileApp"), Translate.GetText("Ok"), Logout);
@@ -1457,15 +1457,15 @@ namespace QuaneTo.Core
 			try
 			{
 				checkWarehouseSettings = true;
-				string organisationId = dhh.GetSettingsValue(SettingsKeys.OrganisationId.ToString());
-				string userId = dhh.GetSettingsValue(SettingsKeys.UserID.ToString());
+				string organisationId = settingsRepository.GetSettingsValue(SettingsKeys.OrganisationId.ToString());
+				string userId = settingsRepository.GetSettingsValue(SettingsKeys.UserID.ToString());
 				// Copied before ClearAll wipes the state, so the background unsubscribe still
 				// knows which group topics to leave.
 				var chatGroups = State.ChatGroups?.Clone();
 				State.ClearAll();
 				RunInAsync(() => UnsubscribeOnLogout(chatGroups, organisationId, userId, () =>
 				{
-					dhc.Logout();
+					userRepository.Logout();
 				}));
 
 				// The login screen itself does not navigate, which avoids opening a second login

@@ -289,7 +289,7 @@ namespace QuaneTo.Core
                     this.PurchaseOrderList = new ObservableCollection<PurchaseOrderModel>();
                     this.RunInAsync(() => LoadData());
 
-                    dhh.SaveSettings(SettingsKeys.FilterOrderType.ToString(), selectedOrderType.NameCode);
+                    settingsRepository.SaveSettings(SettingsKeys.FilterOrderType.ToString(), selectedOrderType.NameCode);
                 }
 
                 IsOrderTypeSelecting = false;
@@ -323,7 +323,7 @@ namespace QuaneTo.Core
                     this.PurchaseOrderList = new ObservableCollection<PurchaseOrderModel>();
                     this.RunInAsync(() => LoadData());
 
-                    dhh.SaveSettings(SettingsKeys.FilterSort.ToString(), ((int)selectedSortType.SortType).ToString());
+                    settingsRepository.SaveSettings(SettingsKeys.FilterSort.ToString(), ((int)selectedSortType.SortType).ToString());
                 }
 
                 IsSortSelecting = false;
@@ -356,7 +356,7 @@ namespace QuaneTo.Core
                     this.PurchaseOrderList = new ObservableCollection<PurchaseOrderModel>();
                     this.RunInAsync(() => LoadData());
 
-                    dhh.SaveSettings(SettingsKeys.FilterStatus.ToString(), ((int)selectedStatusType.StatusType).ToString());
+                    settingsRepository.SaveSettings(SettingsKeys.FilterStatus.ToString(), ((int)selectedStatusType.StatusType).ToString());
                 }
 
                 IsStatusTypeSelecting = false;
@@ -545,7 +545,7 @@ namespace QuaneTo.Core
 
             // A missing, unparsable or unknown saved sort falls back to SortTypeList[1], which is
             // PONumberDescend.
-            string saveSortType = dhh.GetSettingsValue(SettingsKeys.FilterSort.ToString());
+            string saveSortType = settingsRepository.GetSettingsValue(SettingsKeys.FilterSort.ToString());
             if (!string.IsNullOrEmpty(saveSortType))
             {
                 try
@@ -585,7 +585,7 @@ namespace QuaneTo.Core
                 new OrderStatusTypeModel(OrderStatusTypeEnum.All, Translate.GetText("All"))
             };
 
-            string saveOrderStatus = dhh.GetSettingsValue(SettingsKeys.FilterStatus.ToString());
+            string saveOrderStatus = settingsRepository.GetSettingsValue(SettingsKeys.FilterStatus.ToString());
             // An unknown or unparsable saved status is ignored, and the first entry (Open) is
             // used.
             if (!string.IsNullOrEmpty(saveOrderStatus) && int.TryParse(saveOrderStatus, out int tmpFilterStatus))
@@ -604,7 +604,7 @@ namespace QuaneTo.Core
                 this.SelectedStatusType = StatusTypeList.FirstOrDefault();
             }
 
-            List<OrderType> orderTypes = await dhf.GetOrderTypes();
+            List<OrderType> orderTypes = await dataRepository.GetOrderTypes();
             if (orderTypes != null && orderTypes.Any())
             {
                 List<PurchaseOrderTypeModel> orderTypeModels = new List<PurchaseOrderTypeModel>();
@@ -624,7 +624,7 @@ namespace QuaneTo.Core
                 this.IsOrderType = true;
 
                 this.OrderTypeList = orderTypeModels;
-                string poFilterOrderType = dhh.GetSettingsValue(SettingsKeys.FilterOrderType.ToString());
+                string poFilterOrderType = settingsRepository.GetSettingsValue(SettingsKeys.FilterOrderType.ToString());
                 // Only a Custom type is restored from settings. A saved "All" is never matched
                 // here, so that case goes to the default lookup.
                 if (!string.IsNullOrEmpty(poFilterOrderType) && this.OrderTypeList.Any(x => x.OrderType == PurchaseOrderTypeEnum.Custom && x.NameCode == poFilterOrderType))
@@ -666,7 +666,7 @@ namespace QuaneTo.Core
                 }
 
                 this.OrderTypeList = orderTypeModels;
-                string poFilterOrderType = dhh.GetSettingsValue(SettingsKeys.FilterOrderType.ToString());
+                string poFilterOrderType = settingsRepository.GetSettingsValue(SettingsKeys.FilterOrderType.ToString());
                 if (!string.IsNullOrEmpty(poFilterOrderType) && this.OrderTypeList.Any(x => x.OrderType == PurchaseOrderTypeEnum.Custom && x.NameCode == poFilterOrderType))
                 {
                     this.SelectedOrderType = this.OrderTypeList.FirstOrDefault(x => x.OrderType == PurchaseOrderTypeEnum.Custom && x.NameCode == poFilterOrderType);
@@ -846,7 +846,7 @@ namespace QuaneTo.Core
         /// </summary>
         async Task FetchPurchaseOrders()
         {
-            var organisation = await dhg.GetOrganization();
+            var organisation = await organizationRepository.GetOrganization();
             var warehouse = await CheckWarehouseSettings(organisation);
             await FetchPurchaseOrders(organisation, GetAppVersion(), warehouse?.ExternalId.ToString());
             this.currentLoadedPage = 0;
@@ -959,7 +959,7 @@ namespace QuaneTo.Core
                 {
                     // long.Parse throws when organizationId is null, that is when no organization
                     // was found. The catch below logs it and shows the error.
-                    var wh = dhf.GetWarehouse(long.Parse(this.organizationId));
+                    var wh = dataRepository.GetWarehouse(long.Parse(this.organizationId));
                     if (wh != null)
                     {
                         warehouse = wh.ExternalId;
@@ -1048,7 +1048,7 @@ namespace QuaneTo.Core
                             // missing, the loop moves to the next config without trying LoqId.
                             if (model.IssueLoqId != 0)
                             {
-                                var issueQuestion = await dhf.GetQuestion(model.IssueLoqId);
+                                var issueQuestion = await dataRepository.GetQuestion(model.IssueLoqId);
                                 if (issueQuestion != null)
                                 {
                                     return true;
@@ -1059,7 +1059,7 @@ namespace QuaneTo.Core
                                 }
                             }
 
-                            var questions = await dhf.GetQuestions(model.LoqId, model.QuestionId, model.ProcessId);
+                            var questions = await dataRepository.GetQuestions(model.LoqId, model.QuestionId, model.ProcessId);
 
                             if (questions != null && questions.Any())
                             {
@@ -1263,18 +1263,18 @@ namespace QuaneTo.Core
         {
             try
             {
-                goodsReceiptCreationConfigs = await dhf.GetGoodsReceiptFromPO();
-                goodsReceiptLineCreationConfigs = await dhf.GetGoodsReceiptLineFromPO();
-                confirmConfigs = await dhf.GetConfirmFromPO();
-                confirmDespatchAdviceConfigs = await dhf.GetConfirmDespatchAdviceFromPO();
-                issueCreationConfigs = await dhf.GetIssueCreationFromPO();
+                goodsReceiptCreationConfigs = await dataRepository.GetGoodsReceiptFromPO();
+                goodsReceiptLineCreationConfigs = await dataRepository.GetGoodsReceiptLineFromPO();
+                confirmConfigs = await dataRepository.GetConfirmFromPO();
+                confirmDespatchAdviceConfigs = await dataRepository.GetConfirmDespatchAdviceFromPO();
+                issueCreationConfigs = await dataRepository.GetIssueCreationFromPO();
 
-                headerDataLinesConfig = await dhf.GetPOHeaderDataLines();
-                detailDataLinesConfig = await dhf.GetPODetailDataLines();
-                defaultScannerType = await dhf.GetDefaultScanType();
+                headerDataLinesConfig = await dataRepository.GetPOHeaderDataLines();
+                detailDataLinesConfig = await dataRepository.GetPODetailDataLines();
+                defaultScannerType = await dataRepository.GetDefaultScanType();
 
-                filterOutConfigs = await dhf.GetFilterOutPO();
-                orderCloseConfigs = await dhf.GetOrderCloseFromPO();
+                filterOutConfigs = await dataRepository.GetFilterOutPO();
+                orderCloseConfigs = await dataRepository.GetOrderCloseFromPO();
             }
             catch (Exception e)
             {
@@ -1333,7 +1333,7 @@ namespace QuaneTo.Core
                     logIdEditable = item.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
 
                         if (relatedQuestion != null)
@@ -1435,7 +1435,7 @@ namespace QuaneTo.Core
                     logIdEditable = item.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
 
                         if (relatedQuestion != null)
@@ -1589,7 +1589,7 @@ namespace QuaneTo.Core
                                 logIdEditable = item.GetValue<LoqIdEditableModel>();
                                 if (logIdEditable != null)
                                 {
-                                    var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                                    var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                                     relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
 
                                     if (relatedQuestion != null)
@@ -1717,7 +1717,7 @@ namespace QuaneTo.Core
                     logIdEditable = item.GetValue<LoqIdEditableModel>();
                     if (logIdEditable != null)
                     {
-                        var questions = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                        var questions = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                         relatedQuestion = questions.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
 
                         if (relatedQuestion != null)
@@ -1913,7 +1913,7 @@ namespace QuaneTo.Core
 
                         if (loqId != 0)
                         {
-                            Question issueQuestion = await dhf.GetQuestion(loqId);
+                            Question issueQuestion = await dataRepository.GetQuestion(loqId);
 
                             if (issueQuestion != null)
                             {
@@ -1927,7 +1927,7 @@ namespace QuaneTo.Core
                         {
                             LoqIdEditableModel model = issueCreation.GetValue<LoqIdEditableModel>();
 
-                            var tmpquestions = await dhf.GetQuestions(model.LoqId, model.QuestionId, model.ProcessId);
+                            var tmpquestions = await dataRepository.GetQuestions(model.LoqId, model.QuestionId, model.ProcessId);
                             if (tmpquestions != null && tmpquestions.Any())
                             {
                                 questions.AddRange(tmpquestions);
@@ -1943,7 +1943,7 @@ namespace QuaneTo.Core
                                     // relatedQuestions, relatedLocationsName and
                                     // relatedQuestionsText get one entry each per question and
                                     // stay index-aligned.
-                                    var location = await dhf.GetLocation(question.LocalizationId, new List<string> { question.QuestionType });
+                                    var location = await dataRepository.GetLocation(question.LocalizationId, new List<string> { question.QuestionType });
                                     relatedQuestions.Add(question);
                                     relatedLocationsName.Add(location.LocationName);
 
@@ -2039,7 +2039,7 @@ namespace QuaneTo.Core
 
                     if (logIdEditable.Editable == true || transactionSuccess == false)
                     {
-                        var issueCreationQuestion = await dhf.GetQuestion(logIdEditable.LoqId);
+                        var issueCreationQuestion = await dataRepository.GetQuestion(logIdEditable.LoqId);
 
                         var dims = new Dictionary<string, string>
                         {
@@ -2126,7 +2126,7 @@ namespace QuaneTo.Core
                     }
                 }
 
-                List<Question> relatedQuestionList = await dhf.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
+                List<Question> relatedQuestionList = await dataRepository.GetQuestions(logIdEditable.LoqId, logIdEditable.QuestionId, logIdEditable.ProcessId);
                 Question relatedQuestion = relatedQuestionList.FirstOrDefault(x => warehouseLocationId == 0 || warehouseLocationId == x.LocalizationId);
 
                 if (relatedQuestion == null)
@@ -2138,8 +2138,8 @@ namespace QuaneTo.Core
                     throw new Exception("Automatic Transaction Error: Missing config - Contact Ellevo Support");
                 }
 
-                ControlObjectFacade relatedControl = await dhf.GetControl(new List<string> { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
-                QuestionDetails qustionDetails = await dhf.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
+                ControlObjectFacade relatedControl = await dataRepository.GetControl(new List<string> { relatedQuestion.QuestionType }, relatedQuestion.ControlId, relatedQuestion.LocalizationId);
+                QuestionDetails qustionDetails = await dataRepository.GetQuestion(relatedQuestion.QuestionsID, relatedQuestion.LocalizationId, relatedQuestion.ObjectId, relatedQuestion.ControlId, relatedControl.ParentControlId);
 
                 qustionDetails.CalculateRequired();
 
@@ -2191,12 +2191,12 @@ namespace QuaneTo.Core
                     if (organizationId == "30374")
                     {
                         temporaryRepository.SaveTemporary(transaction, (loggerMessage) => QuaneTo.Core.Utils.Logger.Instance.SendLog(loggerMessage, "PurchaseOrderViewModel.SendTransaction()", LogType.WARNING));
-                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) => QuaneTo.Core.Utils.Logger.Instance.SendLog(loggerMessage, "PurchaseOrderViewModel.SendTransaction()", LogType.WARNING));
+                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "", (loggerMessage) => QuaneTo.Core.Utils.Logger.Instance.SendLog(loggerMessage, "PurchaseOrderViewModel.SendTransaction()", LogType.WARNING));
                     }
                     else
                     {
                         temporaryRepository.SaveTemporary(transaction);
-                        dhd.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "");
+                        transactionRepository.TryCreateTransactionsFromTemporary(relatedQuestion.ObjectId, relatedQuestion.LocalizationId, relatedQuestion.ControlId, deviceInformation.ID, "");
                     }
 
                     UpdateTransactionsToSync();

@@ -79,7 +79,7 @@ namespace QuaneTo.Core
 
 					if (this.organisation == null)
 					{
-						var organisation = await this.dhg.GetOrganization().ConfigureAwait(false);
+						var organisation = await this.organizationRepository.GetOrganization().ConfigureAwait(false);
 						this.organisation = organisation;
 					}
 
@@ -105,7 +105,7 @@ namespace QuaneTo.Core
 			{
 				if (this.organisation == null)
 				{
-					this.organisation = await this.dhg.GetOrganization();
+					this.organisation = await this.organizationRepository.GetOrganization();
 				}
 
 				List<ReportType> procedures = await this.reportTypesRepository.GetReportTypes(this.organisation.OrganisationId);

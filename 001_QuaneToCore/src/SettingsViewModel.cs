@@ -409,7 +409,7 @@ namespace QuaneTo.Core
                         }
 
                         cellWarehouse.Selected = true;
-                        dhf.SetWarehouse(cellWarehouse.Item);
+                        dataRepository.SetWarehouse(cellWarehouse.Item);
 
                         await FetchAllData(false);
 
@@ -456,7 +456,7 @@ namespace QuaneTo.Core
                 // The display-mode section is shown when the tab list is missing entirely, or when
                 // it includes sales, purchase or production orders. It is hidden only when a tab
                 // list exists without any of those, for example when the tab list is empty.
-                var tabs = await dhf.GetTabs();
+                var tabs = await dataRepository.GetTabs();
                 if (tabs != null)
                 {
                     var tabsvalue = tabs.GetValue<TabsValue>();
@@ -478,7 +478,7 @@ namespace QuaneTo.Core
                 }
 
 
-                var warehouse = await dhf.GetWarehouses();
+                var warehouse = await dataRepository.GetWarehouses();
                 if (warehouse != null && warehouse.Any())
                 {
                     var cellWarehouses = warehouse.Select(x => new CellWarehouse(x)).ToList();
@@ -486,7 +486,7 @@ namespace QuaneTo.Core
                     // warehouse id. long.Parse throws if that setting is missing or not numeric,
                     // and the outer catch then leaves Content unset.
                     var selectedWarehouseId = long.Parse(settingsRepo.GetSettingsValue(SettingsKeys.SelectedOrganizationId.ToString()));
-                    var selectedWarehouse = dhf.GetWarehouse(selectedWarehouseId);
+                    var selectedWarehouse = dataRepository.GetWarehouse(selectedWarehouseId);
                     if (selectedWarehouse != null)
                     {
                         var first = cellWarehouses.FirstOrDefault(x => x.Item.ExternalId == selectedWarehouse.ExternalId);

@@ -69,8 +69,8 @@ namespace QuaneTo.Core
 
       try
       {
-        var organisation = await dhg.GetOrganization();
-        var history = await dhd.GetHistoryTransactions(GetAppVersion(), (int)organisation.OrganisationId, locationId.ToString(), parentControlId.ToString(),
+        var organisation = await organizationRepository.GetOrganization();
+        var history = await transactionRepository.GetHistoryTransactions(GetAppVersion(), (int)organisation.OrganisationId, locationId.ToString(), parentControlId.ToString(),
           controlId.ToString(), objectId.ToString(), questionId.ToString(), DateTime.Now.Date.AddDays(-HistoryDays), type);
 
         var historyRows = new List<HistoryContentItemModel>();
@@ -104,10 +104,10 @@ namespace QuaneTo.Core
     private async Task LoadNavPath()
     {
       var path = new List<string>();
-      var location = await dhf.GetLocation(locationId, new List<string> { question.QuestionType });
+      var location = await dataRepository.GetLocation(locationId, new List<string> { question.QuestionType });
       path.Add(location?.LocationName);
-      path.Add((await dhf.GetControls(controlId)).FirstOrDefault()?.ControlName);
-      path.Add((await dhf.GetObject(objectId, locationId, controlId))?.Name);
+      path.Add((await dataRepository.GetControls(controlId)).FirstOrDefault()?.ControlName);
+      path.Add((await dataRepository.GetObject(objectId, locationId, controlId))?.Name);
       path.Add(question.QuestionName);
       NavPath = path.Where(x => !string.IsNullOrEmpty(x)).ToList();
       RaisePropertyChanged(() => NavPath);
