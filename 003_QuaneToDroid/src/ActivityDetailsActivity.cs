@@ -132,7 +132,7 @@ namespace QuaneTo.Droid
         protected override void SetupOrientation()
         {
             // API level 26 skips the base orientation setup.
-            if ((int)Android.OS.Build.VERSION.SdkInt != 26)
+            if (Android.OS.Build.VERSION.SdkInt != BuildVersionCodes.O)
             {
                 base.SetupOrientation();
             }
@@ -186,7 +186,7 @@ namespace QuaneTo.Droid
             {
                 // Raw screen coordinates are used because the bar moves with the sheet, so
                 // view-local Y would shift during the drag.
-                float yOffset = (float)e.Event.RawY - (float)this.startDragY;
+                float yOffset = e.Event.RawY - this.startDragY;
 
                 // Only downward drags move the sheet; dragging above the start point has no
                 // effect.

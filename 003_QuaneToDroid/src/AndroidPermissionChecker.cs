@@ -18,7 +18,7 @@ namespace QuaneTo.Droid
             bool allPermissionGranted = false;
 
             // Before API 23 permissions are granted at install, so they always count as granted.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (permissions.Any(x => activity.CheckSelfPermission(x) == Android.Content.PM.Permission.Denied))
                 {

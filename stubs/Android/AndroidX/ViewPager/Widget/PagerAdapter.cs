@@ -23,7 +23,7 @@ namespace AndroidX.ViewPager.Widget
 
         public abstract int Count { get; }
 
-        public virtual int GetItemPosition(Java.Lang.Object @object) => -1;
+        public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
 
         /// <summary>Makes the page at the position in the pager; what it answers stands for the page.</summary>
         public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position)
