@@ -7,6 +7,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using Newtonsoft.Json;
 using Plugin.BLE;
+using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
 using System;
@@ -221,10 +222,9 @@ namespace QuaneTo.Core
                         // (type 255). A value of 2 selects the New temperature format, any other
                         // value selects Old. If the record is missing, the value is null, which
                         // also selects Old.
-                        var deviceType = deviceToConnect.AdvertisementRecords.FirstOrDefault(x => (int)x.Type == 255)?.Data[1];
-                        var sensorType = deviceType;
+                        var deviceType = deviceToConnect.AdvertisementRecords.FirstOrDefault(x => x.Type == AdvertisementRecordType.ManufacturerSpecificData)?.Data[1];
 
-                        nordigiSensorType = sensorType == 2 ? NordigiSensorType.New : NordigiSensorType.Old;
+                        nordigiSensorType = deviceType == 2 ? NordigiSensorType.New : NordigiSensorType.Old;
                     }
                     catch (Exception ex) {
                         Utils.Logger.Instance.SendLog("BLE Sensor Error: " + ex.Message, ex.StackTrace, LogType.Crash, nameof(ReadStoredDataFromDevice));
@@ -284,9 +284,9 @@ namespace QuaneTo.Core
 
 
 
-                                CurrentSensorTemperaturesData ćurrentData = null;
+                                CurrentSensorTemperaturesData currentData = null;
 
-                                ćurrentData = new CurrentSensorTemperaturesData
+                                currentData = new CurrentSensorTemperaturesData
                                 {
                                     CreatedDate = BleBitConverter.UtcTimeStampToDateTime(timeStamp),
                                     Humidity = Convert.ToSingle(BleBitConverter.Humidity(idBase)),
@@ -300,16 +300,16 @@ namespace QuaneTo.Core
                                     // A timestamp that is equal to or older than the last one
                                     // means the sensor has started repeating itself. Clearing
                                     // result ends the outer loop as well as this one.
-                                    if (previousData.CreatedDate.Equals(ćurrentData.CreatedDate) || previousData.CreatedDate > ćurrentData.CreatedDate)
+                                    if (previousData.CreatedDate.Equals(currentData.CreatedDate) || previousData.CreatedDate > currentData.CreatedDate)
                                     {
                                         result = null;
                                         break;
                                     }
-                                    TemperatureData.Add(ćurrentData);
+                                    TemperatureData.Add(currentData);
                                 }
                                 else
                                 {
-                                    TemperatureData.Add(ćurrentData);
+                                    TemperatureData.Add(currentData);
                                 }
 
                                 j = j + 1;

@@ -7,6 +7,7 @@ using Android.Bluetooth;
 using Galnolio.MvvmCross.TranslatePlugin;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Droid.Platform;
+using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using QuaneTo.Core;
 
@@ -19,8 +20,6 @@ namespace QuaneTo.Droid
     /// </summary>
     public class DroidBleScannerService : IBleScannerService
     {
-        private const int ManufacturerSpecificData = 255;
-
         private ITranslatePlugin translate;
         public ITranslatePlugin Translate => translate ?? (translate = Mvx.Resolve<ITranslatePlugin>());
 
@@ -55,7 +54,7 @@ namespace QuaneTo.Droid
         /// </summary>
         public BluetoothSensorDevice ReadOrUpdateAdvertisementsData(IDevice device)
         {
-            var record = device.AdvertisementRecords?.FirstOrDefault(x => (int)x.Type == ManufacturerSpecificData);
+            var record = device.AdvertisementRecords?.FirstOrDefault(x => x.Type == AdvertisementRecordType.ManufacturerSpecificData);
             if (record == null || record.Data == null || record.Data.Length < 6)
             {
                 return null;
