@@ -187,7 +187,7 @@ namespace QuaneTo.Core
                     var temperatureService = await deviceToConnect.GetServiceAsync(Guid.Parse(GattAttributes.HUM_TEMP_SENSOR_SERVICE));
 
                     configCharacteristic = await configService.GetCharacteristicAsync(Guid.Parse(GattAttributes.CONFIG_REGISTER));
-                    var _ = await temperatureService.GetCharacteristicAsync(Guid.Parse(GattAttributes.HUM_TEMP_SENSOR_ENABLE));
+                    await temperatureService.GetCharacteristicAsync(Guid.Parse(GattAttributes.HUM_TEMP_SENSOR_ENABLE));
 
                     readCharacteristic = await temperatureService.GetCharacteristicAsync(Guid.Parse(GattAttributes.CONTENT_OF_FLASH));
                     var contentCharacteristic = readCharacteristic;

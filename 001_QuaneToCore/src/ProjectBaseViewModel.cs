@@ -950,11 +950,9 @@ namespace QuaneTo.Core
 
 				try
 				{
-					var repoTypes = reportTypesRepository;
-					await repoTypes.FetchReportTypes(version, organization.OrganisationId.ToString());
+					await reportTypesRepository.FetchReportTypes(version, organization.OrganisationId.ToString());
 
-					var contactsRepo = contactsRepository;
-					await contactsRepo.FetchContacts(version, organization.OrganisationId.ToString());
+					await contactsRepository.FetchContacts(version, organization.OrganisationId.ToString());
 				}
 				catch (Exception ex)
 				{

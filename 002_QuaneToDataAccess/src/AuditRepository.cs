@@ -39,15 +39,13 @@ namespace QuaneTo.DataAccess
         public async Task<List<AuditCategoryResponse>> GetCategories(long organisationId, string appVersion)
         {
             await CheckTokenId();
-            List<AuditCategoryResponse> q = await webRepository.GetCategories(this.tokenId, organisationId, appVersion);
-            return q;
+            return await webRepository.GetCategories(this.tokenId, organisationId, appVersion);
         }
 
         public async Task<List<AuditSupplierResponse>> GetSuppliers(long organisationId, string appVersion)
         {
             await CheckTokenId();
-            List<AuditSupplierResponse> q = await webRepository.GetSuppliers(this.tokenId, organisationId, appVersion);
-            return q;
+            return await webRepository.GetSuppliers(this.tokenId, organisationId, appVersion);
         }
 
         /// <summary>

@@ -67,11 +67,10 @@ namespace QuaneTo.Droid
             this.OverridePendingTransition(Resource.Animation.slide_from_bottom, Resource.Animation.slide_to_bottom);
 
             DisplayMetrics metrics = new DisplayMetrics();
-            DisplayMetrics dispMetrics = metrics;
             // Real metrics include the system bars, so HeightPixels is the full screen height used
             // as the dismiss target.
-            Application.Context.GetSystemService(Context.WindowService).JavaCast<global::Android.Views.IWindowManager>().DefaultDisplay.GetRealMetrics(dispMetrics);
-            this.displayMetrics = dispMetrics;
+            Application.Context.GetSystemService(Context.WindowService).JavaCast<global::Android.Views.IWindowManager>().DefaultDisplay.GetRealMetrics(metrics);
+            this.displayMetrics = metrics;
 
             
                 this.CurrentViewModel.PropertyChanged += CurrentViewModel_PropertyChanged;

@@ -57,9 +57,8 @@ namespace QuaneTo.Core.Utils
                         {
                             foreach (var file in transaction.Files)
                             {
-                                var f = file;
                                 var base64 = await fileService.GetBase64FromPath(file.Path);
-                                f.Base64File = base64;
+                                file.Base64File = base64;
                             }
                         }
                     }
