@@ -131,7 +131,7 @@ namespace QuaneTo.Core
             get
             {
                 return groupingCommand ??
-                       (groupingCommand = new MvxCommand(Ongrouping));
+                       (groupingCommand = new MvxCommand(OnGrouping));
             }
         }
 
@@ -399,7 +399,7 @@ namespace QuaneTo.Core
             });
         }
 
-        void Ongrouping()
+        void OnGrouping()
         {
             // Toggles through the public setter so the binding is notified. The alert is shown
             // only when grouping is switched on.

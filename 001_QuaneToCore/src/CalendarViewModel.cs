@@ -523,7 +523,7 @@ namespace QuaneTo.Core
                 var item = new DayItem(date.Day, date.Month, date.Year, dayEvents, backlogEvents);
                 if (allActivities != null && allActivities.Any())
                 {
-                    var activITes = allActivities.Where(x =>
+                    var activities = allActivities.Where(x =>
                     {
                         if (!x.IsRemoved)
                         {
@@ -546,9 +546,9 @@ namespace QuaneTo.Core
                         return false;
                     }).ToList();
 
-                    if (activITes != null && activITes.Any())
+                    if (activities != null && activities.Any())
                     {
-                        item.AddActivities(activITes);
+                        item.AddActivities(activities);
                     }
                 }
 

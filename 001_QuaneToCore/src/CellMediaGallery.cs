@@ -21,7 +21,7 @@ namespace QuaneTo.Core
     {
         #region Fields
         
-        private readonly int startITemsValueHashCode;
+        private readonly int startItemsValueHashCode;
         private readonly string startInformationValue;
         
         private IMediaComponent mediaComponent;
@@ -229,7 +229,7 @@ namespace QuaneTo.Core
 
             // These baselines are taken after the placeholder has been added, so the placeholder
             // is part of the starting state.
-            startITemsValueHashCode = GetItemsHashCode();
+            startItemsValueHashCode = GetItemsHashCode();
             startInformationValue = Information;
         }
 
@@ -240,7 +240,7 @@ namespace QuaneTo.Core
             // A changed note counts only if at least one side is non-empty. Any change to the set
             // of item objects also counts.
             return
-                startITemsValueHashCode != GetItemsHashCode() ||
+                startItemsValueHashCode != GetItemsHashCode() ||
                 Information != startInformationValue &&
                 (!string.IsNullOrEmpty(information) || !string.IsNullOrEmpty(startInformationValue));
         }

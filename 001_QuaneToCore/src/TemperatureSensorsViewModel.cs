@@ -45,7 +45,7 @@ namespace QuaneTo.Core
         /// delay in milliseconds, so changing it changes both.
         /// </summary>
         private const int pageSize = 1000;
-        private const string Ascymbol = "▼";
+        private const string AscSymbol = "▼";
         private const string DesSymbol = "▲";
 
         private readonly ISensorRepository sensorRepository;
@@ -380,14 +380,14 @@ namespace QuaneTo.Core
         private void InitSensorSortFilter()
         {
             var temp = new List<SensorSortModel>();
-            temp.Add(new SensorSortModel($"{Translate.GetText("DisplayName")} {Ascymbol}",
+            temp.Add(new SensorSortModel($"{Translate.GetText("DisplayName")} {AscSymbol}",
                                          SensorSortExprType.DisplayName,
                                          SensorSortDirectionType.ASC));
             temp.Add(new SensorSortModel($"{Translate.GetText("DisplayName")} {DesSymbol}",
                                          SensorSortExprType.DisplayName,
                                          SensorSortDirectionType.DESC));
 
-            temp.Add(new SensorSortModel($"{Translate.GetText("SensorDeviceID")} {Ascymbol}",
+            temp.Add(new SensorSortModel($"{Translate.GetText("SensorDeviceID")} {AscSymbol}",
                                          SensorSortExprType.SensorDeviceID,
                                          SensorSortDirectionType.ASC));
             temp.Add(new SensorSortModel($"{Translate.GetText("SensorDeviceID")} {DesSymbol}",
