@@ -1,7 +1,7 @@
 // Stand-in for the Evsanix data capture SDK's parser (Evsanix.DataCapture.Parser.Parser and its
 // results): a parser is made for a context, and the licence of the context must cover it. The
 // stand-in's licence check always refuses (see DataCaptureContext.ForLicenseKey), so Create throws,
-// as the SDK reports a parser it may not give; the format type is 011_System's ParserDataFormat.
+// as the SDK reports a parser it may not give; the format type is Evsanix.DataCapture.Parser's ParserDataFormat.
 using System.Collections.Generic;
 using Android.Runtime;
 using Evsanix.DataCapture.Core.Capture;

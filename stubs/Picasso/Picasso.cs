@@ -1,4 +1,4 @@
-// Stand-in for the Square Picasso image loader binding (Square.Picasso): 003 imports the namespace
+// Stand-in for the Square Picasso image loader binding (Square.Picasso): QuaneTo.Droid imports the namespace
 // (Setup, MediaGalleryActivity) and calls nothing in it, so the loader here has no members.
 using Android.Runtime;
 

@@ -1,6 +1,6 @@
 // Stand-in for the Universal Image Loader binding (Com.Nostra13.Universalimageloader.*): the loader's
 // configuration (memory cache size, thread pool, an unlimited disk cache in a folder of the app) and
-// the one loader it configures. 003 configures it at start; DisplayImage.cs beside it shows images.
+// the one loader it configures. QuaneTo.Droid configures it at start; DisplayImage.cs beside it shows images.
 using Android.Content;
 using Android.Runtime;
 using Com.Nostra13.Universalimageloader.Cache.Disc;

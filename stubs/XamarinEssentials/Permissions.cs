@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' runtime permissions (Permissions, PermissionStatus): the permission
-// types 003 asks for and their check and request. The stand-in device grants every permission, as its
+// types QuaneTo.Droid asks for and their check and request. The stand-in device grants every permission, as its
 // Android stand-in does.
 using System.Threading.Tasks;
 
