@@ -108,8 +108,8 @@ namespace QuaneTo.Core
                     // The field name comes from the raw LogItem with "Created"/"Changed" removed
                     // and is looked up under an "ActivityLog" prefix. Only scheduled start and end
                     // dates are reparsed, from "2024-03-05 14:30:00" to "05 Mar 2024" in the
-                    // current culture; any other layout makes ParseExact throw.
-                    Message = string.Format(Translate.GetText("ActivityLogChanged"), Translate.GetText("ActivityLog" + GetActivityLogFieldName(activityLog.LogItem))) + " " + (IsDateTimeObject(activityLog.LogItem) ? System.DateTime.ParseExact(activityLog.RelatedValue, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture).ToString("dd MMM yyyy", CultureInfo.CurrentCulture) : activityLog.RelatedValue) ;
+                    // current culture; a value in any other layout, or none, is shown as it came.
+                    Message = string.Format(Translate.GetText("ActivityLogChanged"), Translate.GetText("ActivityLog" + GetActivityLogFieldName(activityLog.LogItem))) + " " + (IsDateTimeObject(activityLog.LogItem) && System.DateTime.TryParseExact(activityLog.RelatedValue, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var changedDate) ? changedDate.ToString("dd MMM yyyy", CultureInfo.CurrentCulture) : activityLog.RelatedValue) ;
                     break;
 
                 case ActivityLogItemEnum.ActivityRelationAdded:

@@ -104,7 +104,17 @@ namespace QuaneTo.Core.Tests
             Assert.Equal(PurchaseOrderOperationType.Full, Field(orders, "purchaseOrderOperationType"));
         }
 
+        [Fact]
+        public void ActivityLogOfADateChangeShowsTheDateAndOfAClearedDateTheChangeAlone()
+        {
+            var logs = ActivityLogModel.MapList(new[] { "2026-03-05 14:30:00", "" }
+                .Select(x => new ActivityLog { LogSource = "Activity", LogItem = "ScheduledEndDateChanged", RelatedValue = x, CreatedByName = "Anna Berg" }).ToList());
+
+            Assert.Equal(new[] { "Changed the end date to 05 Mar 2026", "Changed the end date to " }, logs.Select(x => x.Message));
+        }
+
         static object Field(object target, string name)
+
         {
             return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
