@@ -480,9 +480,9 @@ namespace QuaneTo.Core
             catch (Exception ex)
             {
                 // A 401 from GetUserInfo means the account is not known yet, so a demo user is
-                // registered. Only if that also fails is the user logged out and told the account
-                // is deactivated.
-                if (ex.Message.Contains("401"))
+                // registered when the sign-in marked a possible demo registration. Only if that
+                // also fails is the user logged out and told the account is deactivated.
+                if (ex.Message.Contains("401") && possibleDemoRegister)
                 {
                     try
                     {
