@@ -559,25 +559,34 @@ namespace QuaneTo.Core
         /// <summary>
         /// This is async void. Navigation happens only once access is known: a non-empty
         /// organisation list grants it, and a null or empty list leaves the user on this screen
-        /// with no message.
+        /// with no message. A failed fetch goes to ExceptionHandler.
+
         /// </summary>
         private async void ShowMainView()
         {
-            if (!isAccessToMobileApplication)
+            try
             {
-                var organizations = await organizationRepository.GetOrganizations();
-
-                if (organizations != null && organizations.Any())
+                if (!isAccessToMobileApplication)
                 {
-                    isAccessToMobileApplication = true;
+                    var organizations = await organizationRepository.GetOrganizations();
+
+                    if (organizations != null && organizations.Any())
+                    {
+                        isAccessToMobileApplication = true;
+                    }
+                }
+
+                if (isAccessToMobileApplication)
+                {
+                    GalnolioShowViewModel(typeof(MainViewModel), new ViewModelParameter<string>(Constants.MainViewParametersValue));
                 }
             }
-
-            if (isAccessToMobileApplication)
+            catch (Exception ex)
             {
-                GalnolioShowViewModel(typeof(MainViewModel), new ViewModelParameter<string>(Constants.MainViewParametersValue));
+                ExceptionHandler(ex);
             }
         }
+
 
         public void ShowEnvironmentPopup()
         {
