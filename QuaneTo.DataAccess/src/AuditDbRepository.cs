@@ -62,15 +62,15 @@ namespace QuaneTo.DataAccess
         }
 
         /// <summary>
-        /// This deletes queued report and close transactions for the organisation, not the audits
-        /// themselves.
+        /// This deletes the organisation's stored audits.
         /// </summary>
         public void Remove(long organisationId)
         {
             try
             {
                 Constants.DbLock.WaitOne();
-                Connection.Table<AuditReportTransaction>().Delete(x => x.Organisation == organisationId);
+                Connection.Table<Audit>().Delete(x => x.Organisation == organisationId);
+
             }
             finally
             {
