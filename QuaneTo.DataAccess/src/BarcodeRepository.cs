@@ -205,13 +205,14 @@ namespace QuaneTo.DataAccess
                 // Local filter: every given criterion must match as a case-insensitive substring,
                 // except GTIN and external id, which are matched case-sensitively. GTINs are
                 // compared without leading zeros, so "00123" matches "123". SupplierName is always
-                // "N/A" here, so any other supplier filter removes every result.
+                // "N/A" here, as the search gives no supplier, so the supplier criterion passes it.
                 result = result.Where(x =>
                     (string.IsNullOrEmpty(GTIN) || x.GTIN.ClearLeadingZeros().Contains(GTIN.ClearLeadingZeros()))
                     && (string.IsNullOrEmpty(externalItemId) || x.ExternalItemID.Contains(externalItemId))
                     && (string.IsNullOrEmpty(itemName) || x.ItemName.ToLower().Contains(itemName.ToLower()))
                     && (string.IsNullOrEmpty(packageLevel) || x.PackagingLevel.ToLower().Contains(packageLevel.ToLower()))
-                    && (string.IsNullOrEmpty(supplierName) || x.SupplierName.ToLower().Contains(supplierName.ToLower()))).ToList();
+                    && (string.IsNullOrEmpty(supplierName) || x.SupplierName == "N/A" || x.SupplierName.ToLower().Contains(supplierName.ToLower()))).ToList();
+
 
                 return result;
             }
