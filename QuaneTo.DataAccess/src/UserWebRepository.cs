@@ -153,7 +153,7 @@ namespace QuaneTo.DataAccess
 			// The token sits in the URL itself and the parameters below are not added to it,
 			// because the form content set next is used instead.
 			var url = CurrentApi.IdentityUrl + "delegation?access_token=" + accessToken;
-			var request = new ApiRequest (HttpMethod.Get, url, false) {
+			var request = new ApiRequest (HttpMethod.Post, url, false) {
 				Parameters = {
 					{ "target", "YOUR_TARGET_CLIENT_ID" },
 					{ "scope", "openid offline_access" },
@@ -164,9 +164,10 @@ namespace QuaneTo.DataAccess
 				}
 			};
 
-			// Setting the content stops GetResponse from building a JSON body, but a GET ignores
-			// content, so the form data is only carried on the message.
+			// Setting the content stops GetResponse from building a JSON body, so the parameters
+			// go as a form.
 			var fd = new FormUrlEncodedContent (request.Parameters);
+
 			request.CreateContent (fd);
 			await request.GetStringRespone ();
 		}

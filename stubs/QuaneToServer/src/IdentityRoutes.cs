@@ -59,28 +59,21 @@ namespace QuaneToServer
                 }
             });
 
-            // Delegation after a password login; the app reads nothing from the answer. The app
-            // appends its other parameters after a second "?", so they arrive inside access_token.
-            open.MapGet("delegation", (HttpContext context) =>
-            {
-                var accessToken = Json.Q(context, "access_token")?.Split('?')[0];
-                lock (store.Sync)
-                {
-                    return store.Tokens.SubjectOfAccessToken(accessToken) == null ? Results.Unauthorized() : Json.Ok(new JsonObject());
-                }
-            });
-
-            // Refresh: a refresh token this server issued buys a new id token.
+            // Delegation after a password login or a refresh: an id token or a refresh token this
+            // server issued buys a new id token.
             open.MapPost("delegation", async (HttpContext context) =>
             {
                 var body = await Json.Body(context);
                 lock (store.Sync)
                 {
-                    var subject = store.Tokens.SubjectOfRefreshToken((string)body["refresh_token"]);
+                    var subject = body["refresh_token"] == null
+                        ? store.Tokens.SubjectOfIdToken((string)body["id_token"])
+                        : store.Tokens.SubjectOfRefreshToken((string)body["refresh_token"]);
+
                     var user = subject == null ? null : store.UserBySubject(subject);
                     if (user == null)
                     {
-                        return Results.Json(new { error = "invalid_grant", error_description = "Unknown refresh token." }, statusCode: 401);
+                        return Results.Json(new { error = "invalid_grant", error_description = "Unknown token." }, statusCode: 401);
                     }
                     return Json.Ok(new JsonObject
                     {
