@@ -177,10 +177,22 @@ namespace QuaneTo.Droid
                     }
 
                     // FileMode.Create overwrites an earlier download with the same name.
-                    using (var fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
+                    try
                     {
-                        await e.Result.CopyToAsync(fileStream);
+                        using (var fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
+                        {
+                            await e.Result.CopyToAsync(fileStream);
+                        }
                     }
+                    catch (System.Exception ex)
+                    {
+                        this.State.CurrentViewModel?.ProgressView.Hide();
+                        Logger.Instance.SendLog(ex);
+                        Notificator.ShowAlert(Translate.GetText("DownloadError"), Translate.GetText("DownloadErrorInternetConnection"), Translate.GetText("Ok"));
+                        isLoading = false;
+                        return;
+                    }
+
 
                     System.IO.Directory.GetFiles(pathToNewFolder);
                     this.State.CurrentViewModel?.ProgressView.Hide();
