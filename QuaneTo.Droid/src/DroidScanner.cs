@@ -48,15 +48,16 @@ namespace QuaneTo.Droid
                 var scanner = new MobileBarcodeScanner();
                 var options = new MobileBarcodeScanningOptions();
 
-                // The BARCODE option scans 1D formats only, and no option (or any other value)
-                // scans both QR and 1D.
+                // The BARCODE option scans 1D formats and Data Matrix, and no option (or any other
+                // value) scans both QR and 1D.
                 if (scanOption != null && scanOption == ScanOption.QRCODE)
                 {
                     options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.QR_CODE };
                 }
                 else if (scanOption != null && scanOption == ScanOption.BARCODE)
                 {
-                    options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.All_1D };
+                    options.PossibleFormats = new List<ZXing.BarcodeFormat> { BarcodeFormat.All_1D, BarcodeFormat.DATA_MATRIX };
+
                 }
                 else
                 {
