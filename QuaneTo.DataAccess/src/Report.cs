@@ -35,7 +35,6 @@ namespace QuaneTo.DataAccess
             }
         }
         [JsonIgnore]
-        [PrimaryKey]
         public override object PrimaryKey
         {
             get
@@ -44,7 +43,9 @@ namespace QuaneTo.DataAccess
             }
         }
         [JsonProperty("ReportDocumentID")]
+        [PrimaryKey]
         public long ReportDocumentId { get; set; }
+
         [JsonProperty("ReportTypeID")]
         public long ReportTypeId { get; set; }
         [JsonProperty("RoutineTitle")]
