@@ -29,10 +29,11 @@ namespace QuaneTo.Core
         /// <summary>
         /// The subscription tokens are static, so every instance of every subclass shares them.
         /// Each subscribe first unsubscribes the previous token, which keeps one live handler per
-        /// message type, and that handler belongs to whichever tab subscribed last.
+        /// message type, and that handler belongs to whichever tab subscribed last. The refresh
+        /// token is each tab's own, so every tab reloads on a refresh until it is destroyed.
         /// </summary>
         private static MvxSubscriptionToken selectedCellContentMessageToken;
-        private static MvxSubscriptionToken refreshDataMessageToken;
+        private MvxSubscriptionToken refreshDataMessageToken;
         private static MvxSubscriptionToken scannerCodeSearchMessageToken;
         private static MvxSubscriptionToken unregisterScannerCodeSearchMessageToken;
         private static MvxSubscriptionToken showIssueHistoryMessageToken;
@@ -206,8 +207,7 @@ namespace QuaneTo.Core
             }
 
             // Strong references keep the handler, and through it this view model, alive until the
-            // token is unsubscribed. OnDestroy does not unsubscribe the refresh or selection
-            // tokens.
+            // token is unsubscribed. OnDestroy does not unsubscribe the selection token.
             refreshDataMessageToken = Messenger.Subscribe<RefreshDataMessage>(
                 message => { RunInAsync(LoadData); },
                 MvxReference.Strong
@@ -306,6 +306,13 @@ namespace QuaneTo.Core
 
             State.TradeItemElements = null;
             IsLoaded = false;
+
+            if (refreshDataMessageToken != null)
+            {
+                Messenger.Unsubscribe<RefreshDataMessage>(refreshDataMessageToken);
+                refreshDataMessageToken = null;
+            }
+
 
             if (scannerCodeSearchMessageToken != null && Messenger.HasSubscriptionsFor<ScannerCodeSearchMessage>())
             {
