@@ -88,7 +88,25 @@ namespace QuaneTo.Droid.Tests
         }
 
         [Fact]
+        public void TappingTheEndDateOfAnActivityWithoutDatesOpensThePicker()
+        {
+            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
+            WaitFor(() => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().Any() == true);
+            calendar.Weeks.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().First(e => e.Title == "Service the freezer").SelectCommand.Execute();
+            var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            WaitFor(() => details.StartDate != null);
+            details.EndDate = null;
+            details.StartDate = null;
+            var shown = AndroidSystem.TopDialog;
+
+            Tap(() => QuaneTo.Host.Program.Views(AndroidSystem.TopActivity.Window.DecorView).Single(v => v.Id == Resource.Id.endDateLayout).PerformClick());
+
+            Assert.NotSame(shown, AndroidSystem.TopDialog);
+        }
+
+        [Fact]
         public void CompletingAnActivityInTheCalendarClosesItOnTheServer()
+
         {
             var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             Func<ActivityEventItem> cleaning = () => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events)

@@ -162,9 +162,8 @@ namespace QuaneTo.Droid.Fragments
             }
             else
             {
-                // With no end date the picker opens at the start date; this assumes StartDate has
-                // a value.
-                DateTime dateTime = CurrentViewModel.StartDate.Value.ToLocalTime();
+                // With no end date the picker opens at the start date, or today without one.
+                DateTime dateTime = (CurrentViewModel.StartDate ?? DateTime.Today).ToLocalTime();
 
                 endDatePickerDialog.Initialize(this, dateTime.Year, dateTime.Month - 1, dateTime.Day);
             }
@@ -176,8 +175,9 @@ namespace QuaneTo.Droid.Fragments
         {
             DateTime dateTime = new DateTime(e.P1, e.P2 + 1, e.P3);
             // An end day before the start day is replaced by the start value, including its time
-            // of day, so the end never comes before the start.
-            DateTime date = dateTime.Date < CurrentViewModel.StartDate.Value.Date ? CurrentViewModel.StartDate.Value : dateTime;
+            // of day, so the end never comes before the start; with no start any day is taken.
+            DateTime date = CurrentViewModel.StartDate.HasValue && dateTime.Date < CurrentViewModel.StartDate.Value.Date ? CurrentViewModel.StartDate.Value : dateTime;
+
             CurrentViewModel.EndDate = date;
         }
 
