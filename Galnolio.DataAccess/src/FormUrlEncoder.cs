@@ -1,12 +1,13 @@
 using System.Collections.Generic;
+using System.Net;
 
 namespace Galnolio.DataAccess
 {
     public class FormUrlEncoder
     {
         /// <summary>
-        /// Keys and values are joined as they are, without escaping; {a=1, b=2} gives
-        /// "a=1&amp;b=2".
+        /// Keys and values are form-escaped and joined; {a=1, b=x&amp;y} gives
+        /// "a=1&amp;b=x%26y".
         /// </summary>
         public static string Encode(Dictionary<string, string> parameters)
         {
@@ -20,7 +21,8 @@ namespace Galnolio.DataAccess
 
             foreach (var pair in parameters)
             {
-                values[count] = $"{pair.Key}={pair.Value}";
+                values[count] = $"{WebUtility.UrlEncode(pair.Key)}={WebUtility.UrlEncode(pair.Value)}";
+
                 count++;
             }
 
