@@ -70,13 +70,19 @@ namespace QuaneTo.Droid.Tests
             Assert.Equal("steps.txt", activities.GetAttachments("1.0", 10005, saved.ActivityID).Result.Single().FileName);
         }
 
-        [Fact]
-        public void ACommentOnAnActivityOpenedFromTheCalendarIsListedAsTheUsers()
+        /// <summary>Opens the seed's "Service the freezer" activity from the calendar.</summary>
+        ActivityDetailsViewModel OpenFreezerService()
         {
             var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
             WaitFor(() => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().Any() == true);
             calendar.Weeks.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().First(e => e.Title == "Service the freezer").SelectCommand.Execute();
-            var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            return (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+        }
+
+        [Fact]
+        public void ACommentOnAnActivityOpenedFromTheCalendarIsListedAsTheUsers()
+        {
+            var details = OpenFreezerService();
             WaitFor(() => details.Comments != null);
 
             details.Message = "Parts are ordered";
@@ -90,11 +96,9 @@ namespace QuaneTo.Droid.Tests
         [Fact]
         public void TappingTheEndDateOfAnActivityWithoutDatesOpensThePicker()
         {
-            var calendar = OpenTab<CalendarViewModel>(Resource.Id.main_tab_calendar);
-            WaitFor(() => calendar.Weeks?.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().Any() == true);
-            calendar.Weeks.SelectMany(w => w.Days).SelectMany(d => d.Events).OfType<ActivityEventItem>().First(e => e.Title == "Service the freezer").SelectCommand.Execute();
-            var details = (ActivityDetailsViewModel)((ActivityDetailsActivity)AndroidSystem.TopActivity).ViewModel;
+            var details = OpenFreezerService();
             WaitFor(() => details.StartDate != null);
+
             details.EndDate = null;
             details.StartDate = null;
             var shown = AndroidSystem.TopDialog;
